@@ -27,9 +27,9 @@ namespace MyBus.Views.PanoramaItem1
             newsTitle.AddContent("站点搜索", this);
 
             stationDB = new StationDataContext(StationDataContext.DBConnectionString);
-            // Prefilled from the shared CommonParameter, so the last station searched reappears;
-            // suggestions come from DbStations.
-            txbBusStation.Text = CommonParameter.GetInstance().SingleBusStation;
+            // Prefilled from the shared CommonParameter on every load, Back from the history page
+            // included, so the station picked there reappears; suggestions come from DbStations.
+            Loaded += delegate { txbBusStation.Text = CommonParameter.GetInstance().SingleBusStation; };
             txbBusStation.ItemsSource = CommonParameter.GetInstance().DbStations;
             // The box uses FilterMode="Custom", so only this filter decides which suggestions
             // show.

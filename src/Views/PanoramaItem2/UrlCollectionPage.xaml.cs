@@ -40,7 +40,7 @@ namespace MyBus.Views.PanoramaItem2
                 uUrlCollectionListItemControl.AddContent(index, urlCollection.ID, urlCollection.UrlAddress, urlCollection.Date);
                 // Each rebuild creates new rows and subscribes them, so old rows drop out with
                 // their handlers.
-                uUrlCollectionListItemControl.MenuDelete_MouseLeave += new UrlCollectioDelegage(urlCollectionListItemControl_MenuDelete_MouseLeave);
+                uUrlCollectionListItemControl.MenuDelete_MouseLeave += new UserControlers.UrlCollectioDelegage(urlCollectionListItemControl_MenuDelete_MouseLeave);
                 lbUrlCollection.Items.Add(uUrlCollectionListItemControl);
                 index++;
             }
