@@ -44,13 +44,13 @@ namespace MyBus.UserControlers
         private Pushpin mySelfPushpin;
         #region MapControl
         /// <summary>
-        /// Plays the alert chosen by the stored "RemindDistancePicker" index: 0 sound and
+        /// Plays the alert chosen by the stored "RemindWayListPicker" index: 0 sound and
         /// vibration, 1 sound, 2 vibration, 3 nothing. Other values do nothing; a missing key
         /// throws.
         /// </summary>
         private void Prompt()
         {
-            switch ((int)IsolatedStorageSettings.ApplicationSettings["RemindDistancePicker"])
+            switch ((int)IsolatedStorageSettings.ApplicationSettings["RemindWayListPicker"])
             {
                 case 0:                                                                 //声音和震动
                     VibrateController vibrateController = VibrateController.Default;
