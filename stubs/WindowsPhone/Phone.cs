@@ -1,0 +1,302 @@
+// Part of the stand-in for the Windows Phone platform: the phone's controls and shell (Microsoft.Phone.Controls: WebBrowser and the toolkit's ListPicker, AutoCompleteBox, PerformanceProgressBar, ContextMenu; Microsoft.Phone.Shell: application bar, application service).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+using System.Windows.Threading;
+
+namespace Microsoft.Phone.Controls
+{
+    public class PerformanceProgressBar : Control
+    {
+        public bool IsIndeterminate { get; set; }
+    }
+
+    /// <summary>
+    /// The toolkit's picker: once it has items it always has one selected (index 0 unless set);
+    /// SelectedIndex must be a valid index. A change raises SelectionChanged.
+    /// </summary>
+    public class ListPicker : ItemsControl
+    {
+        private int selectedIndex = -1;
+        private object selectedItem;
+
+        public object Header { get; set; }
+
+        public int SelectedIndex
+        {
+            get => selectedIndex;
+            set
+            {
+                if ((value < 0 && Items.Count > 0) || value >= Items.Count || value < -1)
+                    throw new InvalidOperationException("SelectedIndex must always be set to a valid value.");
+                Select(value);
+            }
+        }
+
+        public object SelectedItem
+        {
+            get => selectedItem;
+            set
+            {
+                int i = Items.IndexOf(value);
+                if (i < 0) throw new InvalidOperationException("SelectedItem must always be set to a valid value.");
+                Select(i);
+            }
+        }
+
+        public event SelectionChangedEventHandler SelectionChanged;
+
+        internal void Select(int index)
+        {
+            if (index == selectedIndex && (index < 0 || Equals(Items[index], selectedItem))) return;
+            object old = selectedItem;
+            selectedIndex = index;
+            selectedItem = index < 0 ? null : Items[index];
+            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
+                old == null ? new List<object>() : new List<object> { old },
+                selectedItem == null ? new List<object>() : new List<object> { selectedItem }) { OriginalSource = this });
+        }
+
+        internal override void ItemsChanged()
+        {
+            int i = selectedIndex < 0 ? -1 : Items.IndexOf(selectedItem);
+            if (i >= 0) selectedIndex = i;
+            else Select(Items.Count > 0 ? 0 : -1);
+        }
+    }
+
+    /// <summary>
+    /// A text box with suggestions: as the user types, the items of ItemsSource that pass the
+    /// filter (ItemFilter when FilterMode is Custom, else FilterMode on the item's text) are
+    /// offered once the text is MinimumPrefixLength long; choosing one sets Text.
+    /// </summary>
+    public class AutoCompleteBox : Control
+    {
+        private string text = "";
+        private AutoCompleteFilterPredicate<object> itemFilter;
+        internal List<object> suggestions = new List<object>();
+
+        public string Text
+        {
+            get => text;
+            set
+            {
+                value ??= "";
+                if (text == value) return;
+                text = value;
+                TextChanged?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+            }
+        }
+
+        public IEnumerable ItemsSource { get; set; }
+        public AutoCompleteFilterMode FilterMode { get; set; } = AutoCompleteFilterMode.StartsWith;
+        public int MinimumPrefixLength { get; set; } = 1;
+        public bool IsDropDownOpen { get; set; }
+        public object SelectedItem { get; private set; }
+
+        public AutoCompleteFilterPredicate<object> ItemFilter
+        {
+            get => itemFilter;
+            set
+            {
+                itemFilter = value;
+                if (value != null) FilterMode = AutoCompleteFilterMode.Custom;
+            }
+        }
+
+        public event RoutedEventHandler TextChanged;
+        public event SelectionChangedEventHandler SelectionChanged;
+
+        /// <summary>The user typed: Text changes, and the suggestions open for it.</summary>
+        internal void UserTyped(string value)
+        {
+            Text = value;
+            suggestions = Text.Length >= MinimumPrefixLength && ItemsSource != null
+                ? ItemsSource.Cast<object>().Where(o => Passes(Text, o)).ToList()
+                : new List<object>();
+            IsDropDownOpen = suggestions.Count > 0;
+        }
+
+        /// <summary>The user chose a suggestion.</summary>
+        internal void Choose(object item)
+        {
+            object old = SelectedItem;
+            SelectedItem = item;
+            Text = item?.ToString() ?? "";
+            suggestions = new List<object>();
+            IsDropDownOpen = false;
+            if (!Equals(old, item))
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
+                    old == null ? new List<object>() : new List<object> { old }, new List<object> { item }) { OriginalSource = this });
+        }
+
+        private bool Passes(string search, object item)
+        {
+            string s = item?.ToString() ?? "";
+            switch (FilterMode)
+            {
+                case AutoCompleteFilterMode.None: return true;
+                case AutoCompleteFilterMode.Custom: return itemFilter == null || itemFilter(search, item);
+                case AutoCompleteFilterMode.StartsWith: return s.StartsWith(search, StringComparison.CurrentCultureIgnoreCase);
+                case AutoCompleteFilterMode.StartsWithCaseSensitive: return s.StartsWith(search, StringComparison.CurrentCulture);
+                case AutoCompleteFilterMode.StartsWithOrdinal: return s.StartsWith(search, StringComparison.OrdinalIgnoreCase);
+                case AutoCompleteFilterMode.StartsWithOrdinalCaseSensitive: return s.StartsWith(search, StringComparison.Ordinal);
+                case AutoCompleteFilterMode.Contains: return s.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0;
+                case AutoCompleteFilterMode.ContainsCaseSensitive: return s.IndexOf(search, StringComparison.CurrentCulture) >= 0;
+                case AutoCompleteFilterMode.ContainsOrdinal: return s.IndexOf(search, StringComparison.OrdinalIgnoreCase) >= 0;
+                case AutoCompleteFilterMode.ContainsOrdinalCaseSensitive: return s.IndexOf(search, StringComparison.Ordinal) >= 0;
+                case AutoCompleteFilterMode.Equals: return string.Equals(s, search, StringComparison.CurrentCultureIgnoreCase);
+                case AutoCompleteFilterMode.EqualsCaseSensitive: return string.Equals(s, search, StringComparison.CurrentCulture);
+                case AutoCompleteFilterMode.EqualsOrdinal: return string.Equals(s, search, StringComparison.OrdinalIgnoreCase);
+                default: return string.Equals(s, search, StringComparison.Ordinal);
+            }
+        }
+    }
+
+    public class ContextMenu : ItemsControl
+    {
+        internal DependencyObject Owner { get; set; }
+    }
+
+    public class MenuItem : Control
+    {
+        public object Header { get; set; }
+        public event RoutedEventHandler Click;
+        internal void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+    }
+
+    public static class ContextMenuService
+    {
+        private const string Key = "ContextMenuService.ContextMenu";
+
+        public static ContextMenu GetContextMenu(DependencyObject element) => element?.GetAttached(Key) as ContextMenu;
+
+        public static void SetContextMenu(DependencyObject element, ContextMenu value)
+        {
+            if (element == null) throw new ArgumentNullException(nameof(element));
+            element.SetAttached(Key, value);
+            if (value != null) value.Owner = element;
+        }
+    }
+
+    public class NavigatingEventArgs : CancelEventArgs
+    {
+        internal NavigatingEventArgs(Uri uri) { Uri = uri; }
+        public Uri Uri { get; }
+    }
+
+    /// <summary>Keeps the address it is sent to; Navigating and Navigated follow as UI work. No page is fetched.</summary>
+    public class WebBrowser : Control
+    {
+        private Uri source;
+
+        public Uri Source
+        {
+            get => source;
+            set => Navigate(value);
+        }
+
+        public bool IsScriptEnabled { get; set; }
+
+        public event EventHandler<NavigatingEventArgs> Navigating;
+        public event EventHandler<NavigationEventArgs> Navigated;
+        public event NavigationFailedEventHandler NavigationFailed;
+
+        public void Navigate(Uri uri)
+        {
+            if (uri == null) throw new ArgumentNullException(nameof(uri));
+            source = uri;
+            Dispatcher.UI.Post(() =>
+            {
+                var e = new NavigatingEventArgs(uri);
+                Navigating?.Invoke(this, e);
+                if (e.Cancel) return;
+                Navigated?.Invoke(this, new NavigationEventArgs(null, uri));
+            });
+        }
+    }
+}
+
+namespace Microsoft.Phone.Shell
+{
+    public interface IApplicationBarMenuItem
+    {
+        string Text { get; set; }
+        bool IsEnabled { get; set; }
+        event EventHandler Click;
+    }
+
+    public interface IApplicationBarIconButton : IApplicationBarMenuItem
+    {
+        Uri IconUri { get; set; }
+    }
+
+    public interface IApplicationBar
+    {
+        bool IsVisible { get; set; }
+        bool IsMenuEnabled { get; set; }
+        IList Buttons { get; }
+        IList MenuItems { get; }
+    }
+
+    public class ApplicationBar : IApplicationBar
+    {
+        public bool IsVisible { get; set; } = true;
+        public bool IsMenuEnabled { get; set; } = true;
+        public IList Buttons { get; } = new List<object>();
+        public IList MenuItems { get; } = new List<object>();
+    }
+
+    public class ApplicationBarMenuItem : IApplicationBarMenuItem
+    {
+        public ApplicationBarMenuItem() { }
+        public ApplicationBarMenuItem(string text) { Text = text; }
+        public string Text { get; set; }
+        public bool IsEnabled { get; set; } = true;
+        public event EventHandler Click;
+        internal void RaiseClick() => Click?.Invoke(this, EventArgs.Empty);
+    }
+
+    public class ApplicationBarIconButton : IApplicationBarIconButton
+    {
+        public ApplicationBarIconButton() { }
+        public ApplicationBarIconButton(Uri iconUri) { IconUri = iconUri; }
+        public Uri IconUri { get; set; }
+        public string Text { get; set; }
+        public bool IsEnabled { get; set; } = true;
+        public event EventHandler Click;
+        internal void RaiseClick() => Click?.Invoke(this, EventArgs.Empty);
+    }
+
+    public enum IdleDetectionMode { Enabled, Disabled }
+
+    public sealed class LaunchingEventArgs : EventArgs { }
+    public sealed class ClosingEventArgs : EventArgs { }
+    public sealed class ActivatedEventArgs : EventArgs { public bool IsApplicationInstancePreserved { get; internal set; } }
+    public sealed class DeactivatedEventArgs : EventArgs { }
+
+    /// <summary>The app's lifetime: Launching when the phone starts it, Closing when Back leaves its first page.</summary>
+    public class PhoneApplicationService
+    {
+        public PhoneApplicationService() { Current = this; }
+
+        public static PhoneApplicationService Current { get; private set; }
+
+        public IdleDetectionMode UserIdleDetectionMode { get; set; }
+        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
+        public IDictionary<string, object> State { get; } = new Dictionary<string, object>();
+
+        public event EventHandler<LaunchingEventArgs> Launching;
+        public event EventHandler<ClosingEventArgs> Closing;
+        public event EventHandler<ActivatedEventArgs> Activated;
+        public event EventHandler<DeactivatedEventArgs> Deactivated;
+
+        internal void RaiseLaunching() => Launching?.Invoke(this, new LaunchingEventArgs());
+        internal void RaiseClosing() => Closing?.Invoke(this, new ClosingEventArgs());
+    }
+}

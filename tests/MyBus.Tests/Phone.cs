@@ -1,0 +1,106 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace MyBus.Tests
+{
+    /// <summary>
+    /// Runs the built phone (stubs/Phone) as its own process with MyBus, against one bus server
+    /// stand-in (stubs/BusServer) started for the whole test run on a free port.
+    /// </summary>
+    public static class Phone
+    {
+        private static readonly string Root = FindRoot();
+        private static readonly string Configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        private static readonly Lazy<int> ServerPort = new Lazy<int>(StartServer);
+
+        private static string FindRoot()
+        {
+            DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "MyBus.sln")))
+                dir = dir.Parent;
+            return dir.FullName;
+        }
+
+        private static string Built(string project)
+        {
+            return Path.Combine(Root, "stubs", project, "bin", Configuration, "net10.0", project + ".dll");
+        }
+
+        private static int StartServer()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+            info.ArgumentList.Add(Built("BusServer"));
+            info.ArgumentList.Add("--port");
+            info.ArgumentList.Add(port.ToString());
+            Process server = Process.Start(info);
+            server.OutputDataReceived += delegate { };
+            server.BeginOutputReadLine();
+            AppDomain.CurrentDomain.ProcessExit += delegate { server.Kill(); };
+            for (int i = 0; i < 200; i++)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Close();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            throw new InvalidOperationException("the bus server did not start");
+        }
+
+        public static string NewStore()
+        {
+            string store = Path.Combine(Path.GetTempPath(), "mybus-store-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(store);
+            return store;
+        }
+
+        /// <summary>
+        /// Starts the phone on the store, types the lines one by one, and returns all it printed.
+        /// </summary>
+        public static string Run(string store, params string[] lines)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            info.ArgumentList.Add(Built("Phone"));
+            info.Environment["PHONE_STORE"] = store;
+            info.Environment["http_proxy"] = "http://127.0.0.1:" + ServerPort.Value;
+            using (Process phone = Process.Start(info))
+            {
+                var output = phone.StandardOutput.ReadToEndAsync();
+                var errors = phone.StandardError.ReadToEndAsync();
+                foreach (string line in lines)
+                    phone.StandardInput.WriteLine(line);
+                phone.StandardInput.Close();
+                if (!phone.WaitForExit(120000))
+                    phone.Kill();
+                return output.Result + errors.Result;
+            }
+        }
+
+        /// <summary>
+        /// A store where 厦门市 has been chosen and its stations synced.
+        /// </summary>
+        public static string XiamenStore()
+        {
+            string store = NewStore();
+            Run(store, "pick lbCityList 厦门市");
+            return store;
+        }
+    }
+}
