@@ -26,16 +26,20 @@
 //   [WebBrowserTask] URI, [SmsComposeTask] to=.. body=.., [PhoneCallTask] NUMBER,
 //   [Sound] played NAME, [Vibrate] N ms      printed by the services stand-in as they happen
 //   [App] closed                    Back left the app (Closing was raised)
-//   [Phone] MESSAGE                 the phone's own complaints (no such element...)
+//   [Phone] MESSAGE                 the phone's own complaints (no such element...); a line
+//                                   not understood at all gets no screen after it
 // After each action (and at start) the app runs until nothing has happened for half a second
-// (network replies included); then the screen:
+// (network replies included; timer ticks alone do not count), then the screen is printed. While
+// no line is waiting the app keeps running (timers tick) until the next one comes. The screen:
 //   [Screen] PAGE-CLASS
 //   TYPE[ NAME][: TEXT][ EXTRAS]    each visible element, in tree order, that has an x:Name or
 //                                   shows text (TextBlock, TextBox, PasswordBox as *, Button and
 //                                   other content controls, MenuItem header...). EXTRAS:
 //                                   [x]/[ ] (radio/check), (disabled), {fg=COLOR} {bg=COLOR}
 //                                   (colours set by the app), tag=TAG (no name and no text),
-//                                   center=LAT,LNG zoom=Z (map), @ LAT,LNG (pin, image on a map)
+//                                   @ LAT,LNG (a pin, or an element standing on a map layer)
+//   Map NAME center=LAT,LNG zoom=Z  a map; its pins, layers and lines follow
+//   Image SOURCE @ LAT,LNG          an image on a map layer (the stops, the bus)
 //   ListBox NAME: N items[, selected I]
 //   ListBox NAME [I] TEXT           each item; an element item shows its texts joined by " | "
 //   ListBox NAME [I] menu: A | B    the item's context menu
@@ -49,12 +53,14 @@
 // Unhandled exceptions in the app's UI work go to stderr ("[Unhandled] ...") and the phone goes on.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -88,9 +94,21 @@ namespace WindowsPhone.Phone
             PhoneHost.Settle();
             if (!PhoneHost.Closed) PrintScreen();
 
-            string line;
-            while (!PhoneHost.Closed && (line = Console.ReadLine()) != null)
+            // The user's lines come in on their own thread; while none is there, the app runs on
+            // (timers tick, replies arrive), as on a phone in the hand.
+            var input = new BlockingCollection<string>();
+            new Thread(() =>
             {
+                string l;
+                while ((l = Console.ReadLine()) != null) input.Add(l);
+                input.CompleteAdding();
+            }) { IsBackground = true, Name = "stdin" }.Start();
+
+            while (!PhoneHost.Closed)
+            {
+                string line;
+                while (!input.TryTake(out line) && !input.IsCompleted && !PhoneHost.Closed) PhoneHost.Run(TimeSpan.FromMilliseconds(100));
+                if (line == null) break;
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 Console.Out.WriteLine("> " + line);
@@ -351,8 +369,8 @@ namespace WindowsPhone.Phone
             if (e is Control c && !c.IsEnabled) sb.Append(" (disabled)");
             Brush fg = (e as TextBlock)?.Foreground ?? (e as Control)?.Foreground;
             Brush bg = (e as Panel)?.Background ?? (e as Control)?.Background;
-            if (fg is SolidColorBrush f) sb.Append(" {fg=").Append(f.Color).Append('}');
-            if (bg is SolidColorBrush b) sb.Append(" {bg=").Append(b.Color).Append('}');
+            if (fg is SolidColorBrush f) sb.Append(" {fg=").Append(ColorName(f.Color)).Append('}');
+            if (bg is SolidColorBrush b) sb.Append(" {bg=").Append(ColorName(b.Color)).Append('}');
             if (tag != null && name == null && string.IsNullOrEmpty(text)) sb.Append(" tag=").Append(One(tag));
             if (geo != null) sb.Append(geo);
             return sb.ToString();
@@ -383,6 +401,10 @@ namespace WindowsPhone.Phone
             object lat = t.GetProperty("Latitude")?.GetValue(o), lng = t.GetProperty("Longitude")?.GetValue(o);
             return lat is double a && lng is double b ? a.ToString("0.000000", Inv) + "," + b.ToString("0.000000", Inv) : o.ToString();
         }
+
+        /// <summary>The colour's name in Colors when it has one, else #AARRGGBB.</summary>
+        private static string ColorName(Color c) =>
+            typeof(Colors).GetProperties(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(p => p.GetValue(null) is Color k && k.Equals(c))?.Name ?? c.ToString();
 
         private static string One(string s) => (s ?? "").Replace("\r\n", "\\n").Replace("\n", "\\n").Replace("\r", "\\n");
     }

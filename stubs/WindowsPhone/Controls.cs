@@ -118,7 +118,6 @@ namespace System.Windows.Controls
         private string text = "";
         public string Text { get => text; set => text = value ?? ""; }
         public Brush Foreground { get; set; }
-        public double FontSize { get; set; } = 20;
     }
 
     public class TextChangedEventArgs : RoutedEventArgs { }
@@ -148,19 +147,7 @@ namespace System.Windows.Controls
     {
         private string password = "";
 
-        public string Password
-        {
-            get => password;
-            set
-            {
-                value ??= "";
-                if (password == value) return;
-                password = value;
-                PasswordChanged?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-            }
-        }
-
-        public event RoutedEventHandler PasswordChanged;
+        public string Password { get => password; set => password = value ?? ""; }
     }
 
     public class Button : ButtonBase { }
@@ -169,7 +156,6 @@ namespace System.Windows.Controls
     public class HyperlinkButton : ButtonBase
     {
         public Uri NavigateUri { get; set; }
-        public string TargetName { get; set; }
 
         internal override void OnClick()
         {
@@ -317,12 +303,9 @@ namespace System.Windows.Controls
     public class ScrollViewer : ContentControl
     {
         public double HorizontalOffset { get; private set; }
-        public double VerticalOffset { get; private set; }
         /// <summary>Nothing is laid out, so there is nothing to scroll.</summary>
         public double ScrollableWidth => 0;
-        public double ScrollableHeight => 0;
         public void ScrollToHorizontalOffset(double offset) => HorizontalOffset = Math.Max(0, Math.Min(offset, ScrollableWidth));
-        public void ScrollToVerticalOffset(double offset) => VerticalOffset = Math.Max(0, Math.Min(offset, ScrollableHeight));
     }
 
     public sealed class Image : FrameworkElement
@@ -360,19 +343,7 @@ namespace System.Windows.Controls.Primitives
     {
         private bool? isChecked = false;
 
-        public bool? IsChecked
-        {
-            get => isChecked;
-            set
-            {
-                if (isChecked == value) return;
-                isChecked = value;
-                (value == true ? Checked : Unchecked)?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-            }
-        }
-
-        public event RoutedEventHandler Checked;
-        public event RoutedEventHandler Unchecked;
+        public bool? IsChecked { get => isChecked; set => isChecked = value; }
 
         internal override void OnClick()
         {

@@ -59,10 +59,13 @@ namespace WindowsPhone.Host
         /// <summary>Runs the app's work until nothing has run and no request has been open for half a second (at most 30 s).</summary>
         public static void Settle() => Dispatcher.UI.Pump(TimeSpan.FromSeconds(30), TimeSpan.FromSeconds(0.5));
 
-        /// <summary>Lets time pass, running work and timer ticks, then settles.</summary>
+        /// <summary>Lets time pass, running work and timer ticks as they come.</summary>
+        public static void Run(TimeSpan time) => Dispatcher.UI.Pump(time, null);
+
+        /// <summary>Lets time pass (Run), then settles.</summary>
         public static void Wait(TimeSpan time)
         {
-            Dispatcher.UI.Pump(time, null);
+            Run(time);
             Settle();
         }
 
@@ -93,7 +96,7 @@ namespace WindowsPhone.Host
         /// The user taps target. An element: inside a ListBox item, that item is selected first;
         /// a button clicks; a context menu item raises MouseLeave then Click; anything else gets
         /// MouseLeftButtonUp (bubbling up, until handled) and MouseLeave (it and each element it
-        /// lies in). A Hyperlink (container: the element showing it) clicks and navigates to its
+        /// lies in). A Hyperlink (container: the element showing it) navigates the frame to its
         /// address. An item of an ItemsControl (container) is selected, a suggestion of an
         /// AutoCompleteBox (container) is chosen.
         /// </summary>
@@ -102,7 +105,6 @@ namespace WindowsPhone.Host
             switch (target)
             {
                 case Hyperlink link:
-                    link.RaiseClick();
                     if (link.NavigateUri != null)
                         System.Windows.Navigation.NavigationService.Of(container as UIElement ?? Page)?.Navigate(link.NavigateUri);
                     return;

@@ -3,14 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Reflection;
 
 namespace System.Windows.Input
 {
-    public class MouseEventArgs : RoutedEventArgs
-    {
-        public Point GetPosition(UIElement relativeTo) => new Point();
-    }
+    public class MouseEventArgs : RoutedEventArgs { }
 
     public class MouseButtonEventArgs : MouseEventArgs
     {
@@ -32,14 +28,7 @@ namespace System.Windows.Media
 
         public static Color FromArgb(byte a, byte r, byte g, byte b) => new Color { A = a, R = r, G = g, B = b };
 
-        /// <summary>The colour's name in Colors when it has one, else #AARRGGBB.</summary>
-        public override string ToString()
-        {
-            var c = this;
-            var named = typeof(Colors).GetProperties(BindingFlags.Public | BindingFlags.Static)
-                .FirstOrDefault(p => p.GetValue(null) is Color k && k.A == c.A && k.R == c.R && k.G == c.G && k.B == c.B);
-            return named?.Name ?? $"#{A:X2}{R:X2}{G:X2}{B:X2}";
-        }
+        public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
     }
 
     public static class Colors
@@ -47,13 +36,9 @@ namespace System.Windows.Media
         public static Color Black => Color.FromArgb(255, 0, 0, 0);
         public static Color Blue => Color.FromArgb(255, 0, 0, 255);
         public static Color DarkGray => Color.FromArgb(255, 169, 169, 169);
-        public static Color Gray => Color.FromArgb(255, 128, 128, 128);
-        public static Color Green => Color.FromArgb(255, 0, 128, 0);
         public static Color Orange => Color.FromArgb(255, 255, 165, 0);
         public static Color Red => Color.FromArgb(255, 255, 0, 0);
         public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
-        public static Color White => Color.FromArgb(255, 255, 255, 255);
-        public static Color Yellow => Color.FromArgb(255, 255, 255, 0);
     }
 
     public abstract class Brush : DependencyObject { }
@@ -63,7 +48,6 @@ namespace System.Windows.Media
         public SolidColorBrush() { }
         public SolidColorBrush(Color color) { Color = color; }
         public Color Color { get; set; }
-        public override string ToString() => Color.ToString();
     }
 
     public abstract class TileBrush : Brush { }
@@ -163,8 +147,5 @@ namespace System.Windows.Documents
     public sealed class Hyperlink : Span
     {
         public Uri NavigateUri { get; set; }
-        public string TargetName { get; set; }
-        public event RoutedEventHandler Click;
-        internal void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
     }
 }

@@ -73,11 +73,6 @@ namespace System.Windows.Navigation
         public bool CanGoBack => frame.CanGoBack;
         public IEnumerable<JournalEntry> BackStack => frame.BackStack;
         public JournalEntry RemoveBackEntry() => frame.RemoveBackEntry();
-        public Uri Source => frame.Source;
-        public Uri CurrentSource => frame.CurrentSource;
-        public event NavigatedEventHandler Navigated { add => frame.Navigated += value; remove => frame.Navigated -= value; }
-        public event NavigatingCancelEventHandler Navigating { add => frame.Navigating += value; remove => frame.Navigating -= value; }
-        public event NavigationFailedEventHandler NavigationFailed { add => frame.NavigationFailed += value; remove => frame.NavigationFailed -= value; }
     }
 
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
@@ -115,8 +110,7 @@ namespace System.Windows.Controls
 
         internal NavigationService NavigationService { get; }
 
-        public Uri Source { get; set; }
-        public Uri CurrentSource { get; private set; }
+        internal Uri CurrentSource { get; private set; }
         public bool CanGoBack => backStack.Count > 0;
         public IEnumerable<JournalEntry> BackStack => Enumerable.Reverse(backStack).ToList();
 
@@ -127,7 +121,6 @@ namespace System.Windows.Controls
         public bool Navigate(Uri source)
         {
             if (source == null) throw new ArgumentNullException(nameof(source));
-            Source = source;
             Request(() => DoNavigate(source));
             return true;
         }
@@ -206,7 +199,6 @@ namespace System.Windows.Controls
             page.NavigationContext = new NavigationContext(Query(uri));
             Content = page;
             CurrentSource = uri;
-            Source = uri;
             var e = new NavigationEventArgs(page, uri, mode);
             Navigated?.Invoke(this, e);
             page.CallNavigatedTo(e);

@@ -73,7 +73,8 @@ namespace Microsoft.Phone.Controls
     /// <summary>
     /// A text box with suggestions: as the user types, the items of ItemsSource that pass the
     /// filter (ItemFilter when FilterMode is Custom, else FilterMode on the item's text) are
-    /// offered once the text is MinimumPrefixLength long; choosing one sets Text.
+    /// offered once the text is MinimumPrefixLength long; choosing one sets Text. Text set by the
+    /// app, or leaving the page, closes the suggestions.
     /// </summary>
     public class AutoCompleteBox : Control
     {
@@ -89,15 +90,18 @@ namespace Microsoft.Phone.Controls
                 value ??= "";
                 if (text == value) return;
                 text = value;
+                if (!typing) { suggestions = new List<object>(); IsDropDownOpen = false; }
                 TextChanged?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
             }
         }
 
+        private bool typing;
+
         public IEnumerable ItemsSource { get; set; }
         public AutoCompleteFilterMode FilterMode { get; set; } = AutoCompleteFilterMode.StartsWith;
-        public int MinimumPrefixLength { get; set; } = 1;
-        public bool IsDropDownOpen { get; set; }
-        public object SelectedItem { get; private set; }
+        // The drop-down opens once the text is this long.
+        internal const int MinimumPrefixLength = 1;
+        internal bool IsDropDownOpen;
 
         public AutoCompleteFilterPredicate<object> ItemFilter
         {
@@ -110,29 +114,31 @@ namespace Microsoft.Phone.Controls
         }
 
         public event RoutedEventHandler TextChanged;
-        public event SelectionChangedEventHandler SelectionChanged;
 
         /// <summary>The user typed: Text changes, and the suggestions open for it.</summary>
         internal void UserTyped(string value)
         {
-            Text = value;
+            typing = true;
+            try { Text = value; } finally { typing = false; }
             suggestions = Text.Length >= MinimumPrefixLength && ItemsSource != null
                 ? ItemsSource.Cast<object>().Where(o => Passes(Text, o)).ToList()
                 : new List<object>();
             IsDropDownOpen = suggestions.Count > 0;
         }
 
+        internal override void OnUnloaded()
+        {
+            suggestions = new List<object>();
+            IsDropDownOpen = false;
+            base.OnUnloaded();
+        }
+
         /// <summary>The user chose a suggestion.</summary>
         internal void Choose(object item)
         {
-            object old = SelectedItem;
-            SelectedItem = item;
             Text = item?.ToString() ?? "";
             suggestions = new List<object>();
             IsDropDownOpen = false;
-            if (!Equals(old, item))
-                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
-                    old == null ? new List<object>() : new List<object> { old }, new List<object> { item }) { OriginalSource = this });
         }
 
         private bool Passes(string search, object item)
@@ -200,8 +206,6 @@ namespace Microsoft.Phone.Controls
             get => source;
             set => Navigate(value);
         }
-
-        public bool IsScriptEnabled { get; set; }
 
         public event EventHandler<NavigatingEventArgs> Navigating;
         public event EventHandler<NavigationEventArgs> Navigated;
@@ -277,7 +281,7 @@ namespace Microsoft.Phone.Shell
 
     public sealed class LaunchingEventArgs : EventArgs { }
     public sealed class ClosingEventArgs : EventArgs { }
-    public sealed class ActivatedEventArgs : EventArgs { public bool IsApplicationInstancePreserved { get; internal set; } }
+    public sealed class ActivatedEventArgs : EventArgs { }
     public sealed class DeactivatedEventArgs : EventArgs { }
 
     /// <summary>The app's lifetime: Launching when the phone starts it, Closing when Back leaves its first page.</summary>
@@ -288,8 +292,6 @@ namespace Microsoft.Phone.Shell
         public static PhoneApplicationService Current { get; private set; }
 
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
-        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
-        public IDictionary<string, object> State { get; } = new Dictionary<string, object>();
 
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ClosingEventArgs> Closing;

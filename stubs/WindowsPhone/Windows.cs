@@ -15,8 +15,6 @@ namespace System.Windows
         /// <summary>The phone's one UI dispatcher.</summary>
         public Dispatcher Dispatcher => Dispatcher.UI;
 
-        public bool CheckAccess() => Dispatcher.CheckAccess();
-
         // Attached values (ContextMenuService.ContextMenu...), by owner-qualified name.
         internal Dictionary<string, object> attached;
         internal object GetAttached(string key) => attached != null && attached.TryGetValue(key, out var v) ? v : null;
@@ -128,7 +126,6 @@ namespace System.Windows
 
         internal void RaiseMouseLeftButtonUp(MouseButtonEventArgs e) => MouseLeftButtonUp?.Invoke(this, e);
         internal void RaiseMouseLeave(MouseEventArgs e) => MouseLeave?.Invoke(this, e);
-        internal bool ListensForTap => MouseLeftButtonUp != null || MouseLeave != null;
     }
 
     public abstract class FrameworkElement : UIElement

@@ -6,9 +6,9 @@ using System.Text.Json.Nodes;
 namespace WindowsPhone.Host
 {
     /// <summary>The app's isolated storage is a folder: $PHONE_STORE, or ./isostore when unset. Created when missing.</summary>
-    public static class Store
+    internal static class Store
     {
-        public static string Root
+        internal static string Root
         {
             get
             {
@@ -21,7 +21,7 @@ namespace WindowsPhone.Host
         }
 
         /// <summary>Maps an "isostore:/a/b" path (or a plain relative one) to a file in the store folder.</summary>
-        public static string MapPath(string path)
+        internal static string MapPath(string path)
         {
             if (path.StartsWith("isostore:", System.StringComparison.OrdinalIgnoreCase)) path = path.Substring(9);
             return System.IO.Path.Combine(Root, path.TrimStart('/', '\\'));

@@ -13,7 +13,7 @@ namespace WindowsPhone.Host
         private static GeoCoordinate fix;
 
         /// <summary>The last fix given, or null when none was.</summary>
-        public static GeoCoordinate Fix { get { lock (sync) return fix; } }
+        internal static GeoCoordinate Fix { get { lock (sync) return fix; } }
 
         /// <summary>Gives the phone a position; every started watcher reports it on the UI thread (Ready, then PositionChanged).</summary>
         public static void SetFix(double latitude, double longitude)
