@@ -14,7 +14,6 @@ namespace MyBus.Tests
     public static class Phone
     {
         private static readonly string Root = FindRoot();
-        private static readonly string Configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
         private static readonly Lazy<int> ServerPort = new Lazy<int>(StartServer);
 
         private static string FindRoot()
@@ -25,9 +24,12 @@ namespace MyBus.Tests
             return dir.FullName;
         }
 
+        // Beside the tests when built with --artifacts-path, else in the project's own bin folder.
         private static string Built(string project)
         {
-            return Path.Combine(Root, "stubs", project, "bin", Configuration, "net10.0", project + ".dll");
+            DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+            string beside = Path.Combine(dir.Parent.Parent.FullName, project, dir.Name, project + ".dll");
+            return File.Exists(beside) ? beside : Path.Combine(Root, "stubs", project, "bin", dir.Parent.Name, dir.Name, project + ".dll");
         }
 
         private static int StartServer()
