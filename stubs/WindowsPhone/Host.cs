@@ -195,6 +195,8 @@ namespace WindowsPhone.Host
             if (Closed) return;
             foreach (var service in Application.Current?.ApplicationLifetimeObjects.OfType<PhoneApplicationService>() ?? Enumerable.Empty<PhoneApplicationService>())
                 Dispatcher.Run(service.RaiseClosing);
+            // As on the phone, the settings are saved when the app closes, Save() or not.
+            System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings.Save();
             Closed = true;
             Console.Out.WriteLine("[App] closed");
         }

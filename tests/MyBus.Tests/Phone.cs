@@ -13,23 +13,19 @@ namespace MyBus.Tests
     /// </summary>
     public static class Phone
     {
-        private static readonly string Root = FindRoot();
         private static readonly Lazy<int> ServerPort = new Lazy<int>(StartServer);
-
-        private static string FindRoot()
-        {
-            DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "MyBus.sln")))
-                dir = dir.Parent;
-            return dir.FullName;
-        }
 
         // Beside the tests when built with --artifacts-path, else in the project's own bin folder.
         private static string Built(string project)
         {
             DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
             string beside = Path.Combine(dir.Parent.Parent.FullName, project, dir.Name, project + ".dll");
-            return File.Exists(beside) ? beside : Path.Combine(Root, "stubs", project, "bin", dir.Parent.Name, dir.Name, project + ".dll");
+            if (File.Exists(beside))
+                return beside;
+            DirectoryInfo root = dir;
+            while (!File.Exists(Path.Combine(root.FullName, "MyBus.sln")))
+                root = root.Parent;
+            return Path.Combine(root.FullName, "stubs", project, "bin", dir.Parent.Name, dir.Name, project + ".dll");
         }
 
         private static int StartServer()

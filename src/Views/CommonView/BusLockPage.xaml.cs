@@ -333,14 +333,16 @@ namespace MyBus.Views.CommonView
                             case 0:
                                 #region 到达
                                 // The bus has arrived at the rider's own stop, so the message
-                                // names it as the boarding stop.
-                                if (index == rTimeInfo.getIndex())
+                                // names it as the boarding stop. index is zero-based, so 1 is
+                                // added to it here, and a bus standing at a stop is one stop
+                                // nearer than nearStationIndex counts.
+                                if (index + 1 == rTimeInfo.getIndex())
                                 {
                                     TbkNearBus.Text = string.Format("已到乘车站[{0}]", thisStation);
                                 }
                                 else
                                 {
-                                    TbkNearBus.Text = string.Format("{0}站[到达 {1}]", nearStationIndex, thisStation);
+                                    TbkNearBus.Text = string.Format("{0}站[到达 {1}]", nearStationIndex - 1, thisStation);
                                 }
                                 StationItemControl stationItemControl = spStationsList.Children[rTimeInfo.getIndex() - 1] as StationItemControl;
                                 stationItemControl.SetGridColor(Colors.Red);

@@ -74,6 +74,8 @@ namespace MyBus.Views.PanoramaItem1
                         // several matches, or one prefix-only match, go to the selection page.
                         if (stations.Count() == 1 && stations.First().StationName == txbBusStation.Text.Trim())
                         {
+                            //存储站点
+                            CommonParameter.GetInstance().SingleRouteNumber = stations.First().StationName;
                             BusLineQueryParam busLineQueryParam = new BusLineQueryParam();
                             busLineQueryParam.setStationName(stations.First().StationName);
                             busLineQueryParam.setCityName(CommonParameter.GetInstance().SingleCityName);

@@ -30,31 +30,25 @@ namespace MyBus.Views.PanoramaItem3
             {
                 try
                 {
-                    // The prefix is cut from news.content, while the index comes from
-                    // newsContentstr; strings are immutable and Remove's result is discarded, so
-                    // newsContentstr never shrinks.
-                    paragraph.Inlines.Add(news.content.Substring(0, newsContentstr.IndexOf(item)));
-                    newsContentstr.Remove(0, newsContentstr.IndexOf(item));
+                    // The text before the link is shown, and the text up to the link's end is cut
+                    // from newsContentstr, so the next link is looked for after this one.
+                    paragraph.Inlines.Add(newsContentstr.Substring(0, newsContentstr.IndexOf(item)));
+                    newsContentstr = newsContentstr.Remove(0, newsContentstr.IndexOf(item) + item.Length);
                         
                     Hyperlink myHyperlink = new Hyperlink();
                     myHyperlink.NavigateUri = new Uri(item);
                     myHyperlink.Inlines.Add(item);
                     myHyperlink.Foreground = new SolidColorBrush(Colors.Blue);
                     paragraph.Inlines.Add(myHyperlink);
-
-                    newsContentstr.Remove(0, newsContentstr.IndexOf(item));
                 }
                 catch
                 {
-                    paragraph.Inlines.Add(news.content);
+                    newsContentstr = news.content;
                     break;
                 }
             }
-            // With no URLs the loop adds nothing, so the full content is added here.
-            if (URLList.Count <= 0)
-            {
-                paragraph.Inlines.Add(news.content);
-            }
+            // The text after the last link, or the full content when there are no URLs.
+            paragraph.Inlines.Add(newsContentstr);
             // Image type "1" means imgdata holds an absolute image URI shown as a clickable
             // banner.
             if (news.imgtype == "1")

@@ -354,6 +354,41 @@ namespace System.Data.Linq
         }
     }
 
+    /// <summary>
+    /// Runs a table's queries with LINQ to objects, as SQL runs them where the two differ: there
+    /// string.Substring(start, length) is SUBSTRING, which gives what there is instead of throwing
+    /// past the end of the string.
+    /// </summary>
+    internal sealed class SqlQueryProvider : ExpressionVisitor, IQueryProvider
+    {
+        private sealed class Query<T> : IOrderedQueryable<T>
+        {
+            private readonly SqlQueryProvider provider;
+            public Query(SqlQueryProvider provider, Expression expression) { this.provider = provider; Expression = expression; }
+            public Type ElementType => typeof(T);
+            public Expression Expression { get; }
+            public IQueryProvider Provider => provider;
+            public IEnumerator<T> GetEnumerator() => provider.inner.CreateQuery<T>(provider.Visit(Expression)).GetEnumerator();
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        }
+
+        private static readonly MethodInfo Substring = typeof(string).GetMethod("Substring", new[] { typeof(int), typeof(int) });
+        private readonly IQueryProvider inner;
+
+        public SqlQueryProvider(IQueryProvider inner) { this.inner = inner; }
+
+        public IQueryable CreateQuery(Expression expression) => inner.CreateQuery(Visit(expression));
+        public IQueryable<T> CreateQuery<T>(Expression expression) => new Query<T>(this, expression);
+        public object Execute(Expression expression) => inner.Execute(Visit(expression));
+        public T Execute<T>(Expression expression) => inner.Execute<T>(Visit(expression));
+
+        protected override Expression VisitMethodCall(MethodCallExpression node) => node.Method != Substring ? base.VisitMethodCall(node)
+            : Expression.Call(typeof(SqlQueryProvider).GetMethod(nameof(SqlSubstring)), Visit(node.Object), Visit(node.Arguments[0]), Visit(node.Arguments[1]));
+
+        public static string SqlSubstring(string s, int start, int length) =>
+            s?.Substring(Math.Min(start, s.Length), Math.Max(0, Math.Min(length, s.Length - Math.Min(start, s.Length))));
+    }
+
     /// <summary>A table of the database: IQueryable over its current rows (LINQ to objects), plus the changes to submit.</summary>
     public sealed class Table<TEntity> : IQueryable<TEntity> where TEntity : class
     {
@@ -368,7 +403,7 @@ namespace System.Data.Linq
             // LINQ to objects over the live rows: each run of a query enumerates the table anew.
             var query = new EnumerableQuery<TEntity>(Live());
             Expression = Expression.Constant(query);
-            provider = query;
+            provider = new SqlQueryProvider(query);
         }
 
         private IEnumerable<TEntity> Live()
