@@ -59,6 +59,7 @@ namespace MyBus
                     // Removing the app's storage with the database also resets them.
                     db.CreateDatabase();
                     IsolatedStorageSettings.ApplicationSettings["RemindersDistance"] = 0.9; //提醒距离默认0.9 
+                    IsolatedStorageSettings.ApplicationSettings["RemindWayListPicker"] = 0; //提醒方式默认响铃+震动
                     IsolatedStorageSettings.ApplicationSettings["PhoneNumber"] = "00000000000";
                     // Saved at once so the defaults persist even if the app is closed before it
                     // would save by itself.

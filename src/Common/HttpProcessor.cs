@@ -87,6 +87,9 @@ namespace MyBus.Common
 
         private void Complete(byte[] bytes, bool isfailed)
         {
+            // Callers subscribe right after run(); a reply that comes back before that waits.
+            for (int i = 0; RequestCompleted == null && i < 100; i++)
+                System.Threading.Thread.Sleep(10);
             GetRequestCompletedEvent handler = RequestCompleted;
             if (handler != null)
                 handler(bytes, isfailed);

@@ -9,6 +9,7 @@ namespace MyBus.Tests
 {
     public class LineJobsTests
     {
+        static string R(string store, params string[] l){ string o=Phone.Run(store,l); System.IO.File.WriteAllText("/tmp/j6-last-"+l[0]+"-"+Guid.NewGuid()+".txt", o); return o;} //DEBUG
         // Line 22 towards 高崎机场 (data.json).
         private static readonly string[] Line22 = { "厦门火车站", "莲坂", "莲花路口", "江头", "殿前", "高崎机场" };
 
@@ -51,10 +52,9 @@ namespace MyBus.Tests
         [Fact]
         public void LineSearchListsDirectionsStopsAndOpensTheLivePage()
         {
-            string screen = Phone.Run(Phone.XiamenStore(),
+            string screen = R(Phone.XiamenStore(),
                 "tap 线路搜索", "tap btnSearch", "type txbBusLine 99", "tap btnSearch",
                 "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 1", "pick lbBusStationList 3");
-            System.IO.File.WriteAllText("/tmp/j6-last-" + Guid.NewGuid() + ".txt", screen); //DEBUG
             Assert.Contains("[MessageBox] 请输入线路！", After(screen, "tap btnSearch"));
             Assert.Contains("[MessageBox] 没有相关数据。", After(screen, "tap btnSearch", 1));
             string lines = After(screen, "tap btnSearch", 2);
@@ -74,7 +74,7 @@ namespace MyBus.Tests
         [Fact]
         public void StationSearchChoosesTheStationAndOpensTheLivePage()
         {
-            string screen = Phone.Run(Phone.XiamenStore(),
+            string screen = R(Phone.XiamenStore(),
                 "tap 站点搜索", "type txbBusStation 湖", "tap BtnSearch", "pick lbSelectStationList 1", "back", "back",
                 "type txbBusStation 鼓浪屿", "tap BtnSearch", "type txbBusStation 莲花路口", "tap BtnSearch", "pick lbBusLineList 2");
             string choose = After(screen, "tap BtnSearch");
@@ -97,7 +97,7 @@ namespace MyBus.Tests
         [Fact]
         public void PlateSearchOpensTheLockPage()
         {
-            string screen = Phone.Run(Phone.XiamenStore(),
+            string screen = R(Phone.XiamenStore(),
                 "tap 车牌搜索", "type TxbBusNumber 闽DY9999", "tap btnSearch", "type TxbBusNumber 闽DY0105", "tap btnSearch");
             Assert.Contains("[MessageBox] 没有相关数据。", After(screen, "tap btnSearch"));
             string page = After(screen, "tap btnSearch", 1);
@@ -120,7 +120,7 @@ namespace MyBus.Tests
         {
             string store = Phone.XiamenStore();
             string[] toLive = { "tap 线路搜索", "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 0", "pick lbBusStationList 2" };
-            string screen = Phone.Run(store, toLive.Concat(new[] {
+            string screen = R(store, toLive.Concat(new[] {
                 "pick RemindWayListPicker 2", "wait 22", "bar 添加收藏", "bar 好友分享", "bar 有话要说", "back",
                 "bar 锁定车辆", "back", "bar 小贴士", "back", "pick RemindDistancePicker 7" }).ToArray());
             string live = After(screen, "pick lbBusStationList 2");
@@ -142,7 +142,7 @@ namespace MyBus.Tests
             Assert.Contains("ListPicker StationlistPicker: [2] 3 : 莲花路口", lockCar);
             Assert.Matches("TextBlock tbkBusNumber1: 闽DY220[1-4]\n", lockCar);
             Assert.Contains("[Screen] MyBus.Views.CommonView.BusLiveTipsPage", After(screen, "bar 小贴士"));
-            string again = After(Phone.Run(store, toLive), "pick lbBusStationList 2");
+            string again = After(R(store, toLive), "pick lbBusStationList 2");
             Assert.Contains("ListPicker RemindWayListPicker: [2] 只震动", again);
             Assert.Contains("ListPicker RemindDistancePicker: [4] 距离5站提醒", again);
         }
@@ -152,7 +152,7 @@ namespace MyBus.Tests
         [Fact]
         public void LockPageFollowsTheChosenBus()
         {
-            string screen = Phone.Run(Phone.XiamenStore(),
+            string screen = R(Phone.XiamenStore(),
                 "tap 线路搜索", "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 0", "pick lbBusStationList 4",
                 "wait 2", "bar 锁定车辆", "tap btnBus2", "wait 2", "tap 地图", "tap 站点", "bar 常规查询");
             string plate = Regex.Match(After(screen, "bar 锁定车辆"), "tbkBusNumber2: (闽DY22\\d\\d)").Groups[1].Value;
