@@ -9,7 +9,6 @@ namespace MyBus.Tests
 {
     public class LineJobsTests
     {
-        static string R(string store, params string[] l){ string o=Phone.Run(store,l); System.IO.File.WriteAllText("/tmp/j6-last-"+l[0]+"-"+Guid.NewGuid()+".txt", o); return o;} //DEBUG
         // Line 22 towards 高崎机场 (data.json).
         private static readonly string[] Line22 = { "厦门火车站", "莲坂", "莲花路口", "江头", "殿前", "高崎机场" };
 
@@ -52,7 +51,7 @@ namespace MyBus.Tests
         [Fact]
         public void LineSearchListsDirectionsStopsAndOpensTheLivePage()
         {
-            string screen = R(Phone.XiamenStore(),
+            string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 线路搜索", "tap btnSearch", "type txbBusLine 99", "tap btnSearch",
                 "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 1", "pick lbBusStationList 3");
             Assert.Contains("[MessageBox] 请输入线路！", After(screen, "tap btnSearch"));
@@ -74,7 +73,7 @@ namespace MyBus.Tests
         [Fact]
         public void StationSearchChoosesTheStationAndOpensTheLivePage()
         {
-            string screen = R(Phone.XiamenStore(),
+            string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 站点搜索", "type txbBusStation 湖", "tap BtnSearch", "pick lbSelectStationList 1", "back", "back",
                 "type txbBusStation 鼓浪屿", "tap BtnSearch", "type txbBusStation 莲花路口", "tap BtnSearch", "pick lbBusLineList 2");
             string choose = After(screen, "tap BtnSearch");
@@ -97,7 +96,7 @@ namespace MyBus.Tests
         [Fact]
         public void PlateSearchOpensTheLockPage()
         {
-            string screen = R(Phone.XiamenStore(),
+            string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 车牌搜索", "type TxbBusNumber 闽DY9999", "tap btnSearch", "type TxbBusNumber 闽DY0105", "tap btnSearch");
             Assert.Contains("[MessageBox] 没有相关数据。", After(screen, "tap btnSearch"));
             string page = After(screen, "tap btnSearch", 1);
@@ -120,7 +119,7 @@ namespace MyBus.Tests
         {
             string store = Phone.XiamenStore();
             string[] toLive = { "tap 线路搜索", "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 0", "pick lbBusStationList 2" };
-            string screen = R(store, toLive.Concat(new[] {
+            string screen = Phone.Run(store, toLive.Concat(new[] {
                 "pick RemindWayListPicker 2", "wait 22", "bar 添加收藏", "bar 好友分享", "bar 有话要说", "back",
                 "bar 锁定车辆", "back", "bar 小贴士", "back", "pick RemindDistancePicker 7" }).ToArray());
             string live = After(screen, "pick lbBusStationList 2");
@@ -142,25 +141,28 @@ namespace MyBus.Tests
             Assert.Contains("ListPicker StationlistPicker: [2] 3 : 莲花路口", lockCar);
             Assert.Matches("TextBlock tbkBusNumber1: 闽DY220[1-4]\n", lockCar);
             Assert.Contains("[Screen] MyBus.Views.CommonView.BusLiveTipsPage", After(screen, "bar 小贴士"));
-            string again = After(R(store, toLive), "pick lbBusStationList 2");
+            string again = After(Phone.Run(store, toLive), "pick lbBusStationList 2");
             Assert.Contains("ListPicker RemindWayListPicker: [2] 只震动", again);
             Assert.Contains("ListPicker RemindDistancePicker: [4] 距离5站提醒", again);
         }
 
         // J10: 锁定车辆 → the second bus: the lock page follows that bus (19) for the chosen stop,
-        // its map tab shows the line's stops (26) and the bus, 常规查询 goes back to the live page.
+        // polled over 20 s (so seen both at a stop and on the way); its map tab shows the line's
+        // stops (26) and the bus; 常规查询 goes back to the live page.
         [Fact]
         public void LockPageFollowsTheChosenBus()
         {
-            string screen = R(Phone.XiamenStore(),
-                "tap 线路搜索", "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 0", "pick lbBusStationList 4",
-                "wait 2", "bar 锁定车辆", "tap btnBus2", "wait 2", "tap 地图", "tap 站点", "bar 常规查询");
+            string screen = Phone.Run(Phone.XiamenStore(),
+                "tap 线路搜索", "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 0", "pick lbBusStationList 4", "wait 2",
+                "bar 锁定车辆", "tap btnBus2", "wait 2", "wait 5", "wait 5", "wait 5", "wait 5", "tap 地图", "tap 站点", "bar 常规查询");
             string plate = Regex.Match(After(screen, "bar 锁定车辆"), "tbkBusNumber2: (闽DY22\\d\\d)").Groups[1].Value;
             string locked = After(screen, "tap btnBus2");
             Assert.Contains("TextBlock TbkBusNumber: 车牌号：" + plate + "\n", locked);
             Assert.Contains("TextBlock tbkIsWaitStation: 等车站", locked);
             Assert.Contains("ListPicker StationlistPicker: [4] 5 : 殿前", locked);
             AssertBusText(Text(After(screen, "wait 2", 1), "TbkNearBus"), 5);
+            for (int i = 0; i < 4; i++)
+                AssertBusText(Text(After(screen, "wait 5", i), "TbkNearBus"), 5);
             string map = After(screen, "tap 地图");
             Assert.Equal(6, Regex.Matches(map, "Image /Resources/Images/busstation.png @ ").Count);
             Assert.Contains("Image /Resources/Images/busImg.png @ ", map);
