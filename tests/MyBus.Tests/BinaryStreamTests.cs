@@ -42,25 +42,15 @@ namespace MyBus.Tests
             Assert.False(istream.readBoolean());
             Assert.Equal("火车站", istream.readUTF());
             Assert.Equal(new byte[] { 9, 8 }, istream.readBytes(2));
-        }
-
-        [Fact]
-        public void NonZeroByteReadsTrue()
-        {
             Assert.True(new BinaryStream(new byte[] { 2 }).readBoolean());
         }
 
         [Fact]
-        public void ReadingPastTheEndThrows()
+        public void ReadingPastTheEndOrWritingNullThrows()
         {
             Assert.ThrowsAny<Exception>(() => new BinaryStream(new byte[] { 0, 0, 1 }).readInt());
             Assert.ThrowsAny<Exception>(() => new BinaryStream(new byte[] { 0, 5, 65 }).readUTF());
             Assert.ThrowsAny<Exception>(() => new BinaryStream(new byte[0]).readBoolean());
-        }
-
-        [Fact]
-        public void WritingNullUtfThrows()
-        {
             Assert.ThrowsAny<Exception>(() => new BinaryStream().writeUTF(null));
         }
     }

@@ -13,15 +13,6 @@ namespace MyBus.Tests
         private static readonly string[] Line22 = { "厦门火车站", "莲坂", "莲花路口", "江头", "殿前", "高崎机场" };
 
         // The output from the n-th (0-based) echo of an action to the end of the screen it printed.
-        private static string After(string output, string action, int n = 0)
-        {
-            int at = -1;
-            for (int i = 0; i <= n; i++)
-                at = output.IndexOf("> " + action + "\n", at + 1, StringComparison.Ordinal);
-            Assert.True(at >= 0, "no action " + action);
-            return output.Substring(at, output.IndexOf("[Screen end]", at, StringComparison.Ordinal) - at);
-        }
-
         private static string Text(string screen, string name)
         {
             return Regex.Match(screen, "TextBlock " + name + ": (.*)").Groups[1].Value;
@@ -54,15 +45,15 @@ namespace MyBus.Tests
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 线路搜索", "tap btnSearch", "type txbBusLine 99", "tap btnSearch",
                 "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 1", "pick lbBusStationList 3");
-            Assert.Contains("[MessageBox] 请输入线路！", After(screen, "tap btnSearch"));
-            Assert.Contains("[MessageBox] 没有相关数据。", After(screen, "tap btnSearch", 1));
-            string lines = After(screen, "tap btnSearch", 2);
+            Assert.Contains("[MessageBox] 请输入线路！", Phone.After(screen, "tap btnSearch"));
+            Assert.Contains("[MessageBox] 没有相关数据。", Phone.After(screen, "tap btnSearch", 1));
+            string lines = Phone.After(screen, "tap btnSearch", 2);
             Assert.Contains("ListBox lbBusLineList [0] 22（厦门火车站 - 高崎机场） | 06:10 | 21:30", lines);
             Assert.Contains("ListBox lbBusLineList [1] 22（高崎机场 - 厦门火车站） | 06:40 | 22:00", lines);
-            string stops = After(screen, "pick lbBusLineList 1");
+            string stops = Phone.After(screen, "pick lbBusLineList 1");
             Assert.Contains("ListBox lbBusStationList [0] 1 : 高崎机场\nListBox lbBusStationList [1] 2 : 殿前", stops);
             Assert.Contains("ListBox lbBusStationList [5] 6 : 厦门火车站", stops);
-            string live = After(screen, "pick lbBusStationList 3");
+            string live = Phone.After(screen, "pick lbBusStationList 3");
             Assert.Contains("[Screen] MyBus.Views.CommonView.BusLivePage", live);
             Assert.Contains("TextBlock TbkBeginAndEnd: 06:40--22:00", live);
             Assert.Contains("ListPicker StationlistPicker: [3] 4 : 莲花路口", live);
@@ -76,17 +67,17 @@ namespace MyBus.Tests
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 站点搜索", "type txbBusStation 湖", "tap BtnSearch", "pick lbSelectStationList 1", "back", "back",
                 "type txbBusStation 鼓浪屿", "tap BtnSearch", "type txbBusStation 莲花路口", "tap BtnSearch", "pick lbBusLineList 2");
-            string choose = After(screen, "tap BtnSearch");
+            string choose = Phone.After(screen, "tap BtnSearch");
             Assert.Contains("TextBlock tbkTitle: 共有2个选择", choose);
             Assert.Contains("ListBox lbSelectStationList [0] 1:湖滨南路\nListBox lbSelectStationList [1] 2:湖滨东路", choose);
-            string chosen = After(screen, "pick lbSelectStationList 1");
+            string chosen = Phone.After(screen, "pick lbSelectStationList 1");
             Assert.Contains("TextBlock tbkBusLineTitle: 经过湖滨东路的线路", chosen);
             Assert.Contains("ListBox lbBusLineList: 4 items", chosen);
-            Assert.Contains("[MessageBox] 没有鼓浪屿相关的线路", After(screen, "tap BtnSearch", 1));
-            string exact = After(screen, "tap BtnSearch", 2);
+            Assert.Contains("[MessageBox] 没有鼓浪屿相关的线路", Phone.After(screen, "tap BtnSearch", 1));
+            string exact = Phone.After(screen, "tap BtnSearch", 2);
             Assert.Contains("TextBlock tbkBusLineTitle: 经过莲花路口的线路", exact);
             Assert.Contains("ListBox lbBusLineList [2] 43（湖滨东路 - 殿前） | 06:15 | 22:00", exact);
-            string live = After(screen, "pick lbBusLineList 2");
+            string live = Phone.After(screen, "pick lbBusLineList 2");
             Assert.Contains("TextBlock TbkLineName: 43", live);
             Assert.Contains("ListPicker StationlistPicker: [2] 3 : 莲花路口", live);
         }
@@ -98,8 +89,8 @@ namespace MyBus.Tests
         {
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 车牌搜索", "type TxbBusNumber 闽DY9999", "tap btnSearch", "type TxbBusNumber 闽DY0105", "tap btnSearch");
-            Assert.Contains("[MessageBox] 没有相关数据。", After(screen, "tap btnSearch"));
-            string page = After(screen, "tap btnSearch", 1);
+            Assert.Contains("[MessageBox] 没有相关数据。", Phone.After(screen, "tap btnSearch"));
+            string page = Phone.After(screen, "tap btnSearch", 1);
             Assert.Contains("[Screen] MyBus.Views.CommonView.BusLockPage", page);
             Assert.Contains("TextBlock TbkLineName: 1\n", page);
             Assert.Contains("TextBlock TbkLineDirection: 厦门火车站", page);
@@ -122,26 +113,26 @@ namespace MyBus.Tests
             string screen = Phone.Run(store, toLive.Concat(new[] {
                 "pick RemindWayListPicker 2", "wait 22", "bar 添加收藏", "bar 好友分享", "bar 有话要说", "back",
                 "bar 锁定车辆", "back", "bar 小贴士", "back", "pick RemindDistancePicker 7" }).ToArray());
-            string live = After(screen, "pick lbBusStationList 2");
+            string live = Phone.After(screen, "pick lbBusStationList 2");
             Assert.Contains("TextBlock TbkLineDirection: 高崎机场", live);
             Assert.Contains("TextBlock TbkBeginAndEnd: 06:10--21:30", live);
             Assert.Equal("厦门火车站 莲坂 莲花路口 {fg=Red} 江头 殿前 高崎机场", Stops(live));
             string reminded = screen.Substring(screen.IndexOf("> pick RemindWayListPicker 2"), screen.IndexOf("> bar 添加收藏") - screen.IndexOf("> pick RemindWayListPicker 2"));
             Assert.Contains("[Vibrate] 1000 ms", reminded);
             Assert.DoesNotContain("[Sound]", reminded);
-            string polled = After(screen, "wait 22");
+            string polled = Phone.After(screen, "wait 22");
             AssertBusText(Text(polled, "TbkNearBus"), 3);
             if (Text(polled, "TbkNextBus") != "暂无信息")
                 AssertBusText(Text(polled, "TbkNextBus"), 3);
             Assert.Matches("^(约\\d+分钟后到站|车辆已到站)$", Text(polled, "TbkNextBusTime"));
             Assert.Contains("[MessageBox] 成功增加一条收藏。", screen);
             Assert.Contains("body=线路：22 方向：高崎机场 途径的站点为：1 : 厦门火车站-2 : 莲坂-3 : 莲花路口-4 : 江头-5 : 殿前-6 : 高崎机场；", screen);
-            Assert.Contains("TextBox txbFeedback: 线路：22 方向：高崎机场", After(screen, "bar 有话要说"));
-            string lockCar = After(screen, "bar 锁定车辆");
+            Assert.Contains("TextBox txbFeedback: 线路：22 方向：高崎机场", Phone.After(screen, "bar 有话要说"));
+            string lockCar = Phone.After(screen, "bar 锁定车辆");
             Assert.Contains("ListPicker StationlistPicker: [2] 3 : 莲花路口", lockCar);
             Assert.Matches("TextBlock tbkBusNumber1: 闽DY220[1-4]\n", lockCar);
-            Assert.Contains("[Screen] MyBus.Views.CommonView.BusLiveTipsPage", After(screen, "bar 小贴士"));
-            string again = After(Phone.Run(store, toLive), "pick lbBusStationList 2");
+            Assert.Contains("[Screen] MyBus.Views.CommonView.BusLiveTipsPage", Phone.After(screen, "bar 小贴士"));
+            string again = Phone.After(Phone.Run(store, toLive), "pick lbBusStationList 2");
             Assert.Contains("ListPicker RemindWayListPicker: [2] 只震动", again);
             Assert.Contains("ListPicker RemindDistancePicker: [4] 距离5站提醒", again);
         }
@@ -155,18 +146,18 @@ namespace MyBus.Tests
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 线路搜索", "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 0", "pick lbBusStationList 4", "wait 2",
                 "bar 锁定车辆", "tap btnBus2", "wait 2", "wait 5", "wait 5", "wait 5", "wait 5", "tap 地图", "tap 站点", "bar 常规查询");
-            string plate = Regex.Match(After(screen, "bar 锁定车辆"), "tbkBusNumber2: (闽DY22\\d\\d)").Groups[1].Value;
-            string locked = After(screen, "tap btnBus2");
+            string plate = Regex.Match(Phone.After(screen, "bar 锁定车辆"), "tbkBusNumber2: (闽DY22\\d\\d)").Groups[1].Value;
+            string locked = Phone.After(screen, "tap btnBus2");
             Assert.Contains("TextBlock TbkBusNumber: 车牌号：" + plate + "\n", locked);
             Assert.Contains("TextBlock tbkIsWaitStation: 等车站", locked);
             Assert.Contains("ListPicker StationlistPicker: [4] 5 : 殿前", locked);
-            AssertBusText(Text(After(screen, "wait 2", 1), "TbkNearBus"), 5);
+            AssertBusText(Text(Phone.After(screen, "wait 2", 1), "TbkNearBus"), 5);
             for (int i = 0; i < 4; i++)
-                AssertBusText(Text(After(screen, "wait 5", i), "TbkNearBus"), 5);
-            string map = After(screen, "tap 地图");
+                AssertBusText(Text(Phone.After(screen, "wait 5", i), "TbkNearBus"), 5);
+            string map = Phone.After(screen, "tap 地图");
             Assert.Equal(6, Regex.Matches(map, "Image /Resources/Images/busstation.png @ ").Count);
             Assert.Contains("Image /Resources/Images/busImg.png @ ", map);
-            string back = After(screen, "bar 常规查询");
+            string back = Phone.After(screen, "bar 常规查询");
             Assert.Contains("[Screen] MyBus.Views.CommonView.BusLivePage", back);
             Assert.Contains("ListPicker StationlistPicker: [4] 5 : 殿前", back);
         }

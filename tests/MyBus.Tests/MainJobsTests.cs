@@ -10,11 +10,6 @@ namespace MyBus.Tests
             "站点搜索：输入站名，查看经过该站的线路。车牌搜索：输入车牌号，锁定车辆并实时查看其位置。实时公交页面每5秒刷新一次，可设置到站提醒。";
 
         // What the phone printed from the given action on.
-        private static string After(string screen, string action)
-        {
-            return screen.Substring(screen.LastIndexOf("> " + action));
-        }
-
         // J2: a later start opens the main page at once with the city and login status; the news
         // fetched on this start (1010) fills the banner, the stored news the ticker; the banner
         // opens the browser; a closed button says so; Back asks, and Cancel stays.
@@ -31,7 +26,7 @@ namespace MyBus.Tests
             Assert.Contains("[MessageBox] 该功能暂未开放。", screen);
             Assert.Contains("[WebBrowserTask] " + News101, screen);
             // Cancel keeps this very page: its ticker still shows a stored headline.
-            string back = After(screen, "back");
+            string back = Phone.After(screen, "back");
             Assert.Contains("[MessageBox] 提示: 您想要彻底退出应用么？ -> Cancel\n[Screen] MyBus.MainPage", back);
             Assert.Matches("TextBlock tbkMessage: (BRT快速公交夜间延长运营|22路临时绕行通知|掌上公交新增车牌搜索)\n", back);
         }
@@ -44,12 +39,12 @@ namespace MyBus.Tests
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap BtnLogin", "type txbUsername 13800000000", "type txbPassword 000", "tap btnLogin",
                 "type txbPassword 123456", "tap btnLogin", "tap BtnLogin", "tap btnReg", "tap btnCancel");
-            Assert.Contains("[MessageBox] 检查您的用户名和密码。", After(screen, "type txbPassword 000"));
-            string accepted = After(screen, "type txbPassword 123456");
+            Assert.Contains("[MessageBox] 检查您的用户名和密码。", Phone.After(screen, "tap btnLogin"));
+            string accepted = Phone.After(screen, "tap btnLogin", 1);
             Assert.Contains("[Screen] MyBus.MainPage", accepted);
             Assert.Contains("TextBlock tbkLoginStatus: 13800000000", accepted);
             Assert.Contains("[WebBrowserTask] http://m.transit.example/MyPhone/jsp/reg1.jsp", screen);
-            Assert.Contains("TextBlock tbkLoginStatus: 您尚未登录", After(screen, "tap btnCancel"));
+            Assert.Contains("TextBlock tbkLoginStatus: 您尚未登录", Phone.After(screen, "tap btnCancel"));
         }
 
         // J19: the news list, refreshed (1010); an item with its title, text with links, banner and
@@ -59,17 +54,17 @@ namespace MyBus.Tests
         {
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap BtnEvents", "bar 刷新", "pick lbNewsList 0", "bar 短信分享", "back", "back", "wait 6", "tap tbkMessage");
-            string list = After(screen, "bar 刷新");
+            string list = Phone.After(screen, "bar 刷新");
             Assert.Contains("ListBox lbNewsList: 3 items", list);
             Assert.Contains("ListBox lbNewsList [2] 掌上公交新增车牌搜索 | 1", list);
-            string item = After(screen, "pick lbNewsList 0");
+            string item = Phone.After(screen, "pick lbNewsList 0");
             Assert.Contains("TextBlock tbkTitle: BRT快速公交夜间延长运营", item);
             Assert.Contains("RichTextBox richTextBox: 自本月起，快速公交夜间末班车延长至23:00，详情见 " + News101 + " ，欢迎市民搭乘。\n", item);
             Assert.Contains("Hyperlink: " + News101 + " -> " + News101, item);
             Assert.Contains("Button tag=" + News101, item);
-            Assert.Contains("[SmsComposeTask] to= body=自本月起，快速公交夜间末班车延长至23:00，详情见 " + News101 + " ，欢迎市民搭乘。\n", item);
-            string shown = Regex.Match(After(screen, "wait 6"), "TextBlock tbkMessage: (.+)").Groups[1].Value;
-            string ticker = After(screen, "tap tbkMessage");
+            Assert.Contains("[SmsComposeTask] to= body=自本月起，快速公交夜间末班车延长至23:00，详情见 " + News101 + " ，欢迎市民搭乘。\n", Phone.After(screen, "bar 短信分享"));
+            string shown = Regex.Match(Phone.After(screen, "wait 6"), "TextBlock tbkMessage: (.+)").Groups[1].Value;
+            string ticker = Phone.After(screen, "tap tbkMessage");
             Assert.Contains("[Screen] MyBus.Views.PanoramaItem3.NewsDetailPage", ticker);
             Assert.Contains("TextBlock tbkTitle: " + shown + "\n", ticker);
         }
@@ -80,8 +75,8 @@ namespace MyBus.Tests
         {
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap BtnFeedback", "pick lpFeedbackType 7", "type txbFeedback 希望增加夜班车", "tap btnSubmit");
-            Assert.Contains("ListPicker lpFeedbackType: [4] 咨询", After(screen, "pick lpFeedbackType 7"));
-            Assert.Contains("[MessageBox] 提交成功。", After(screen, "tap btnSubmit"));
+            Assert.Contains("ListPicker lpFeedbackType: [4] 咨询", Phone.After(screen, "pick lpFeedbackType 7"));
+            Assert.Contains("[MessageBox] 提交成功。", Phone.After(screen, "tap btnSubmit"));
         }
 
         // J21: the help text (1020) split over two blocks; about us opens the site and the call;

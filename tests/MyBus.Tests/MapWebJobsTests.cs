@@ -15,15 +15,6 @@ namespace MyBus.Tests
         private const string Weibo = "http://m.weibo.com/dpool/ttt/home.php?uid=YOUR_WEIBO_UID";
 
         // The output from the n-th (0-based) echo of an action to the end of the screen it printed.
-        private static string After(string output, string action, int n = 0)
-        {
-            int at = -1;
-            for (int i = 0; i <= n; i++)
-                at = output.IndexOf("> " + action + "\n", at + 1, StringComparison.Ordinal);
-            Assert.True(at >= 0, "no action " + action);
-            return output.Substring(at, output.IndexOf("[Screen end]", at, StringComparison.Ordinal) - at);
-        }
-
         private static string[] Lines(params string[] more)
         {
             return ToLivePage.Concat(more).ToArray();
@@ -39,20 +30,20 @@ namespace MyBus.Tests
                 "tap 地图", "bar 距离提醒", "pick RemindWayListPicker 只震动", "type txbRemindersDistance 0", "tap 保存",
                 "back", "wait 4", "gps 24.48 118.12", "bar 我在哪儿", "bar 车在哪儿", "bar 站在哪儿",
                 "bar 距离提醒", "type txbRemindersDistance 50", "tap 保存", "back", "wait 7"));
-            string map = After(screen, "tap 地图");
+            string map = Phone.After(screen, "tap 地图");
             Assert.Contains("Pushpin: 江头 {fg=Red} {bg=Transparent} @ 24.500500,118.140000", map);
             foreach (string stop in new[] { "24.469000,118.116000", "24.479500,118.129000", "24.490500,118.134000",
                                             "24.500500,118.140000", "24.522500,118.109500", "24.536000,118.133000" })
                 Assert.Contains("Image /Resources/Images/busstation.png @ " + stop + "\n", map);
             foreach (string menu in new[] { "车在哪儿", "站在哪儿", "我在哪儿", "实时属性", "距离提醒", "小贴士" })
                 Assert.Contains("AppBar menu: " + menu + "\n", map);
-            string ticked = After(screen, "wait 4");
+            string ticked = Phone.After(screen, "wait 4");
             string bus = Regex.Match(ticked, @"Image /Resources/Images/busImg\.png @ (\S+)\n").Groups[1].Value;
             Assert.Contains("MapPolyline: 24.500500,118.140000 -> " + bus + "\n", ticked);
-            Assert.Contains("Map map center=24.480000,118.120000 ", After(screen, "bar 我在哪儿"));
-            Assert.Contains("Pushpin: 您的位置 {bg=Red} @ 24.480000,118.120000", After(screen, "bar 我在哪儿"));
-            Assert.Contains("Map map center=24.500500,118.140000 ", After(screen, "bar 站在哪儿"));
-            string center = Regex.Match(After(screen, "bar 车在哪儿"), @"Map map center=(\S+) ").Groups[1].Value;
+            Assert.Contains("Map map center=24.480000,118.120000 ", Phone.After(screen, "bar 我在哪儿"));
+            Assert.Contains("Pushpin: 您的位置 {bg=Red} @ 24.480000,118.120000", Phone.After(screen, "bar 我在哪儿"));
+            Assert.Contains("Map map center=24.500500,118.140000 ", Phone.After(screen, "bar 站在哪儿"));
+            string center = Regex.Match(Phone.After(screen, "bar 车在哪儿"), @"Map map center=(\S+) ").Groups[1].Value;
             Assert.Contains("busImg.png @ " + center + "\n", screen);
             Assert.Equal(2, Regex.Matches(screen, @"\[MessageBox\] 保存成功。").Count);
             int back0 = screen.IndexOf("> back\n"), back50 = screen.LastIndexOf("> back\n");
@@ -70,7 +61,7 @@ namespace MyBus.Tests
         [Fact]
         public void LiveDetailShowsTheBusAndDistances()
         {
-            string screen = After(Phone.Run(Phone.XiamenStore(), Lines("tap 地图", "gps 24.48 118.12", "bar 实时属性", "wait 3")), "wait 3");
+            string screen = Phone.After(Phone.Run(Phone.XiamenStore(), Lines("tap 地图", "gps 24.48 118.12", "bar 实时属性", "wait 3")), "wait 3");
             Assert.Contains("TextBlock tbkBusLineName: 22\n", screen);
             Assert.Contains("TextBlock tbkDirection: 下行\n", screen);
             Assert.Contains("TextBlock tbkEndStation: 高崎机场\n", screen);
@@ -92,12 +83,12 @@ namespace MyBus.Tests
             string store = Phone.XiamenStore();
             string screen = Phone.Run(store, Lines("tap 地图", "bar 距离提醒", "pick RemindWayListPicker 6",
                 "pick RemindWayListPicker 只响铃", "type txbRemindersDistance 3", "tap 保存"));
-            Assert.Contains("TextBox txbRemindersDistance: 0.9\n", After(screen, "bar 距离提醒"));
-            Assert.Contains("ListPicker RemindWayListPicker: [3] 静音\n", After(screen, "pick RemindWayListPicker 6"));
-            Assert.Contains("[MessageBox] 保存成功。", After(screen, "tap 保存"));
+            Assert.Contains("TextBox txbRemindersDistance: 0.9\n", Phone.After(screen, "bar 距离提醒"));
+            Assert.Contains("ListPicker RemindWayListPicker: [3] 静音\n", Phone.After(screen, "pick RemindWayListPicker 6"));
+            Assert.Contains("[MessageBox] 保存成功。", Phone.After(screen, "tap 保存"));
             string later = Phone.Run(store, Lines("tap 地图", "bar 距离提醒"));
-            Assert.Contains("ListPicker RemindWayListPicker: [1] 只响铃\n", After(later, "pick lbBusStationList 3"));
-            Assert.Contains("TextBox txbRemindersDistance: 3.0\n", After(later, "bar 距离提醒"));
+            Assert.Contains("ListPicker RemindWayListPicker: [1] 只响铃\n", Phone.After(later, "pick lbBusStationList 3"));
+            Assert.Contains("TextBox txbRemindersDistance: 3.0\n", Phone.After(later, "bar 距离提醒"));
         }
 
         // J16: each of the four buttons opens its address; 前往 a typed address, 后退, 主页; 收藏
@@ -108,18 +99,18 @@ namespace MyBus.Tests
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 热门应用", "type TxbUrl http://www.example.com/a", "tap 前往", "tap 分享", "tap 后退", "tap 收藏", "tap 收藏",
                 "tap 前往", "tap 主页", "tap 刷新", "tap 退出", "tap 无线城市", "back", "tap 网址大全", "back", "tap 官方微博");
-            Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", After(screen, "tap 热门应用"));
-            Assert.Contains("WebBrowser webBrowser: http://www.example.com/a\n", After(screen, "tap 前往"));
+            Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", Phone.After(screen, "tap 热门应用"));
+            Assert.Contains("WebBrowser webBrowser: http://www.example.com/a\n", Phone.After(screen, "tap 前往"));
             Assert.Contains("[SmsComposeTask] to= body=http://www.example.com/a(掌上公交http://wap.busportal.example)\n", screen);
-            Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", After(screen, "tap 后退"));
-            Assert.Contains("[MessageBox] 成功增加一条收藏。", After(screen, "tap 收藏"));
-            Assert.Contains("[MessageBox] 已在收藏目录。", After(screen, "tap 收藏", 1));
-            Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", After(screen, "tap 主页"));
-            Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", After(screen, "tap 刷新"));
-            Assert.Contains("[Screen] MyBus.MainPage", After(screen, "tap 退出"));
-            Assert.Contains("WebBrowser webBrowser: http://wap.portal-two.example\n", After(screen, "tap 无线城市"));
-            Assert.Contains("WebBrowser webBrowser: http://bus.citybus-two.example/out/links.jsp\n", After(screen, "tap 网址大全"));
-            Assert.Contains("WebBrowser webBrowser: " + Weibo + "\n", After(screen, "tap 官方微博"));
+            Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", Phone.After(screen, "tap 后退"));
+            Assert.Contains("[MessageBox] 成功增加一条收藏。", Phone.After(screen, "tap 收藏"));
+            Assert.Contains("[MessageBox] 已在收藏目录。", Phone.After(screen, "tap 收藏", 1));
+            Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", Phone.After(screen, "tap 主页"));
+            Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", Phone.After(screen, "tap 刷新"));
+            Assert.Contains("[Screen] MyBus.MainPage", Phone.After(screen, "tap 退出"));
+            Assert.Contains("WebBrowser webBrowser: http://wap.portal-two.example\n", Phone.After(screen, "tap 无线城市"));
+            Assert.Contains("WebBrowser webBrowser: http://bus.citybus-two.example/out/links.jsp\n", Phone.After(screen, "tap 网址大全"));
+            Assert.Contains("WebBrowser webBrowser: " + Weibo + "\n", Phone.After(screen, "tap 官方微博"));
             Assert.DoesNotContain("[Unhandled]", screen);
         }
 
@@ -132,18 +123,18 @@ namespace MyBus.Tests
                 "tap 热门应用", "tap 收藏", "back", "tap 官方微博", "tap 收藏", "back", "tap 网址收藏",
                 "pick lbUrlCollection 1", "back", "tap 在浏览器中打开 0", "tap 删除 0",
                 "answer cancel", "tap ImgDelete", "answer ok", "tap ImgDelete");
-            string list = After(screen, "tap 网址收藏");
+            string list = Phone.After(screen, "tap 网址收藏");
             Assert.Contains("ListBox lbUrlCollection: 2 items", list);
             Assert.Contains("ListBox lbUrlCollection [0] 1 | 网址 ：" + Hotapps + " | ", list);
             Assert.Contains("ListBox lbUrlCollection [1] 2 | 网址 ：" + Weibo + " | ", list);
-            Assert.Contains("WebBrowser webBrowser: " + Weibo + "\n", After(screen, "pick lbUrlCollection 1"));
-            Assert.Contains("[WebBrowserTask] " + Hotapps + "\n", After(screen, "tap 在浏览器中打开 0"));
-            string deleted = After(screen, "tap 删除 0");
+            Assert.Contains("WebBrowser webBrowser: " + Weibo + "\n", Phone.After(screen, "pick lbUrlCollection 1"));
+            Assert.Contains("[WebBrowserTask] " + Hotapps + "\n", Phone.After(screen, "tap 在浏览器中打开 0"));
+            string deleted = Phone.After(screen, "tap 删除 0");
             Assert.Contains("ListBox lbUrlCollection: 1 items", deleted);
             Assert.Contains("ListBox lbUrlCollection [0] 1 | 网址 ：" + Weibo + " | ", deleted);
-            Assert.Contains("-> Cancel\n[Screen] MyBus.Views.PanoramaItem2.UrlCollectionPage", After(screen, "tap ImgDelete"));
-            Assert.Contains("ListBox lbUrlCollection: 1 items", After(screen, "tap ImgDelete"));
-            Assert.Contains("ListBox lbUrlCollection: 0 items", After(screen, "tap ImgDelete", 1));
+            Assert.Contains("-> Cancel\n[Screen] MyBus.Views.PanoramaItem2.UrlCollectionPage", Phone.After(screen, "tap ImgDelete"));
+            Assert.Contains("ListBox lbUrlCollection: 1 items", Phone.After(screen, "tap ImgDelete"));
+            Assert.Contains("ListBox lbUrlCollection: 0 items", Phone.After(screen, "tap ImgDelete", 1));
         }
     }
 }

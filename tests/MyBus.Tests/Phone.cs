@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Xunit;
 
 namespace MyBus.Tests
 {
@@ -89,6 +90,18 @@ namespace MyBus.Tests
                     phone.Kill();
                 return output.Result + errors.Result;
             }
+        }
+
+        /// <summary>
+        /// The screen printed after the n-th time the action was typed.
+        /// </summary>
+        public static string After(string output, string action, int n = 0)
+        {
+            int at = -1;
+            for (int i = 0; i <= n; i++)
+                at = output.IndexOf("> " + action + "\n", at + 1, StringComparison.Ordinal);
+            Assert.True(at >= 0, "no action " + action);
+            return output.Substring(at, output.IndexOf("[Screen end]", at, StringComparison.Ordinal) - at);
         }
 
         /// <summary>

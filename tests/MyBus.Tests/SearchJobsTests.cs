@@ -6,15 +6,6 @@ namespace MyBus.Tests
     public class SearchJobsTests
     {
         // The screen printed after the n-th (0-based) echo of an action.
-        private static string After(string output, string action, int n = 0)
-        {
-            int at = -1;
-            for (int i = 0; i <= n; i++)
-                at = output.IndexOf("> " + action + "\n", at + 1, StringComparison.Ordinal);
-            Assert.True(at >= 0, "no action " + action);
-            return output.Substring(at, output.IndexOf("[Screen end]", at, StringComparison.Ordinal) - at);
-        }
-
         // J3: suggestions from the local stations; the direct lines (18) with their distance;
         // 收藏 saves the pair; picking a line opens the live page on that line and station.
         [Fact]
@@ -23,17 +14,17 @@ namespace MyBus.Tests
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 站站搜索", "type txbStartStation 莲", "type txbStartStation 莲坂", "type txbEndStation 江头",
                 "tap 查询", "bar 收藏", "pick lbDirectBus 0");
-            string typed = After(screen, "type txbStartStation 莲");
+            string typed = Phone.After(screen, "type txbStartStation 莲");
             Assert.Contains("AutoCompleteBox txbStartStation [0] 莲坂", typed);
             Assert.Contains("AutoCompleteBox txbStartStation [1] 莲花路口", typed);
             Assert.DoesNotContain("txbStartStation [2]", typed);
-            string list = After(screen, "tap 查询");
+            string list = Phone.After(screen, "tap 查询");
             Assert.Contains("TextBlock tbkFromTo: 莲坂->江头", list);
             Assert.Contains("ListBox lbDirectBus: 2 items", list);
             Assert.Matches(@"ListBox lbDirectBus \[0\] 22 \| 距离\d+站\n", list);
             Assert.Matches(@"ListBox lbDirectBus \[1\] 43 \| 距离\d+站\n", list);
             Assert.Contains("[MessageBox] 成功增加一条收藏：莲坂->江头", screen);
-            string live = After(screen, "pick lbDirectBus 0");
+            string live = Phone.After(screen, "pick lbDirectBus 0");
             Assert.Contains("[Screen] MyBus.Views.CommonView.BusLivePage", live);
             Assert.Contains("TextBlock TbkLineName: 22", live);
             Assert.Contains("ListPicker StationlistPicker: [1] 2 : 莲坂", live);
@@ -49,10 +40,10 @@ namespace MyBus.Tests
                 "pick lbTransferBus 0", "pick lbTransferDetail 1", "back", "back", "back",
                 "type txbStartStation 轮渡", "type txbEndStation 何厝", "tap 查询");
             Assert.Contains("ListBox lbTransferBus [0] 方案1 | 1->22 | 乘车：8站", screen);
-            string legs = After(screen, "pick lbTransferBus 0");
+            string legs = Phone.After(screen, "pick lbTransferBus 0");
             Assert.Contains("[0] 乘坐 | 1(轮渡-厦门火车站) | 上车： | 轮渡 | 经过 | 5站 | 下车： | 厦门火车站", legs);
             Assert.Contains("[1] 换乘 | 22(厦门火车站-高崎机场) | 上车： | 厦门火车站 | 经过 | 3站 | 下车： | 江头", legs);
-            string live = After(screen, "pick lbTransferDetail 1");
+            string live = Phone.After(screen, "pick lbTransferDetail 1");
             Assert.Contains("TextBlock TbkLineName: 22", live);
             Assert.Contains("ListPicker StationlistPicker: [0] 1 : 厦门火车站", live);
             Assert.Contains("[MessageBox] 没有从轮渡到何厝的换乘方案", screen);
@@ -66,9 +57,9 @@ namespace MyBus.Tests
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 站站搜索", "tap btnMapSelectStart", "gps 24.4795 118.1290", "tap 莲坂", "tap 莲坂",
                 "tap btnMapSelectEnd", "gps 24.5005 118.1400", "tap 列表", "pick lbBusStationList 江头");
-            Assert.Contains("Pushpin {bg=Orange} tag=莲坂 @ 24.479500,118.129000", After(screen, "gps 24.4795 118.1290"));
-            Assert.Contains("ListBox lbBusStationList [0] 江头", After(screen, "tap 列表"));
-            string back = After(screen, "pick lbBusStationList 江头");
+            Assert.Contains("Pushpin {bg=Orange} tag=莲坂 @ 24.479500,118.129000", Phone.After(screen, "gps 24.4795 118.1290"));
+            Assert.Contains("ListBox lbBusStationList [0] 江头", Phone.After(screen, "tap 列表"));
+            string back = Phone.After(screen, "pick lbBusStationList 江头");
             Assert.Contains("[Screen] MyBus.Views.PanoramaItem1.ZZSearchSubmitPage", back);
             Assert.Contains("AutoCompleteBox txbStartStation: 莲坂", back);
             Assert.Contains("AutoCompleteBox txbEndStation: 江头", back);
@@ -86,16 +77,16 @@ namespace MyBus.Tests
                 "tap 站点搜索", "type txbBusStation 莲坂", "tap 搜索", "back", "tap 历史查询", "pick lbHistory 0", "bar 首页",
                 "tap 车牌搜索", "type TxbBusNumber 闽DY2201", "tap 搜索", "back", "tap 历史查询", "tap 以此为参考查询 0",
                 "tap 历史查询", "answer ok", "tap ImgDelete");
-            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 莲坂->江头 \| ", After(screen, "tap 历史查询", 0));
-            Assert.Contains("TextBlock tbkFromTo: 莲坂->江头", After(screen, "pick lbHistory 0", 0));
-            Assert.Contains("ListBox lbHistory: 0 items", After(screen, "tap 删除 0"));
-            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 线路 ：22 \| ", After(screen, "tap 历史查询", 1));
-            Assert.Contains("TextBox txbBusLine: 22", After(screen, "tap 以此为参考查询 0", 0));
-            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 站点 ：莲坂 \| ", After(screen, "tap 历史查询", 2));
-            Assert.Contains("TextBlock tbkBusLineTitle: 经过莲坂的线路", After(screen, "pick lbHistory 0", 1));
-            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 车牌 : 闽DY2201 \| ", After(screen, "tap 历史查询", 3));
-            Assert.Contains("TextBox TxbBusNumber: 闽DY2201", After(screen, "tap 以此为参考查询 0", 1));
-            string cleared = After(screen, "tap ImgDelete");
+            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 莲坂->江头 \| ", Phone.After(screen, "tap 历史查询", 0));
+            Assert.Contains("TextBlock tbkFromTo: 莲坂->江头", Phone.After(screen, "pick lbHistory 0", 0));
+            Assert.Contains("ListBox lbHistory: 0 items", Phone.After(screen, "tap 删除 0"));
+            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 线路 ：22 \| ", Phone.After(screen, "tap 历史查询", 1));
+            Assert.Contains("TextBox txbBusLine: 22", Phone.After(screen, "tap 以此为参考查询 0", 0));
+            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 站点 ：莲坂 \| ", Phone.After(screen, "tap 历史查询", 2));
+            Assert.Contains("TextBlock tbkBusLineTitle: 经过莲坂的线路", Phone.After(screen, "pick lbHistory 0", 1));
+            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 车牌 : 闽DY2201 \| ", Phone.After(screen, "tap 历史查询", 3));
+            Assert.Contains("TextBox TxbBusNumber: 闽DY2201", Phone.After(screen, "tap 以此为参考查询 0", 1));
+            string cleared = Phone.After(screen, "tap ImgDelete");
             Assert.Contains("[MessageBox] 提示: 确认删除全部信息么？ -> OK", cleared);
             Assert.Contains("ListBox lbHistory: 0 items", cleared);
         }
@@ -110,14 +101,14 @@ namespace MyBus.Tests
                 "pick lbDirectBus 0", "bar 添加收藏", "bar 首页",
                 "tap 公交关注", "pick lbZZCollection 0", "back", "pick lbXLCollection 0", "back", "tap 删除 0");
             Assert.Contains("[MessageBox] 成功增加一条收藏。", screen);
-            string list = After(screen, "tap 公交关注");
+            string list = Phone.After(screen, "tap 公交关注");
             Assert.Contains("ListBox lbZZCollection [0] 莲坂->江头", list);
             Assert.Contains("ListBox lbXLCollection [0] 莲坂 | 22（厦门火车站->高崎机场）", list);
-            Assert.Matches(@"lbDirectBus \[0\] 22 \| 距离\d+站", After(screen, "pick lbZZCollection 0"));
-            string live = After(screen, "pick lbXLCollection 0");
+            Assert.Matches(@"lbDirectBus \[0\] 22 \| 距离\d+站", Phone.After(screen, "pick lbZZCollection 0"));
+            string live = Phone.After(screen, "pick lbXLCollection 0");
             Assert.Contains("TextBlock TbkLineName: 22", live);
             Assert.Contains("ListPicker StationlistPicker: [1] 2 : 莲坂", live);
-            string deleted = After(screen, "tap 删除 0");
+            string deleted = Phone.After(screen, "tap 删除 0");
             Assert.Contains("ListBox lbZZCollection: 0 items", deleted);
             Assert.Contains("ListBox lbXLCollection: 1 items", deleted);
         }
