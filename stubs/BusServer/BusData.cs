@@ -122,7 +122,7 @@ namespace BusServer
             {
                 if (Buses.Count(x => x.Plate == b.Plate) != 1)
                     throw new InvalidDataException("repeated plate " + b.Plate);
-                if (FindLine(b.Line) == null || FindLine(b.Line).Number != b.Line || (b.Direction != "0" && b.Direction != "1"))
+                if (!Lines.Any(l => l.Number == b.Line) || (b.Direction != "0" && b.Direction != "1"))
                     throw new InvalidDataException("bad line or direction for bus " + b.Plate);
             }
             if (SecondsPerStop <= 0)
@@ -141,6 +141,11 @@ namespace BusServer
             if (n.EndsWith("路"))
                 n = n.Substring(0, n.Length - 1);
             return Lines.FirstOrDefault(l => string.Equals(l.Number, n, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public User FindUser(string phone, string password)
+        {
+            return Users.FirstOrDefault(u => u.Phone == phone && u.Password == password);
         }
 
         public Bus FindBus(string plate)
@@ -195,7 +200,7 @@ namespace BusServer
         /// <summary>Every bus of a line in one direction, where it is now.</summary>
         public List<BusPosition> BusesOn(Line line, string direction, DateTimeOffset now)
         {
-            return Buses.Where(b => FindLine(b.Line) == line && b.Direction == direction)
+            return Buses.Where(b => b.Line == line.Number && b.Direction == direction)
                         .Select(b => PositionOf(b, now)).ToList();
         }
 

@@ -16,9 +16,7 @@ namespace BusServer
     {
         private readonly BusData data;
         private readonly Func<DateTimeOffset> clock;
-        private readonly object gate = new object();
-        public readonly List<Advice> Advices = new List<Advice>();
-        public readonly Dictionary<int, int> Visits = new Dictionary<int, int>();
+        private static readonly string[] Directions = { "0", "1" };
 
         public Commands(BusData data, Func<DateTimeOffset> clock)
         {
@@ -34,7 +32,7 @@ namespace BusServer
                 case 1010: return AllNews();
                 case 1020: return Help(CommonParam.deserialize(payload));
                 case 77: return Feedback(Advice.deserialize(payload));
-                case 32: return CountVisit(CounterParam.deserialize(payload));
+                case 32: return null; // a visit counted: nothing to say back
                 case 18: return DirectLines(BusSearchParam.deserialize(payload));
                 case 40: return Transfers(BusSearchParam.deserialize(payload));
                 case 25: return LinesByNumber(BusLineQueryParam.deserialize(payload));
@@ -52,9 +50,7 @@ namespace BusServer
         // are read by name.
         private static string Field(BusLineQueryParam p, string name)
         {
-            FieldInfo f = typeof(BusLineQueryParam).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            object v = f == null ? null : f.GetValue(p);
-            return v == null ? "" : v.ToString();
+            return (string)typeof(BusLineQueryParam).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p) ?? "";
         }
 
         private static string Direction(string d)
@@ -62,16 +58,11 @@ namespace BusServer
             return d == "1" ? "1" : "0";
         }
 
-        private static string Joined(IEnumerable<string> stops, string separator)
-        {
-            return string.Join(separator, stops);
-        }
-
         // 88: the station version and every station name.
         private byte[] SyncStations(VersionParam request)
         {
             UserVersionInfo info = new UserVersionInfo();
-            User user = data.Users.FirstOrDefault(u => u.Phone == request.getUserphone() && u.Password == request.getPassword());
+            User user = data.FindUser(request.getUserphone(), request.getPassword());
             info.set_UserValidationFlag(user != null ? 1 : 0);
             info.set_UserName(user != null ? user.Name : "");
             info.set_VersionValidationFlag(1);
@@ -111,28 +102,11 @@ namespace BusServer
             return help == null ? null : ToNewsItem(help).serialize();
         }
 
-        // 77: keep the feedback and echo it.
-        private byte[] Feedback(Advice advice)
+        // 77: log the feedback and echo it.
+        private static byte[] Feedback(Advice advice)
         {
-            lock (gate)
-                Advices.Add(advice);
             Console.WriteLine("feedback [{0}] {1}: {2}", advice.getFrom_type(), advice.getAdvice_type(), advice.getContent());
-            Advice echo = new Advice();
-            echo.setFrom_type(advice.getFrom_type());
-            echo.setAdvice_type(advice.getAdvice_type());
-            echo.setContent(advice.getContent());
-            return echo.serialize();
-        }
-
-        // 32: count a visit; nothing to say back.
-        private byte[] CountVisit(CounterParam counter)
-        {
-            lock (gate)
-            {
-                Visits.TryGetValue(counter.getVisitType(), out int n);
-                Visits[counter.getVisitType()] = n + 1;
-            }
-            return null;
+            return advice.serialize();
         }
 
         // 18: every line and direction that goes from Begin to End without a change.
@@ -142,36 +116,32 @@ namespace BusServer
             string end = (request.EndStation ?? "").Trim();
             DateTimeOffset now = clock();
             List<ElecInfo> found = new List<ElecInfo>();
-            if (begin != end && data.FindStation(begin) != null && data.FindStation(end) != null)
-            {
-                foreach (Line line in data.Lines)
+            // An unknown station has order 0 on every line, and Begin = End fails from < to.
+            foreach (Line line in data.Lines)
+                foreach (string d in Directions)
                 {
-                    foreach (string d in new[] { "0", "1" })
+                    int from = line.OrderOf(d, begin), to = line.OrderOf(d, end);
+                    if (from == 0 || to == 0 || from >= to)
+                        continue;
+                    List<string> stops = line.StopsOf(d);
+                    ElecInfo e = new ElecInfo();
+                    e.setCityName(data.City);
+                    e.setRouteNumber(line.Number);
+                    e.setFrom(stops.First());
+                    e.setTo(stops.Last());
+                    e.setUpperOrDown(d);
+                    var coming = data.Coming(line, d, from, now);
+                    if (coming.Count > 0)
                     {
-                        int from = line.OrderOf(d, begin), to = line.OrderOf(d, end);
-                        if (from == 0 || to == 0 || from >= to)
-                            continue;
-                        List<string> stops = line.StopsOf(d);
-                        ElecInfo e = new ElecInfo();
-                        e.setCityName(data.City);
-                        e.setRouteNumber(line.Number);
-                        e.setFrom(stops.First());
-                        e.setTo(stops.Last());
-                        e.setUpperOrDown(d);
-                        var coming = data.Coming(line, d, from, now);
-                        if (coming.Count > 0)
-                        {
-                            e.setBusNumber(coming[0].pos.Bus.Plate);
-                            e.setCount(BusData.StopsAway(coming[0].pos, from));
-                        }
-                        else
-                        {
-                            e.setCount(-1);
-                        }
-                        found.Add(e);
+                        e.setBusNumber(coming[0].pos.Bus.Plate);
+                        e.setCount(BusData.StopsAway(coming[0].pos, from));
                     }
+                    else
+                    {
+                        e.setCount(-1);
+                    }
+                    found.Add(e);
                 }
-            }
             if (found.Count == 0)
                 return null;
             ElecInfoVector v = new ElecInfoVector();
@@ -185,10 +155,11 @@ namespace BusServer
             string begin = (request.BeginStation ?? "").Trim();
             string end = (request.EndStation ?? "").Trim();
             var plans = new List<(int stops, Transfer t)>();
-            if (begin != end && data.FindStation(begin) != null && data.FindStation(end) != null)
+            // An unknown station has order 0 on every line, so it gives no plan.
+            if (begin != end)
             {
                 for (int i = 0; i < data.Lines.Count; i++)
-                    foreach (string d1 in new[] { "0", "1" })
+                    foreach (string d1 in Directions)
                     {
                         Line first = data.Lines[i];
                         int boardAt = first.OrderOf(d1, begin);
@@ -197,7 +168,7 @@ namespace BusServer
                             continue;
                         List<string> firstStops = first.StopsOf(d1);
                         for (int j = 0; j < data.Lines.Count; j++)
-                            foreach (string d2 in new[] { "0", "1" })
+                            foreach (string d2 in Directions)
                             {
                                 Line second = data.Lines[j];
                                 int leaveAt = second.OrderOf(d2, end);
@@ -284,7 +255,7 @@ namespace BusServer
             string station = Field(request, "stationName").Trim();
             List<BusLineVer2> lines = new List<BusLineVer2>();
             foreach (Line line in data.Lines)
-                foreach (string d in new[] { "0", "1" })
+                foreach (string d in Directions)
                     if (line.OrderOf(d, station) > 0)
                         lines.Add(ToBusLine(line, d));
             return LineResult(lines);
@@ -322,14 +293,15 @@ namespace BusServer
             int count = line.Stops.Count;
             if (int.TryParse(order, out int o) && o >= 1 && o <= count)
                 return o;
-            return line.OrderOf(direction, (name ?? "").Trim());
+            return line.OrderOf(direction, name.Trim());
         }
 
-        private static string WaitText(int steps, double secondsPerStep)
+        /// <summary>The wait for a bus `steps` half-stop steps away.</summary>
+        private string WaitText(int steps)
         {
             if (steps == 0)
                 return "车辆已到站";
-            int minutes = (int)Math.Ceiling(steps * secondsPerStep / 60);
+            int minutes = (int)Math.Ceiling(steps * data.SecondsPerStop / 2 / 60);
             return string.Format("约{0}分钟后到站", minutes);
         }
 
@@ -338,7 +310,7 @@ namespace BusServer
             RTimeInfo r = new RTimeInfo();
             r.setRouteNumber(pos.Line.Number);
             r.setBusNumber(pos.Bus.Plate);
-            r.setAllStations(Joined(pos.Stops, " - "));
+            r.setAllStations(string.Join(" - ", pos.Stops));
             r.setUpperOrDown(pos.Bus.Direction);
             r.setStationName(pos.Stops[pos.Index - 1]);
             r.setStatusType(pos.Status);
@@ -366,7 +338,7 @@ namespace BusServer
                 RTimeInfo r = ToRTimeInfo(c.pos);
                 r.setWaitStation(stop);
                 r.setWaitIndex(order);
-                r.setParam1(WaitText(c.steps, data.SecondsPerStop / 2));
+                r.setParam1(WaitText(c.steps));
                 list.Add(r);
             }
             RTimeVector v = new RTimeVector();
@@ -383,7 +355,7 @@ namespace BusServer
             BusPosition pos = data.PositionOf(bus, clock());
             RTimeInfo r = ToRTimeInfo(pos);
             int steps = 2 * (pos.Stops.Count - 1) - pos.Phase;
-            r.setParam1(WaitText(steps, data.SecondsPerStop / 2).Replace("到站", "到终点站"));
+            r.setParam1(WaitText(steps).Replace("到站", "到终点站"));
             return r.serialize();
         }
 
@@ -397,13 +369,14 @@ namespace BusServer
             string d = Direction(Field(request, "upperOrDown"));
             DateTimeOffset now = clock();
             int order = StopOrder(line, d, request.getStationOrder(), Field(request, "stationName"));
-            List<BusPosition> coming = order == 0 ? new List<BusPosition>() : data.Coming(line, d, order, now).Select(c => c.pos).ToList();
+            // Order 0 (no such stop) has no bus coming to it.
+            List<BusPosition> coming = data.Coming(line, d, order, now).Select(c => c.pos).ToList();
             List<BusPosition> all = coming.Concat(data.BusesOn(line, d, now).Where(p => !coming.Any(c => c.Bus == p.Bus))
                                                                          .OrderByDescending(p => p.Phase)).ToList();
             if (all.Count == 0)
                 return null;
-            string upper = Joined(line.StopsOf("1"), "-");
-            string down = Joined(line.StopsOf("0"), "-");
+            string upper = string.Join("-", line.StopsOf("1"));
+            string down = string.Join("-", line.StopsOf("0"));
             List<BusInfoAndPos> list = new List<BusInfoAndPos>();
             foreach (BusPosition p in all)
             {

@@ -1,7 +1,6 @@
 // Stand-in for the Xiamen bus server (XMMyGoWeb servlet) and the login service (MyPhone/LoginClientInterFace).
 using System;
 using System.IO;
-using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -14,7 +13,7 @@ namespace BusServer
     /// <summary>
     /// One web service on 127.0.0.1. The app keeps its real addresses and reaches this through
     /// http_proxy, so requests come in proxy form (absolute URI); they are answered by their path.
-    /// Port: --port N, else BUS_SERVER_PORT, else 8099. Data: --data FILE, else data.json beside the program.
+    /// Port: --port N, else 8099. Data: data.json beside the program.
     /// </summary>
     public static class Program
     {
@@ -24,19 +23,11 @@ namespace BusServer
         public static void Main(string[] args)
         {
             int port = 8099;
-            string env = Environment.GetEnvironmentVariable("BUS_SERVER_PORT");
-            if (!string.IsNullOrEmpty(env))
-                port = int.Parse(env);
-            string dataFile = Path.Combine(AppContext.BaseDirectory, "data.json");
             for (int i = 0; i + 1 < args.Length; i++)
-            {
                 if (args[i] == "--port")
                     port = int.Parse(args[i + 1]);
-                else if (args[i] == "--data")
-                    dataFile = args[i + 1];
-            }
 
-            BusData data = BusData.Load(dataFile);
+            BusData data = BusData.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
             Commands commands = new Commands(data, () => DateTimeOffset.UtcNow);
 
             WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = new string[0], ContentRootPath = AppContext.BaseDirectory });
@@ -64,16 +55,15 @@ namespace BusServer
                     context.Response.StatusCode = 400;
                     return;
                 }
-                BinaryStream input = new BinaryStream(bytes);
-                int cmd = input.readInt();
-                byte[] reply = commands.Answer(cmd, bytes.Skip(4).ToArray());
+                int cmd = new BinaryStream(bytes).readInt();
+                byte[] reply = commands.Answer(cmd, bytes[4..]);
                 await Send(context, reply);
             }
             else if (path.Equals(LoginPath, StringComparison.OrdinalIgnoreCase))
             {
                 string username = request.Query["username"].ToString();
                 string password = request.Query["password"].ToString();
-                User user = data.Users.FirstOrDefault(u => u.Phone == username && u.Password == password);
+                User user = data.FindUser(username, password);
                 BinaryStream output = new BinaryStream();
                 output.writeUTF(user != null ? user.Phone : username);
                 output.writeUTF(user != null ? user.Name : "");

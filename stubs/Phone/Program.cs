@@ -124,6 +124,23 @@ namespace WindowsPhone.Phone
 
         private static void Say(string s) => Console.Out.WriteLine("[Phone] " + s);
 
+        /// <summary>"NAME REST": the first word and the rest of the line after it ("" when none).</summary>
+        private static (string, string) NameAndRest(string s)
+        {
+            int sp = s.IndexOf(' ');
+            return sp < 0 ? (s, "") : (s.Substring(0, sp), s.Substring(sp + 1));
+        }
+
+        /// <summary>What the application bar shows, buttons first, each with its screen label.</summary>
+        private static IEnumerable<(string Label, IApplicationBarMenuItem Item)> BarItems(PhoneApplicationPage page)
+        {
+            var bar = page?.ApplicationBar;
+            if (bar == null || !bar.IsVisible) yield break;
+            foreach (var b in bar.Buttons.OfType<IApplicationBarMenuItem>()) yield return ("AppBar button", b);
+            if (bar.IsMenuEnabled)
+                foreach (var m in bar.MenuItems.OfType<IApplicationBarMenuItem>()) yield return ("AppBar menu", m);
+        }
+
         /// <summary>Does one action; false when it was not understood (no screen follows then).</summary>
         private static bool Do(string line)
         {
@@ -145,9 +162,7 @@ namespace WindowsPhone.Phone
                 }
                 case "type":
                 {
-                    int s2 = rest.IndexOf(' ');
-                    string name = s2 < 0 ? rest : rest.Substring(0, s2);
-                    string text = s2 < 0 ? "" : rest.Substring(s2 + 1);
+                    var (name, text) = NameAndRest(rest);
                     var box = Nodes(false).Select(x => x.Target).OfType<UIElement>()
                         .FirstOrDefault(e => (e as FrameworkElement)?.Name == name && (e is TextBox || e is PasswordBox || e is AutoCompleteBox));
                     if (box == null) { Say("no text box " + name); return true; }
@@ -156,26 +171,21 @@ namespace WindowsPhone.Phone
                 }
                 case "pick":
                 {
-                    int s2 = rest.IndexOf(' ');
-                    string name = s2 < 0 ? rest : rest.Substring(0, s2);
-                    string item = s2 < 0 ? "" : rest.Substring(s2 + 1).Trim();
+                    var (name, item) = NameAndRest(rest);
+                    item = item.Trim();
                     var list = Nodes(false).Select(x => x.Target).OfType<FrameworkElement>()
                         .FirstOrDefault(e => e.Name == name && (e is ItemsControl || e is AutoCompleteBox));
                     if (list == null) { Say("no list " + name); return true; }
                     var items = list is AutoCompleteBox a ? PhoneHost.Suggestions(a).ToList() : ((ItemsControl)list).Items.Cast<object>().ToList();
-                    int index = -1;
-                    if (int.TryParse(item, NumberStyles.None, Inv, out int i)) index = i;
-                    else index = items.FindIndex(o => ItemText(o) == item || (o is UIElement e && Texts(e).Contains(item)));
+                    int index = int.TryParse(item, NumberStyles.None, Inv, out int i) ? i
+                        : items.FindIndex(o => ItemText(o) == item || (o is UIElement e && Texts(e).Contains(item)));
                     if (index < 0 || index >= items.Count) { Say("no item " + item + " in " + name); return true; }
                     PhoneHost.Pick(list, index);
                     return true;
                 }
                 case "bar":
                 {
-                    var bar = PhoneHost.Page?.ApplicationBar;
-                    var item = bar == null || !bar.IsVisible ? null
-                        : bar.Buttons.OfType<IApplicationBarMenuItem>().Concat(bar.IsMenuEnabled ? bar.MenuItems.OfType<IApplicationBarMenuItem>() : Enumerable.Empty<IApplicationBarMenuItem>())
-                             .FirstOrDefault(b => b.Text == rest);
+                    var item = BarItems(PhoneHost.Page).Select(x => x.Item).FirstOrDefault(b => b.Text == rest);
                     if (item == null) { Say("no application bar item " + rest); return true; }
                     PhoneHost.ClickBar(item);
                     return true;
@@ -240,15 +250,8 @@ namespace WindowsPhone.Phone
             sb.Append("[Screen] ").Append(page == null ? "(none)" : page.GetType().FullName).Append('\n');
             foreach (var node in Nodes(true))
                 if (node.Line != null) sb.Append(node.Line).Append('\n');
-            var bar = page?.ApplicationBar;
-            if (bar != null && bar.IsVisible)
-            {
-                foreach (var b in bar.Buttons.OfType<IApplicationBarMenuItem>())
-                    sb.Append("AppBar button: ").Append(One(b.Text)).Append(b.IsEnabled ? "" : " (disabled)").Append('\n');
-                if (bar.IsMenuEnabled)
-                    foreach (var m in bar.MenuItems.OfType<IApplicationBarMenuItem>())
-                        sb.Append("AppBar menu: ").Append(One(m.Text)).Append(m.IsEnabled ? "" : " (disabled)").Append('\n');
-            }
+            foreach (var (label, item) in BarItems(page))
+                sb.Append(label).Append(": ").Append(One(item.Text)).Append(item.IsEnabled ? "" : " (disabled)").Append('\n');
             sb.Append("[Screen end]\n");
             Console.Out.Write(sb.ToString());
             Console.Out.Flush();
@@ -276,13 +279,16 @@ namespace WindowsPhone.Phone
                 {
                     var s = PhoneHost.Suggestions(box);
                     for (int i = 0; i < s.Count; i++)
-                        nodes.Add(new Node { Target = s[i], Container = box, Text = ItemText(s[i]), Line = lines ? $"{label} [{i}] {One(ItemText(s[i]))}" : null });
+                        nodes.Add(ItemNode(s[i], box, label, i, lines));
                     return;
                 }
                 case RichTextBox rtb:
                     foreach (var link in rtb.Blocks.OfType<Paragraph>().SelectMany(p => Links(p.Inlines)))
-                        nodes.Add(new Node { Target = link, Container = rtb, Text = InlineText(link.Inlines),
-                            Line = lines ? $"Hyperlink: {One(InlineText(link.Inlines))} -> {link.NavigateUri?.OriginalString}" : null });
+                    {
+                        string linkText = InlineText(link.Inlines);
+                        nodes.Add(new Node { Target = link, Container = rtb, Text = linkText,
+                            Line = lines ? $"Hyperlink: {One(linkText)} -> {link.NavigateUri?.OriginalString}" : null });
+                    }
                     return;
                 case ItemsControl list when !(e is ContextMenu):
                 {
@@ -294,8 +300,9 @@ namespace WindowsPhone.Phone
                         if (item is UIElement ie)
                         {
                             if (ie.Visibility != Visibility.Visible) continue;
-                            nodes.Add(new Node { Target = ie, Name = (ie as FrameworkElement)?.Name, Text = string.Join(" | ", Texts(ie)),
-                                Line = lines ? $"{label} [{i}] {One(string.Join(" | ", Texts(ie)))}" : null });
+                            Node node = ItemNode(ie, null, label, i, lines);
+                            node.Name = (ie as FrameworkElement)?.Name;
+                            nodes.Add(node);
                             var itemMenus = Descendants(ie).Select(ContextMenuService.GetContextMenu).Where(m => m != null).ToList();
                             if (lines && itemMenus.Count > 0)
                                 nodes.Add(new Node { Line = $"{label} [{i}] menu: " + string.Join(" | ", itemMenus.SelectMany(m => m.Items.OfType<MenuItem>()).Select(m => One(m.Header?.ToString()))) });
@@ -304,7 +311,7 @@ namespace WindowsPhone.Phone
                             nodes.RemoveAt(at); // the item itself is already there
                         }
                         else
-                            nodes.Add(new Node { Target = item, Container = list, Text = ItemText(item), Line = lines ? $"{label} [{i}] {One(ItemText(item))}" : null });
+                            nodes.Add(ItemNode(item, list, label, i, lines));
                     }
                     foreach (var c in PhoneHost.Children(e))
                         if (!list.Items.Contains(c)) Walk(c, nodes, lines);
@@ -312,6 +319,13 @@ namespace WindowsPhone.Phone
                 }
             }
             foreach (var c in PhoneHost.Children(e)) Walk(c, nodes, lines);
+        }
+
+        /// <summary>Item I of a list or of suggestions, printed as LABEL [I] TEXT.</summary>
+        private static Node ItemNode(object item, object container, string label, int i, bool lines)
+        {
+            string text = ItemText(item);
+            return new Node { Target = item, Container = container, Text = text, Line = lines ? $"{label} [{i}] {One(text)}" : null };
         }
 
         private static IEnumerable<UIElement> Descendants(UIElement e)
@@ -359,11 +373,11 @@ namespace WindowsPhone.Phone
 
         private static string Line(UIElement e, string name, string text, string tag)
         {
+            if (e is ItemsControl && !(e is ListPicker)) return null; // lists print their own lines
             string geo = Geo(e);
             if (name == null && string.IsNullOrEmpty(text) && tag == null && geo == null) return null;
             var sb = new StringBuilder(e.GetType().Name);
             if (name != null) sb.Append(' ').Append(name);
-            if (e is ItemsControl && !(e is ListPicker)) return null; // lists print their own lines
             if (text != null && (text.Length > 0 || name != null)) sb.Append(':').Append(text.Length > 0 ? " " + One(text) : "");
             if (e is ToggleButton tb) sb.Append(tb.IsChecked == true ? " [x]" : " [ ]");
             if (e is Control c && !c.IsEnabled) sb.Append(" (disabled)");

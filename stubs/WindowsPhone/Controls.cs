@@ -136,7 +136,7 @@ namespace System.Windows.Controls
                 value ??= "";
                 if (text == value) return;
                 text = value;
-                TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this });
+                TextChanged?.Invoke(this, new TextChangedEventArgs());
             }
         }
 
@@ -152,17 +152,7 @@ namespace System.Windows.Controls
 
     public class Button : ButtonBase { }
 
-    /// <summary>Click raises Click, then navigates the page's frame to NavigateUri when it has one.</summary>
-    public class HyperlinkButton : ButtonBase
-    {
-        public Uri NavigateUri { get; set; }
-
-        internal override void OnClick()
-        {
-            base.OnClick();
-            if (NavigateUri != null) Navigation.NavigationService.Of(this)?.Navigate(NavigateUri);
-        }
-    }
+    public class HyperlinkButton : ButtonBase { }
 
     /// <summary>Checking one unchecks the others of its GroupName (or, without one, its siblings).</summary>
     public class RadioButton : ToggleButton
@@ -192,17 +182,7 @@ namespace System.Windows.Controls
         }
     }
 
-    public class SelectionChangedEventArgs : RoutedEventArgs
-    {
-        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
-        {
-            RemovedItems = removedItems ?? new List<object>();
-            AddedItems = addedItems ?? new List<object>();
-        }
-
-        public IList AddedItems { get; }
-        public IList RemovedItems { get; }
-    }
+    public class SelectionChangedEventArgs : RoutedEventArgs { }
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
@@ -321,12 +301,7 @@ namespace System.Windows.Controls
 
     public delegate bool AutoCompleteFilterPredicate<T>(string search, T item);
 
-    public enum AutoCompleteFilterMode
-    {
-        None, StartsWith, StartsWithCaseSensitive, StartsWithOrdinal, StartsWithOrdinalCaseSensitive,
-        Contains, ContainsCaseSensitive, ContainsOrdinal, ContainsOrdinalCaseSensitive, Equals, EqualsCaseSensitive,
-        EqualsOrdinal, EqualsOrdinalCaseSensitive, Custom
-    }
+    public enum AutoCompleteFilterMode { StartsWith, Custom }
 }
 
 namespace System.Windows.Controls.Primitives
@@ -336,14 +311,12 @@ namespace System.Windows.Controls.Primitives
     {
         public event RoutedEventHandler Click;
         internal virtual void OnClick() => RaiseClick();
-        internal void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+        internal void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs());
     }
 
     public class ToggleButton : ButtonBase
     {
-        private bool? isChecked = false;
-
-        public bool? IsChecked { get => isChecked; set => isChecked = value; }
+        public bool? IsChecked { get; set; } = false;
 
         internal override void OnClick()
         {
@@ -384,15 +357,18 @@ namespace System.Windows.Controls.Primitives
 
         public event SelectionChangedEventHandler SelectionChanged;
 
-        internal void Select(int index)
+        private void Select(int index)
         {
-            if (index == selectedIndex && (index < 0 || Equals(Items[index], selectedItem))) return;
-            object old = selectedItem;
+            if (Change(Items, ref selectedIndex, ref selectedItem, index)) SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
+        }
+
+        /// <summary>Selects items[index] (-1: none); true when the selection changed. ListPicker selects with it too.</summary>
+        internal static bool Change(ItemCollection items, ref int selectedIndex, ref object selectedItem, int index)
+        {
+            if (index == selectedIndex && (index < 0 || Equals(items[index], selectedItem))) return false;
             selectedIndex = index;
-            selectedItem = index < 0 ? null : Items[index];
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
-                old == null ? new List<object>() : new List<object> { old },
-                selectedItem == null ? new List<object>() : new List<object> { selectedItem }) { OriginalSource = this });
+            selectedItem = index < 0 ? null : items[index];
+            return true;
         }
 
         internal override void ItemsChanged()

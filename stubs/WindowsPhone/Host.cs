@@ -28,7 +28,7 @@ namespace WindowsPhone.Host
         public static bool Closed { get; private set; }
 
         /// <summary>The app's frame: the root visual, or the frame the app made.</summary>
-        public static PhoneApplicationFrame Frame => Application.Current?.RootVisual as PhoneApplicationFrame ?? lastFrame;
+        private static PhoneApplicationFrame Frame => Application.Current?.RootVisual as PhoneApplicationFrame ?? lastFrame;
 
         /// <summary>The page shown.</summary>
         public static PhoneApplicationPage Page => Frame?.Content as PhoneApplicationPage;
@@ -90,12 +90,12 @@ namespace WindowsPhone.Host
             element.ChildElements.Where(c => c.parent == element).ToList();
 
         /// <summary>The suggestions an AutoCompleteBox offers now (empty when its drop-down is closed).</summary>
-        public static IReadOnlyList<object> Suggestions(AutoCompleteBox box) => box.IsDropDownOpen ? box.suggestions.ToList() : new List<object>();
+        public static IReadOnlyList<object> Suggestions(AutoCompleteBox box) => box.suggestions.ToList();
 
         /// <summary>
         /// The user taps target. An element: inside a ListBox item, that item is selected first;
         /// a button clicks; a context menu item raises MouseLeave then Click; anything else gets
-        /// MouseLeftButtonUp (bubbling up, until handled) and MouseLeave (it and each element it
+        /// MouseLeftButtonUp (bubbling up) and MouseLeave (it and each element it
         /// lies in). A Hyperlink (container: the element showing it) navigates the frame to its
         /// address. An item of an ItemsControl (container) is selected, a suggestion of an
         /// AutoCompleteBox (container) is chosen.
@@ -130,13 +130,13 @@ namespace WindowsPhone.Host
             {
                 case ButtonBase b: b.OnClick(); return;
                 case MenuItem m:
-                    m.RaiseMouseLeave(new MouseEventArgs { OriginalSource = m });
+                    m.RaiseMouseLeave(new MouseEventArgs());
                     m.RaiseClick();
                     return;
             }
-            var up = new MouseButtonEventArgs { OriginalSource = e };
-            for (UIElement x = e; x != null && !up.Handled; x = x.parent) x.RaiseMouseLeftButtonUp(up);
-            for (UIElement x = e; x != null; x = x.parent) x.RaiseMouseLeave(new MouseEventArgs { OriginalSource = e });
+            var up = new MouseButtonEventArgs();
+            for (UIElement x = e; x != null; x = x.parent) x.RaiseMouseLeftButtonUp(up);
+            for (UIElement x = e; x != null; x = x.parent) x.RaiseMouseLeave(new MouseEventArgs());
         }
 
         private static void SelectItem(ItemsControl list, int index)
@@ -205,7 +205,7 @@ namespace WindowsPhone.Host
         internal static void ReportUnhandled(Exception ex)
         {
             while (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
-            try { Application.Current?.RaiseUnhandledException(new ApplicationUnhandledExceptionEventArgs(ex, false)); }
+            try { Application.Current?.RaiseUnhandledException(new ApplicationUnhandledExceptionEventArgs()); }
             catch (Exception inner) { Console.Error.WriteLine("[Unhandled] in UnhandledException: " + inner); }
             Console.Error.WriteLine("[Unhandled] " + ex);
         }

@@ -1,17 +1,12 @@
 // Part of the stand-in for the Windows Phone platform: input events, brushes and colours, images, rich text (System.Windows.Input, .Media, .Media.Imaging, .Documents); nothing is drawn.
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace System.Windows.Input
 {
     public class MouseEventArgs : RoutedEventArgs { }
 
-    public class MouseButtonEventArgs : MouseEventArgs
-    {
-        public bool Handled { get; set; }
-    }
+    public class MouseButtonEventArgs : MouseEventArgs { }
 
     public delegate void MouseEventHandler(object sender, MouseEventArgs e);
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
@@ -45,14 +40,11 @@ namespace System.Windows.Media
 
     public sealed class SolidColorBrush : Brush
     {
-        public SolidColorBrush() { }
         public SolidColorBrush(Color color) { Color = color; }
-        public Color Color { get; set; }
+        public Color Color { get; }
     }
 
-    public abstract class TileBrush : Brush { }
-
-    public sealed class ImageBrush : TileBrush
+    public sealed class ImageBrush : Brush
     {
         public ImageSource ImageSource { get; set; }
     }
@@ -65,32 +57,25 @@ namespace System.Windows.Media
 
     public sealed class GradientStopCollection : Collection<GradientStop> { }
 
-    public abstract class GradientBrush : Brush
+    public sealed class LinearGradientBrush : Brush
     {
-        public GradientStopCollection GradientStops { get; set; } = new GradientStopCollection();
-    }
-
-    public sealed class LinearGradientBrush : GradientBrush
-    {
+        public GradientStopCollection GradientStops { get; } = new GradientStopCollection();
         public Point StartPoint { get; set; }
         public Point EndPoint { get; set; }
     }
 
     public abstract class ImageSource : DependencyObject { }
 
-    public enum Stretch { None, Fill, Uniform, UniformToFill }
+    public enum Stretch { None, Uniform }
 }
 
 namespace System.Windows.Media.Imaging
 {
     /// <summary>Keeps the address; nothing is fetched or decoded.</summary>
-    public abstract class BitmapSource : ImageSource { }
-
-    public sealed class BitmapImage : BitmapSource
+    public sealed class BitmapImage : ImageSource
     {
-        public BitmapImage() { }
         public BitmapImage(Uri uriSource) { UriSource = uriSource; }
-        public Uri UriSource { get; set; }
+        public Uri UriSource { get; }
     }
 }
 
@@ -111,7 +96,6 @@ namespace System.Windows.Documents
     public abstract class TextElement : DependencyObject
     {
         public Media.Brush Foreground { get; set; }
-        internal abstract string PlainText { get; }
     }
 
     public abstract class Block : TextElement { }
@@ -121,7 +105,6 @@ namespace System.Windows.Documents
     public sealed class Run : Inline
     {
         public string Text { get; set; } = "";
-        internal override string PlainText => Text ?? "";
     }
 
     public sealed class InlineCollection : Collection<Inline>
@@ -134,13 +117,11 @@ namespace System.Windows.Documents
     public sealed class Paragraph : Block
     {
         public InlineCollection Inlines { get; } = new InlineCollection();
-        internal override string PlainText => string.Concat(Inlines.Select(i => i.PlainText));
     }
 
     public class Span : Inline
     {
         public InlineCollection Inlines { get; } = new InlineCollection();
-        internal override string PlainText => string.Concat(Inlines.Select(i => i.PlainText));
     }
 
     /// <summary>Tapping it navigates the page's frame to NavigateUri (a web address fails there, as on the phone).</summary>

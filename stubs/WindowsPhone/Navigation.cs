@@ -12,47 +12,21 @@ using WindowsPhone.Host;
 
 namespace System.Windows.Navigation
 {
-    public enum NavigationMode { New, Back, Forward, Refresh, Reset }
-
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(object content, Uri uri) { Content = content; Uri = uri; }
-        internal NavigationEventArgs(object content, Uri uri, NavigationMode mode) : this(content, uri) { NavigationMode = mode; }
-        public object Content { get; }
-        public Uri Uri { get; }
-        public NavigationMode NavigationMode { get; }
-    }
-
-    public class NavigatingCancelEventArgs : CancelEventArgs
-    {
-        internal NavigatingCancelEventArgs(Uri uri, NavigationMode mode) { Uri = uri; NavigationMode = mode; }
-        public Uri Uri { get; }
-        public NavigationMode NavigationMode { get; }
-    }
-
-    public delegate void NavigatingCancelEventHandler(object sender, NavigatingCancelEventArgs e);
+    public class NavigationEventArgs : EventArgs { }
 
     public class NavigationFailedEventArgs : EventArgs
     {
-        internal NavigationFailedEventArgs(Uri uri, Exception exception) { Uri = uri; Exception = exception; }
+        internal NavigationFailedEventArgs(Uri uri) { Uri = uri; }
         public Uri Uri { get; }
-        public Exception Exception { get; }
-        public bool Handled { get; set; }
     }
 
     public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
 
+    /// <summary>A page on the back stack.</summary>
     public sealed class JournalEntry
     {
-        internal JournalEntry(Uri source, Page page) { Source = source; Page = page; }
-        public Uri Source { get; }
+        internal JournalEntry(Page page) { Page = page; }
         internal Page Page { get; }
-    }
-
-    public sealed class NavigationContext
-    {
-        internal NavigationContext(IDictionary<string, string> query) { QueryString = query; }
-        public IDictionary<string, string> QueryString { get; }
     }
 
     /// <summary>A page's way to its frame; every member goes to the frame.</summary>
@@ -70,7 +44,6 @@ namespace System.Windows.Navigation
 
         public bool Navigate(Uri source) => frame.Navigate(source);
         public void GoBack() => frame.GoBack();
-        public bool CanGoBack => frame.CanGoBack;
         public IEnumerable<JournalEntry> BackStack => frame.BackStack;
         public JournalEntry RemoveBackEntry() => frame.RemoveBackEntry();
     }
@@ -83,15 +56,6 @@ namespace System.Windows.Controls
     public class Page : UserControl
     {
         public NavigationService NavigationService { get; internal set; }
-        public NavigationContext NavigationContext { get; internal set; }
-
-        protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
-        protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
-        protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
-
-        internal void CallNavigatedTo(NavigationEventArgs e) => OnNavigatedTo(e);
-        internal void CallNavigatedFrom(NavigationEventArgs e) => OnNavigatedFrom(e);
-        internal void CallNavigatingFrom(NavigatingCancelEventArgs e) => OnNavigatingFrom(e);
     }
 
     /// <summary>
@@ -110,28 +74,26 @@ namespace System.Windows.Controls
 
         internal NavigationService NavigationService { get; }
 
-        internal Uri CurrentSource { get; private set; }
-        public bool CanGoBack => backStack.Count > 0;
-        public IEnumerable<JournalEntry> BackStack => Enumerable.Reverse(backStack).ToList();
+        internal bool CanGoBack => backStack.Count > 0;
+        internal IEnumerable<JournalEntry> BackStack => Enumerable.Reverse(backStack).ToList();
 
         public event NavigatedEventHandler Navigated;
-        public event NavigatingCancelEventHandler Navigating;
         public event NavigationFailedEventHandler NavigationFailed;
 
-        public bool Navigate(Uri source)
+        internal bool Navigate(Uri source)
         {
             if (source == null) throw new ArgumentNullException(nameof(source));
             Request(() => DoNavigate(source));
             return true;
         }
 
-        public void GoBack()
+        internal void GoBack()
         {
             if (!CanGoBack) throw new InvalidOperationException("Cannot go back when CanGoBack is false.");
             Request(() => { if (CanGoBack) DoGoBack(); });
         }
 
-        public JournalEntry RemoveBackEntry()
+        internal JournalEntry RemoveBackEntry()
         {
             if (backStack.Count == 0) throw new InvalidOperationException("The back stack is empty.");
             var e = backStack[backStack.Count - 1];
@@ -154,17 +116,8 @@ namespace System.Windows.Controls
 
         private Page CurrentPage => Content as Page;
 
-        private bool AskLeave(Uri uri, NavigationMode mode)
-        {
-            var e = new NavigatingCancelEventArgs(uri, mode);
-            Navigating?.Invoke(this, e);
-            if (!e.Cancel) CurrentPage?.CallNavigatingFrom(e);
-            return !e.Cancel;
-        }
-
         private void DoNavigate(Uri uri)
         {
-            if (!AskLeave(uri, NavigationMode.New)) return;
             Page page;
             try
             {
@@ -173,36 +126,28 @@ namespace System.Windows.Controls
             catch (Exception ex)
             {
                 if (ex is TargetInvocationException tie && tie.InnerException != null) ex = tie.InnerException;
-                var failed = new NavigationFailedEventArgs(uri, ex);
-                NavigationFailed?.Invoke(this, failed);
-                if (!failed.Handled && !(ex is PageNotFoundException)) PhoneHost.ReportUnhandled(ex);
+                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(uri));
+                if (!(ex is PageNotFoundException)) PhoneHost.ReportUnhandled(ex);
                 return;
             }
             var old = CurrentPage;
-            if (old != null) backStack.Add(new JournalEntry(CurrentSource, old));
-            Show(page, uri, NavigationMode.New);
+            if (old != null) backStack.Add(new JournalEntry(old));
+            Show(page);
         }
 
         private void DoGoBack()
         {
             var entry = backStack[backStack.Count - 1];
-            if (!AskLeave(entry.Source, NavigationMode.Back)) return;
             backStack.RemoveAt(backStack.Count - 1);
-            Show(entry.Page, entry.Source, NavigationMode.Back);
+            Show(entry.Page);
         }
 
-        private void Show(Page page, Uri uri, NavigationMode mode)
+        /// <summary>Shows page (Loaded follows when the frame is shown), then raises Navigated.</summary>
+        private void Show(Page page)
         {
-            var old = CurrentPage;
-            old?.CallNavigatedFrom(new NavigationEventArgs(page, uri, mode));
             page.NavigationService = NavigationService;
-            page.NavigationContext = new NavigationContext(Query(uri));
             Content = page;
-            CurrentSource = uri;
-            var e = new NavigationEventArgs(page, uri, mode);
-            Navigated?.Invoke(this, e);
-            page.CallNavigatedTo(e);
-            if (IsLive) Dispatcher.UI.ScheduleLoad();
+            Navigated?.Invoke(this, new NavigationEventArgs());
         }
 
         private sealed class PageNotFoundException : Exception
@@ -222,21 +167,6 @@ namespace System.Windows.Controls
             return (Page)Activator.CreateInstance(t);
         }
 
-        private static Dictionary<string, string> Query(Uri uri)
-        {
-            var d = new Dictionary<string, string>();
-            string s = uri.OriginalString;
-            int q = s.IndexOf('?');
-            if (q < 0) return d;
-            foreach (var part in s.Substring(q + 1).Split('&', StringSplitOptions.RemoveEmptyEntries))
-            {
-                int eq = part.IndexOf('=');
-                string k = eq < 0 ? part : part.Substring(0, eq), v = eq < 0 ? "" : part.Substring(eq + 1);
-                d[Uri.UnescapeDataString(k)] = Uri.UnescapeDataString(v);
-            }
-            return d;
-        }
-
         /// <summary>The hardware Back key: the page's BackKeyPress first; then back, or the app closes.</summary>
         internal void PressBack()
         {
@@ -253,19 +183,11 @@ namespace Microsoft.Phone.Controls
 {
     public class PhoneApplicationPage : Page
     {
-        private IApplicationBar applicationBar;
-
-        public IApplicationBar ApplicationBar { get => applicationBar; set => applicationBar = value; }
+        public ApplicationBar ApplicationBar { get; set; }
 
         public event EventHandler<CancelEventArgs> BackKeyPress;
 
-        protected virtual void OnBackKeyPress(CancelEventArgs e) { }
-
-        internal void CallBackKeyPress(CancelEventArgs e)
-        {
-            BackKeyPress?.Invoke(this, e);
-            OnBackKeyPress(e);
-        }
+        internal void CallBackKeyPress(CancelEventArgs e) => BackKeyPress?.Invoke(this, e);
     }
 
     /// <summary>The app's frame; the one made last is the one the phone navigates.</summary>

@@ -2,10 +2,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Navigation;
 using System.Windows.Threading;
 
@@ -51,15 +51,9 @@ namespace Microsoft.Phone.Controls
 
         public event SelectionChangedEventHandler SelectionChanged;
 
-        internal void Select(int index)
+        private void Select(int index)
         {
-            if (index == selectedIndex && (index < 0 || Equals(Items[index], selectedItem))) return;
-            object old = selectedItem;
-            selectedIndex = index;
-            selectedItem = index < 0 ? null : Items[index];
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
-                old == null ? new List<object>() : new List<object> { old },
-                selectedItem == null ? new List<object>() : new List<object> { selectedItem }) { OriginalSource = this });
+            if (Selector.Change(Items, ref selectedIndex, ref selectedItem, index)) SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
         }
 
         internal override void ItemsChanged()
@@ -72,14 +66,16 @@ namespace Microsoft.Phone.Controls
 
     /// <summary>
     /// A text box with suggestions: as the user types, the items of ItemsSource that pass the
-    /// filter (ItemFilter when FilterMode is Custom, else FilterMode on the item's text) are
-    /// offered once the text is MinimumPrefixLength long; choosing one sets Text. Text set by the
-    /// app, or leaving the page, closes the suggestions.
+    /// filter (ItemFilter when FilterMode is Custom, else those starting with the text) are
+    /// offered once there is text; choosing one sets Text. Text set by the app, or leaving the
+    /// page, closes the suggestions.
     /// </summary>
     public class AutoCompleteBox : Control
     {
         private string text = "";
+        private bool typing;
         private AutoCompleteFilterPredicate<object> itemFilter;
+        // The open suggestions (empty when the drop-down is closed).
         internal List<object> suggestions = new List<object>();
 
         public string Text
@@ -90,18 +86,12 @@ namespace Microsoft.Phone.Controls
                 value ??= "";
                 if (text == value) return;
                 text = value;
-                if (!typing) { suggestions = new List<object>(); IsDropDownOpen = false; }
-                TextChanged?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+                if (!typing) suggestions = new List<object>();
             }
         }
 
-        private bool typing;
-
         public IEnumerable ItemsSource { get; set; }
         public AutoCompleteFilterMode FilterMode { get; set; } = AutoCompleteFilterMode.StartsWith;
-        // The drop-down opens once the text is this long.
-        internal const int MinimumPrefixLength = 1;
-        internal bool IsDropDownOpen;
 
         public AutoCompleteFilterPredicate<object> ItemFilter
         {
@@ -113,23 +103,19 @@ namespace Microsoft.Phone.Controls
             }
         }
 
-        public event RoutedEventHandler TextChanged;
-
         /// <summary>The user typed: Text changes, and the suggestions open for it.</summary>
         internal void UserTyped(string value)
         {
             typing = true;
             try { Text = value; } finally { typing = false; }
-            suggestions = Text.Length >= MinimumPrefixLength && ItemsSource != null
+            suggestions = Text.Length > 0 && ItemsSource != null
                 ? ItemsSource.Cast<object>().Where(o => Passes(Text, o)).ToList()
                 : new List<object>();
-            IsDropDownOpen = suggestions.Count > 0;
         }
 
         internal override void OnUnloaded()
         {
             suggestions = new List<object>();
-            IsDropDownOpen = false;
             base.OnUnloaded();
         }
 
@@ -138,42 +124,20 @@ namespace Microsoft.Phone.Controls
         {
             Text = item?.ToString() ?? "";
             suggestions = new List<object>();
-            IsDropDownOpen = false;
         }
 
-        private bool Passes(string search, object item)
-        {
-            string s = item?.ToString() ?? "";
-            switch (FilterMode)
-            {
-                case AutoCompleteFilterMode.None: return true;
-                case AutoCompleteFilterMode.Custom: return itemFilter == null || itemFilter(search, item);
-                case AutoCompleteFilterMode.StartsWith: return s.StartsWith(search, StringComparison.CurrentCultureIgnoreCase);
-                case AutoCompleteFilterMode.StartsWithCaseSensitive: return s.StartsWith(search, StringComparison.CurrentCulture);
-                case AutoCompleteFilterMode.StartsWithOrdinal: return s.StartsWith(search, StringComparison.OrdinalIgnoreCase);
-                case AutoCompleteFilterMode.StartsWithOrdinalCaseSensitive: return s.StartsWith(search, StringComparison.Ordinal);
-                case AutoCompleteFilterMode.Contains: return s.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0;
-                case AutoCompleteFilterMode.ContainsCaseSensitive: return s.IndexOf(search, StringComparison.CurrentCulture) >= 0;
-                case AutoCompleteFilterMode.ContainsOrdinal: return s.IndexOf(search, StringComparison.OrdinalIgnoreCase) >= 0;
-                case AutoCompleteFilterMode.ContainsOrdinalCaseSensitive: return s.IndexOf(search, StringComparison.Ordinal) >= 0;
-                case AutoCompleteFilterMode.Equals: return string.Equals(s, search, StringComparison.CurrentCultureIgnoreCase);
-                case AutoCompleteFilterMode.EqualsCaseSensitive: return string.Equals(s, search, StringComparison.CurrentCulture);
-                case AutoCompleteFilterMode.EqualsOrdinal: return string.Equals(s, search, StringComparison.OrdinalIgnoreCase);
-                default: return string.Equals(s, search, StringComparison.Ordinal);
-            }
-        }
+        private bool Passes(string search, object item) => FilterMode == AutoCompleteFilterMode.Custom
+            ? itemFilter == null || itemFilter(search, item)
+            : (item?.ToString() ?? "").StartsWith(search, StringComparison.CurrentCultureIgnoreCase);
     }
 
-    public class ContextMenu : ItemsControl
-    {
-        internal DependencyObject Owner { get; set; }
-    }
+    public class ContextMenu : ItemsControl { }
 
     public class MenuItem : Control
     {
         public object Header { get; set; }
         public event RoutedEventHandler Click;
-        internal void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+        internal void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs());
     }
 
     public static class ContextMenuService
@@ -186,15 +150,10 @@ namespace Microsoft.Phone.Controls
         {
             if (element == null) throw new ArgumentNullException(nameof(element));
             element.SetAttached(Key, value);
-            if (value != null) value.Owner = element;
         }
     }
 
-    public class NavigatingEventArgs : CancelEventArgs
-    {
-        internal NavigatingEventArgs(Uri uri) { Uri = uri; }
-        public Uri Uri { get; }
-    }
+    public class NavigatingEventArgs : EventArgs { }
 
     /// <summary>Keeps the address it is sent to; Navigating and Navigated follow as UI work. No page is fetched.</summary>
     public class WebBrowser : Control
@@ -204,51 +163,33 @@ namespace Microsoft.Phone.Controls
         public Uri Source
         {
             get => source;
-            set => Navigate(value);
+            set
+            {
+                source = value ?? throw new ArgumentNullException(nameof(value));
+                Dispatcher.UI.Post(() =>
+                {
+                    Navigating?.Invoke(this, new NavigatingEventArgs());
+                    Navigated?.Invoke(this, new NavigationEventArgs());
+                });
+            }
         }
 
         public event EventHandler<NavigatingEventArgs> Navigating;
         public event EventHandler<NavigationEventArgs> Navigated;
         public event NavigationFailedEventHandler NavigationFailed;
-
-        public void Navigate(Uri uri)
-        {
-            if (uri == null) throw new ArgumentNullException(nameof(uri));
-            source = uri;
-            Dispatcher.UI.Post(() =>
-            {
-                var e = new NavigatingEventArgs(uri);
-                Navigating?.Invoke(this, e);
-                if (e.Cancel) return;
-                Navigated?.Invoke(this, new NavigationEventArgs(null, uri));
-            });
-        }
     }
 }
 
 namespace Microsoft.Phone.Shell
 {
+    /// <summary>What the phone reads of an application bar button or menu item.</summary>
     public interface IApplicationBarMenuItem
     {
-        string Text { get; set; }
-        bool IsEnabled { get; set; }
-        event EventHandler Click;
+        string Text { get; }
+        bool IsEnabled { get; }
     }
 
-    public interface IApplicationBarIconButton : IApplicationBarMenuItem
-    {
-        Uri IconUri { get; set; }
-    }
-
-    public interface IApplicationBar
-    {
-        bool IsVisible { get; set; }
-        bool IsMenuEnabled { get; set; }
-        IList Buttons { get; }
-        IList MenuItems { get; }
-    }
-
-    public class ApplicationBar : IApplicationBar
+    public class ApplicationBar
     {
         public bool IsVisible { get; set; } = true;
         public bool IsMenuEnabled { get; set; } = true;
@@ -266,10 +207,8 @@ namespace Microsoft.Phone.Shell
         internal void RaiseClick() => Click?.Invoke(this, EventArgs.Empty);
     }
 
-    public class ApplicationBarIconButton : IApplicationBarIconButton
+    public class ApplicationBarIconButton : IApplicationBarMenuItem
     {
-        public ApplicationBarIconButton() { }
-        public ApplicationBarIconButton(Uri iconUri) { IconUri = iconUri; }
         public Uri IconUri { get; set; }
         public string Text { get; set; }
         public bool IsEnabled { get; set; } = true;

@@ -7,11 +7,6 @@ using WindowsPhone.Host;
 
 namespace System.Windows.Threading
 {
-    public sealed class DispatcherOperation
-    {
-        internal DispatcherOperation() { }
-    }
-
     /// <summary>
     /// The phone's UI thread: work queued with BeginInvoke (from any thread) and timer ticks run
     /// on it, one at a time, while the phone pumps it (PhoneHost.Settle / PhoneHost.Wait).
@@ -32,19 +27,7 @@ namespace System.Windows.Threading
 
         public bool CheckAccess() => thread == Thread.CurrentThread;
 
-        public DispatcherOperation BeginInvoke(Action a)
-        {
-            if (a == null) throw new ArgumentNullException(nameof(a));
-            Post(a);
-            return new DispatcherOperation();
-        }
-
-        public DispatcherOperation BeginInvoke(Delegate d, params object[] args)
-        {
-            if (d == null) throw new ArgumentNullException(nameof(d));
-            Post(() => d.DynamicInvoke(args));
-            return new DispatcherOperation();
-        }
+        public void BeginInvoke(Action a) => Post(a ?? throw new ArgumentNullException(nameof(a)));
 
         internal void BindToCurrentThread()
         {

@@ -30,11 +30,7 @@ namespace System.Windows
         public double Y { get; set; }
     }
 
-    public class RoutedEventArgs : EventArgs
-    {
-        public RoutedEventArgs() { }
-        public object OriginalSource { get; internal set; }
-    }
+    public class RoutedEventArgs : EventArgs { }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
@@ -183,16 +179,11 @@ namespace System.Windows
             return null;
         }
 
-        internal virtual void OnLoaded() => Loaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-        internal virtual void OnUnloaded() => Unloaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+        internal virtual void OnLoaded() => Loaded?.Invoke(this, new RoutedEventArgs());
+        internal virtual void OnUnloaded() => Unloaded?.Invoke(this, new RoutedEventArgs());
     }
 
-    public class ApplicationUnhandledExceptionEventArgs : EventArgs
-    {
-        public ApplicationUnhandledExceptionEventArgs(Exception ex, bool handled) { ExceptionObject = ex; Handled = handled; }
-        public Exception ExceptionObject { get; set; }
-        public bool Handled { get; set; }
-    }
+    public class ApplicationUnhandledExceptionEventArgs : EventArgs { }
 
     public class Application
     {
@@ -219,7 +210,6 @@ namespace System.Windows
             }
         }
 
-        public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
         public IList ApplicationLifetimeObjects { get; } = new List<object>();
         public System.Windows.Interop.SilverlightHost Host { get; } = new System.Windows.Interop.SilverlightHost();
 
@@ -238,22 +228,13 @@ namespace System.Windows
         {
             if (uriResource == null) throw new ArgumentNullException(nameof(uriResource));
             var s = WindowsPhone.Xaml.Resources.Open(uriResource);
-            return s == null ? null : new Resources.StreamResourceInfo(s, null);
+            return s == null ? null : new Resources.StreamResourceInfo(s);
         }
-    }
-
-    public sealed class ResourceDictionary : Dictionary<object, object> { }
-
-    /// <summary>Deployment.Current.Dispatcher: the UI thread's dispatcher.</summary>
-    public sealed class Deployment : DependencyObject
-    {
-        private Deployment() { }
-        public static Deployment Current { get; } = new Deployment();
     }
 
     public enum MessageBoxButton { OK = 0, OKCancel = 1 }
 
-    public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
+    public enum MessageBoxResult { OK = 1, Cancel = 2 }
 
     /// <summary>Prints `[MessageBox] CAPTION: TEXT` (`-> OK|Cancel` for OK/Cancel boxes) and returns the user's answer.</summary>
     public static class MessageBox
@@ -289,9 +270,8 @@ namespace System.Windows.Resources
 {
     public class StreamResourceInfo
     {
-        public StreamResourceInfo(System.IO.Stream stream, string contentType) { Stream = stream; ContentType = contentType; }
+        internal StreamResourceInfo(System.IO.Stream stream) { Stream = stream; }
         public System.IO.Stream Stream { get; }
-        public string ContentType { get; }
     }
 }
 

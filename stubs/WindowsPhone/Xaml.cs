@@ -1,28 +1,22 @@
 // Part of the stand-in for the Windows Phone platform: the XAML reader behind Application.LoadComponent, and the app's resources.
 //
 // How a .xaml resource is read into its component:
-// - Elements are created by tag: a prefix's clr-namespace is searched across the loaded
-//   assemblies (the component's own first); the default xmlns searches System.Windows.Controls,
-//   .Controls.Primitives, System.Windows, .Documents, .Media, .Media.Imaging,
-//   Microsoft.Phone.Controls and Microsoft.Phone.Shell. An unknown tag is an error.
-// - Attributes: x:Name/Name registers the element in the component's name scope (FindName) and
+// - Elements are created by tag: a prefix's clr-namespace is searched in the component's
+//   assembly, then the stand-in; the default xmlns searches System.Windows.Controls,
+//   System.Windows and System.Windows.Documents. An unknown tag is an error.
+// - Attributes: x:Name registers the element in the component's name scope (FindName) and
 //   sets Name. An event attribute attaches the component's method of that name (any visibility;
 //   a missing or mismatched method is an error). A property attribute is set when the property
-//   exists and its type converts from text (string, object, bool, numbers, enums, Uri,
-//   TimeSpan); other types (brushes, thickness...), {StaticResource ...} and missing properties
-//   are skipped. "{Binding}" makes the property follow the element's DataContext. Owner.Prop
-//   attributes call the owner's static SetProp when there is one, else are skipped.
-// - Property elements (<Owner.Prop>): the element's own property takes the children (a list or
-//   dictionary property gets each one added, else the property is set), an attached one calls
+//   exists and its type converts from text (string, object, bool, double, enums, Uri); other
+//   types (brushes, thickness...), {StaticResource ...} and missing properties are skipped.
+//   "{Binding}" makes the property follow the element's DataContext. Owner.Prop attributes
+//   (Grid.Row...) are skipped.
+// - Property elements (<Owner.Prop>): the element's own property takes the children (a list
+//   property gets each one added, else the property is set), an attached one calls
 //   Owner.SetProp; missing properties and brush-typed ones are skipped.
-// - Content (children and text) goes to, in this order: ApplicationBar (Buttons for
-//   IApplicationBarIconButton, else MenuItems), Panel.Children, ItemsControl.Items,
-//   ContentControl.Content, UserControl.Content, RichTextBox.Blocks, Paragraph/Span.Inlines,
-//   TextBlock/TextBox/Run.Text for text; any other type by convention: a public `Children`
-//   list property, else `Items`, else a settable `Content`. So Map and MapLayer (in Maps/) take
-//   their XAML children through a public `Children` property; make it
-//   `new UIElementCollection(this)` so the tree (Loaded/Unloaded, DataContext, FindName, the
-//   phone's screen) sees them.
+// - Content (child elements) goes to: ApplicationBar.Buttons, Panel.Children,
+//   ItemsControl.Items, ContentControl.Content, UserControl.Content, RichTextBox.Blocks,
+//   Map.Children. Text content is an error.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,11 +30,12 @@ using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Xml;
 using System.Xml.Linq;
+using Microsoft.Phone.Controls.Maps;
 using Microsoft.Phone.Shell;
 
 namespace WindowsPhone.Xaml
 {
-    /// <summary>The app's resources and content files, by "/Assembly;component/path" or "/path" URIs.</summary>
+    /// <summary>The app's resources, by "/Assembly;component/path" or "/path" URIs.</summary>
     internal static class Resources
     {
         internal static Assembly AppAssembly => Application.Current?.GetType().Assembly ?? Assembly.GetEntryAssembly();
@@ -60,7 +55,6 @@ namespace WindowsPhone.Xaml
             {
                 string name = s.Substring(0, c);
                 asm = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => string.Equals(a.GetName().Name, name, StringComparison.OrdinalIgnoreCase));
-                if (asm == null) try { asm = Assembly.Load(name); } catch { return false; }
                 path = s.Substring(c + ";component/".Length);
             }
             else
@@ -71,14 +65,7 @@ namespace WindowsPhone.Xaml
             return asm != null && path.Length > 0;
         }
 
-        internal static Stream Open(Uri uri)
-        {
-            if (!TryParse(uri, out var asm, out var path)) return null;
-            var s = asm.GetManifestResourceStream(path);
-            if (s != null || uri.OriginalString.Contains(";component/")) return s;
-            string file = Path.Combine(Path.GetDirectoryName(asm.Location) ?? AppContext.BaseDirectory, path);
-            return File.Exists(file) ? File.OpenRead(file) : null;
-        }
+        internal static Stream Open(Uri uri) => TryParse(uri, out var asm, out var path) ? asm.GetManifestResourceStream(path) : null;
     }
 
     internal static class XamlLoader
@@ -86,11 +73,7 @@ namespace WindowsPhone.Xaml
         private const string Presentation = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
         private const string X = "http://schemas.microsoft.com/winfx/2006/xaml";
 
-        private static readonly string[] DefaultNamespaces =
-        {
-            "System.Windows.Controls", "System.Windows.Controls.Primitives", "System.Windows", "System.Windows.Documents",
-            "System.Windows.Media", "System.Windows.Media.Imaging", "Microsoft.Phone.Controls", "Microsoft.Phone.Shell",
-        };
+        private static readonly string[] DefaultNamespaces = { "System.Windows.Controls", "System.Windows", "System.Windows.Documents" };
 
         private static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 
@@ -152,8 +135,7 @@ namespace WindowsPhone.Xaml
             else if (nsName.StartsWith("clr-namespace:", StringComparison.Ordinal))
             {
                 string clrNs = nsName.Substring("clr-namespace:".Length).Split(';')[0];
-                var assemblies = new[] { ctx.Assembly, typeof(UIElement).Assembly }.Concat(AppDomain.CurrentDomain.GetAssemblies()).Distinct();
-                foreach (var a in assemblies)
+                foreach (var a in new[] { ctx.Assembly, typeof(UIElement).Assembly })
                     if ((found = a.GetType(clrNs + "." + name)) != null) break;
             }
             lock (typeCache) typeCache[key] = found;
@@ -185,12 +167,7 @@ namespace WindowsPhone.Xaml
                 }
                 if (attr.Name.Namespace != XNamespace.None && !attr.Name.NamespaceName.StartsWith("clr-namespace:") && attr.Name.NamespaceName != Presentation)
                     continue; // other vocabularies (mc:Ignorable, d:DesignHeight...)
-                if (local.Contains('.'))
-                {
-                    SetAttached(ctx, attr, obj, attr.Name.Namespace == XNamespace.None ? el.Name.Namespace : attr.Name.Namespace, local, attr.Value);
-                    continue;
-                }
-                if (local == "Name") { Register(ctx, attr, obj, attr.Value); continue; }
+                if (local.Contains('.')) continue; // attached (Grid.Row...): layout
                 var ev = type.GetEvent(local, BindingFlags.Public | BindingFlags.Instance);
                 if (ev != null) { AttachHandler(ctx, attr, obj, ev, attr.Value); continue; }
                 var prop = type.GetProperty(local, BindingFlags.Public | BindingFlags.Instance);
@@ -201,8 +178,7 @@ namespace WindowsPhone.Xaml
             {
                 if (node is XText text)
                 {
-                    string s = text.Value.Trim();
-                    if (s.Length > 0) AddText(ctx, text, obj, s);
+                    if (text.Value.Trim().Length > 0) throw Error(ctx, text, "Text content is not read.");
                     continue;
                 }
                 if (!(node is XElement child)) continue;
@@ -241,62 +217,29 @@ namespace WindowsPhone.Xaml
             if (!prop.CanWrite || prop.SetMethod == null || !prop.SetMethod.IsPublic) return;
             if (value.StartsWith("{", StringComparison.Ordinal))
             {
-                if (value.StartsWith("{}", StringComparison.Ordinal)) value = value.Substring(2);
-                else
+                if (value.Trim('{', '}', ' ') == "Binding" && obj is FrameworkElement fe)
                 {
-                    string ext = value.Trim('{', '}', ' ');
-                    if ((ext == "Binding" || ext == "Binding Path=." || ext == "Binding .") && obj is FrameworkElement fe)
-                    {
-                        (fe.dataContextBindings ??= new List<PropertyInfo>()).Add(prop);
-                        if (fe.DataContext != null) prop.SetValue(fe, fe.DataContext);
-                    }
-                    else if (ext == "x:Null" && !prop.PropertyType.IsValueType) prop.SetValue(obj, null);
-                    return; // StaticResource, other bindings: styling the stand-in does not do
+                    (fe.dataContextBindings ??= new List<PropertyInfo>()).Add(prop);
+                    if (fe.DataContext != null) prop.SetValue(fe, fe.DataContext);
                 }
+                return; // StaticResource: styling the stand-in does not do
             }
             if (!TryConvert(value, prop.PropertyType, out object v)) return;
             try { prop.SetValue(obj, v); }
             catch (TargetInvocationException ex) { throw Error(ctx, at, $"Setting {prop.Name} failed: {ex.InnerException?.Message}", ex.InnerException); }
         }
 
-        private static void SetAttached(Context ctx, XObject at, object obj, XNamespace ns, string local, string value)
-        {
-            int dot = local.IndexOf('.');
-            Type owner = ResolveType(ctx, ns, local.Substring(0, dot));
-            if (owner == null) return;
-            string prop = local.Substring(dot + 1);
-            if (owner.IsInstanceOfType(obj))
-            {
-                var ev = obj.GetType().GetEvent(prop, BindingFlags.Public | BindingFlags.Instance);
-                if (ev != null) { AttachHandler(ctx, at, obj, ev, value); return; }
-                var p = obj.GetType().GetProperty(prop, BindingFlags.Public | BindingFlags.Instance);
-                if (p != null) SetProperty(ctx, at, obj, p, value);
-                return;
-            }
-            var setter = owner.GetMethod("Set" + prop, BindingFlags.Public | BindingFlags.Static);
-            if (setter == null || setter.GetParameters().Length != 2) return;
-            if (!setter.GetParameters()[0].ParameterType.IsInstanceOfType(obj)) return;
-            if (!TryConvert(value, setter.GetParameters()[1].ParameterType, out object v)) return;
-            setter.Invoke(null, new[] { obj, v });
-        }
-
         private static bool TryConvert(string s, Type t, out object value)
         {
             value = null;
             Type u = Nullable.GetUnderlyingType(t) ?? t;
-            var inv = CultureInfo.InvariantCulture;
             try
             {
                 if (u == typeof(string) || u == typeof(object)) value = s;
                 else if (u == typeof(bool)) value = bool.Parse(s);
-                else if (u == typeof(double)) value = s == "Auto" ? double.NaN : double.Parse(s, inv);
-                else if (u == typeof(float)) value = float.Parse(s, inv);
-                else if (u == typeof(int)) value = int.Parse(s, inv);
-                else if (u == typeof(long)) value = long.Parse(s, inv);
-                else if (u == typeof(byte)) value = byte.Parse(s, inv);
+                else if (u == typeof(double)) value = double.Parse(s, CultureInfo.InvariantCulture);
                 else if (u.IsEnum) { if (!Enum.TryParse(u, s, true, out value)) return false; }
                 else if (u == typeof(Uri)) value = new Uri(s, UriKind.RelativeOrAbsolute);
-                else if (u == typeof(TimeSpan)) value = TimeSpan.Parse(s, inv);
                 else return false;
                 return true;
             }
@@ -313,14 +256,7 @@ namespace WindowsPhone.Xaml
             {
                 var prop = obj.GetType().GetProperty(propName, BindingFlags.Public | BindingFlags.Instance);
                 if (prop == null || typeof(System.Windows.Media.Brush).IsAssignableFrom(prop.PropertyType)) return;
-                object current = prop.GetValue(obj);
-                if (current is IDictionary dict)
-                {
-                    foreach (var c in children)
-                        dict[(string)c.Attribute(XName.Get("Key", X)) ?? throw Error(ctx, c, "A resource needs an x:Key.")] = Create(ctx, c);
-                    return;
-                }
-                if (current is IList list)
+                if (prop.GetValue(obj) is IList list)
                 {
                     foreach (var c in children) list.Add(Create(ctx, c));
                     return;
@@ -341,27 +277,15 @@ namespace WindowsPhone.Xaml
         {
             switch (parent)
             {
-                case ApplicationBar bar:
-                    if (child is IApplicationBarIconButton) bar.Buttons.Add(child);
-                    else if (child is IApplicationBarMenuItem) bar.MenuItems.Add(child);
-                    else throw Error(ctx, at, "An application bar holds buttons and menu items only.");
-                    return;
+                case ApplicationBar bar: bar.Buttons.Add(child as ApplicationBarIconButton ?? throw Error(ctx, at, "An application bar holds buttons (menu items go in ApplicationBar.MenuItems).")); return;
                 case Panel p: p.Children.Add(AsElement(ctx, at, child)); return;
                 case ItemsControl ic: ic.Items.Add(child); return;
                 case ContentControl cc: SetSingle(ctx, at, cc.Content, () => cc.Content = child); return;
                 case UserControl uc: SetSingle(ctx, at, uc.Content, () => uc.Content = AsElement(ctx, at, child)); return;
                 case RichTextBox rtb: rtb.Blocks.Add(child as Block ?? throw Error(ctx, at, "A RichTextBox holds blocks.")); return;
-                case Paragraph para: para.Inlines.Add(child as Inline ?? throw Error(ctx, at, "A Paragraph holds inlines.")); return;
-                case Span span: span.Inlines.Add(child as Inline ?? throw Error(ctx, at, "A Span holds inlines.")); return;
+                case Map map: map.Children.Add(AsElement(ctx, at, child)); return;
             }
-            Type t = parent.GetType();
-            var children = t.GetProperty("Children", BindingFlags.Public | BindingFlags.Instance);
-            if (children?.GetValue(parent) is IList cl) { cl.Add(child); return; }
-            var items = t.GetProperty("Items", BindingFlags.Public | BindingFlags.Instance);
-            if (items?.GetValue(parent) is IList il) { il.Add(child); return; }
-            var content = t.GetProperty("Content", BindingFlags.Public | BindingFlags.Instance);
-            if (content != null && content.CanWrite) { content.SetValue(parent, child); return; }
-            throw Error(ctx, at, t.Name + " cannot hold " + child.GetType().Name + ".");
+            throw Error(ctx, at, parent.GetType().Name + " cannot hold " + child.GetType().Name + ".");
         }
 
         private static void SetSingle(Context ctx, XObject at, object current, Action set)
@@ -372,25 +296,5 @@ namespace WindowsPhone.Xaml
 
         private static UIElement AsElement(Context ctx, XObject at, object child) =>
             child as UIElement ?? throw Error(ctx, at, child.GetType().Name + " is not an element.");
-
-        private static void AddText(Context ctx, XObject at, object parent, string text)
-        {
-            switch (parent)
-            {
-                case TextBlock tb: tb.Text = text; return;
-                case TextBox tx: tx.Text = text; return;
-                case Run run: run.Text = text; return;
-                case Paragraph para: para.Inlines.Add(text); return;
-                case Span span: span.Inlines.Add(text); return;
-                case ContentControl cc: cc.Content = text; return;
-                case ItemsControl ic: ic.Items.Add(text); return;
-            }
-            foreach (var name in new[] { "Text", "Content", "Header" })
-            {
-                var p = parent.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-                if (p != null && p.CanWrite && p.PropertyType.IsAssignableFrom(typeof(string))) { p.SetValue(parent, text); return; }
-            }
-            throw Error(ctx, at, parent.GetType().Name + " cannot hold text.");
-        }
     }
 }

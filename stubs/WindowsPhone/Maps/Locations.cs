@@ -2,7 +2,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Device.Location;
-using System.Globalization;
 
 namespace Microsoft.Phone.Controls.Maps.Platform
 {
@@ -10,13 +9,9 @@ namespace Microsoft.Phone.Controls.Maps.Platform
     {
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double Altitude { get; set; }
 
         public static implicit operator GeoCoordinate(Location location) =>
             location == null ? null : new GeoCoordinate(location.Latitude, location.Longitude);
-
-        public override string ToString() =>
-            Latitude.ToString(CultureInfo.InvariantCulture) + "," + Longitude.ToString(CultureInfo.InvariantCulture);
     }
 }
 
@@ -32,35 +27,12 @@ namespace Microsoft.Phone.Controls.Maps
         public static readonly PositionOrigin Center = new PositionOrigin(0.5, 0.5);
     }
 
-    /// <summary>A latitude/longitude rectangle: north and south latitudes, west and east longitudes.</summary>
+    /// <summary>A latitude/longitude rectangle: its north-west and south-east corners.</summary>
     public class LocationRect
     {
-        public LocationRect() { }
-
-        public LocationRect(double north, double west, double south, double east)
-        {
-            North = north;
-            West = west;
-            South = south;
-            East = east;
-        }
-
-        public LocationRect(GeoCoordinate northwest, GeoCoordinate southeast)
-            : this(northwest.Latitude, northwest.Longitude, southeast.Latitude, southeast.Longitude) { }
-
-        public double North { get; set; }
-        public double West { get; set; }
-        public double South { get; set; }
-        public double East { get; set; }
-        public double Width => East - West;
-        public double Height => North - South;
-        public GeoCoordinate Northwest => new GeoCoordinate(North, West);
-        public GeoCoordinate Northeast => new GeoCoordinate(North, East);
-        public GeoCoordinate Southwest => new GeoCoordinate(South, West);
-        public GeoCoordinate Southeast => new GeoCoordinate(South, East);
-        public GeoCoordinate Center => new GeoCoordinate((North + South) / 2, (West + East) / 2);
-
-        public override string ToString() => FormattableString.Invariant($"{North},{West} {South},{East}");
+        internal LocationRect(GeoCoordinate northwest, GeoCoordinate southeast) { Northwest = northwest; Southeast = southeast; }
+        public GeoCoordinate Northwest { get; }
+        public GeoCoordinate Southeast { get; }
     }
 
     /// <summary>Web mercator with 256-pixel tiles: the world is 256·2^zoom pixels square.</summary>

@@ -11,16 +11,11 @@ using System.Text.Json.Nodes;
 namespace System.Data.Linq.Mapping
 {
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class TableAttribute : Attribute
-    {
-        public string Name { get; set; }
-    }
+    public sealed class TableAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class ColumnAttribute : Attribute
     {
-        public string Name { get; set; }
-        public string Storage { get; set; }
         public string DbType { get; set; }
         public bool IsPrimaryKey { get; set; }
         public bool IsDbGenerated { get; set; }
@@ -28,7 +23,7 @@ namespace System.Data.Linq.Mapping
         public AutoSync AutoSync { get; set; }
     }
 
-    public enum AutoSync { Default, Always, Never, OnInsert, OnUpdate }
+    public enum AutoSync { Default, OnInsert }
 }
 
 namespace System.Data.Linq.SqlClient
@@ -119,7 +114,7 @@ namespace System.Data.Linq
         };
     }
 
-    /// <summary>How an entity class maps to a table: its [Table] name and [Column] members.</summary>
+    /// <summary>How an entity class maps to a table: its [Table] class name and [Column] members.</summary>
     internal sealed class MetaTable
     {
         internal sealed class Col
@@ -142,14 +137,14 @@ namespace System.Data.Linq
             lock (cache)
             {
                 if (cache.TryGetValue(type, out var m)) return m;
-                var table = type.GetCustomAttribute<TableAttribute>(true)
-                    ?? throw new InvalidOperationException("Type '" + type.FullName + "' is not mapped as a Table.");
-                m = new MetaTable { Name = table.Name ?? type.Name, Type = type };
+                if (type.GetCustomAttribute<TableAttribute>(true) == null)
+                    throw new InvalidOperationException("Type '" + type.FullName + "' is not mapped as a Table.");
+                m = new MetaTable { Name = type.Name, Type = type };
                 foreach (var member in type.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     var attr = member.GetCustomAttribute<ColumnAttribute>(true);
                     if (attr == null) continue;
-                    var col = new Col { Name = attr.Name ?? member.Name, Attr = attr };
+                    var col = new Col { Name = member.Name, Attr = attr };
                     if (member is PropertyInfo p) { col.Type = p.PropertyType; col.Get = p.GetValue; col.Set = p.SetValue; }
                     else if (member is FieldInfo f) { col.Type = f.FieldType; col.Get = f.GetValue; col.Set = f.SetValue; }
                     else continue;
@@ -210,14 +205,10 @@ namespace System.Data.Linq
                 const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
                 foreach (var f in t.GetFields(flags))
                     if (IsTable(f.FieldType)) f.SetValue(this, GetTable(f.FieldType.GetGenericArguments()[0]));
-                foreach (var p in t.GetProperties(flags))
-                    if (IsTable(p.PropertyType) && p.CanWrite) p.SetValue(this, GetTable(p.PropertyType.GetGenericArguments()[0]));
             }
         }
 
         private static bool IsTable(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Table<>);
-
-        public Table<TEntity> GetTable<TEntity>() where TEntity : class => (Table<TEntity>)GetTable(typeof(TEntity));
 
         private object GetTable(Type entity)
         {
@@ -411,7 +402,6 @@ namespace System.Data.Linq
             foreach (var e in this) yield return e;
         }
 
-        public DataContext Context => context;
         public Type ElementType => typeof(TEntity);
         public Expression Expression { get; }
         public IQueryProvider Provider => provider;
@@ -440,7 +430,5 @@ namespace System.Data.Linq
             if (entities == null) throw new ArgumentNullException(nameof(entities));
             foreach (var e in entities.ToList()) context.Delete(e);
         }
-
-        public override string ToString() => "Table(" + typeof(TEntity).Name + ")";
     }
 }

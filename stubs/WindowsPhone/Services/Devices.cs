@@ -15,7 +15,5 @@ namespace Microsoft.Devices
             if (duration < TimeSpan.Zero || duration > TimeSpan.FromSeconds(5)) throw new ArgumentOutOfRangeException(nameof(duration));
             Console.Out.WriteLine("[Vibrate] " + (long)duration.TotalMilliseconds + " ms");
         }
-
-        public void Stop() { }
     }
 }

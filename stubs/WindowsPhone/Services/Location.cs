@@ -39,7 +39,7 @@ namespace WindowsPhone.Host
             lock (sync) started.Remove(w);
         }
 
-        private static void Post(System.Action a) => System.Windows.Deployment.Current.Dispatcher.BeginInvoke(a);
+        private static void Post(System.Action a) => System.Windows.Threading.Dispatcher.UI.Post(a);
     }
 }
 
@@ -47,10 +47,7 @@ namespace System.Device.Location
 {
     public class GeoCoordinate
     {
-        public static readonly GeoCoordinate Unknown = new GeoCoordinate();
-        private double latitude = double.NaN, longitude = double.NaN;
-
-        public GeoCoordinate() { }
+        private double latitude, longitude;
 
         public GeoCoordinate(double latitude, double longitude)
         {
@@ -96,25 +93,23 @@ namespace System.Device.Location
 
     public enum GeoPositionStatus { Ready, Initializing, NoData, Disabled }
 
-    public enum GeoPositionAccuracy { Default, High }
+    public enum GeoPositionAccuracy { Default }
 
     public class GeoPosition<T>
     {
-        public GeoPosition() { }
-        public GeoPosition(DateTimeOffset timestamp, T position) { Timestamp = timestamp; Location = position; }
-        public T Location { get; set; }
-        public DateTimeOffset Timestamp { get; set; }
+        internal GeoPosition(T position) { Location = position; }
+        public T Location { get; }
     }
 
     public class GeoPositionChangedEventArgs<T> : EventArgs
     {
-        public GeoPositionChangedEventArgs(GeoPosition<T> position) { Position = position; }
+        internal GeoPositionChangedEventArgs(GeoPosition<T> position) { Position = position; }
         public GeoPosition<T> Position { get; }
     }
 
     public class GeoPositionStatusChangedEventArgs : EventArgs
     {
-        public GeoPositionStatusChangedEventArgs(GeoPositionStatus status) { Status = status; }
+        internal GeoPositionStatusChangedEventArgs(GeoPositionStatus status) { Status = status; }
         public GeoPositionStatus Status { get; }
     }
 
@@ -123,18 +118,15 @@ namespace System.Device.Location
     /// when the user gave none. A later fix makes it Ready and raises PositionChanged when it lies
     /// at least MovementThreshold metres from the last one reported. Stop: Disabled. Events come on the UI thread.
     /// </summary>
-    public class GeoCoordinateWatcher : IDisposable
+    public class GeoCoordinateWatcher
     {
         private bool started;
         private GeoCoordinate reported;
         private double movementThreshold;
+        private GeoPositionStatus status = GeoPositionStatus.Disabled;
 
-        public GeoCoordinateWatcher() : this(GeoPositionAccuracy.Default) { }
-        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy) { DesiredAccuracy = desiredAccuracy; }
-
-        public GeoPositionAccuracy DesiredAccuracy { get; }
-        public GeoPositionStatus Status { get; private set; } = GeoPositionStatus.Disabled;
-        public GeoPosition<GeoCoordinate> Position { get; private set; } = new GeoPosition<GeoCoordinate>(DateTimeOffset.MinValue, GeoCoordinate.Unknown);
+        public GeoCoordinateWatcher() { }
+        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy) { }
 
         public double MovementThreshold
         {
@@ -149,9 +141,7 @@ namespace System.Device.Location
         public event EventHandler<GeoPositionStatusChangedEventArgs> StatusChanged;
         public event EventHandler<GeoPositionChangedEventArgs<GeoCoordinate>> PositionChanged;
 
-        public void Start() => Start(false);
-
-        public void Start(bool suppressPermissionPrompt)
+        public void Start()
         {
             if (started) return;
             started = true;
@@ -167,8 +157,6 @@ namespace System.Device.Location
             SetStatus(GeoPositionStatus.Disabled);
         }
 
-        public void Dispose() => Stop();
-
         /// <summary>Runs on the UI thread: the first report after Start, or a new fix.</summary>
         internal void Report(GeoCoordinate fix, bool first)
         {
@@ -180,17 +168,16 @@ namespace System.Device.Location
                 return;
             }
             SetStatus(GeoPositionStatus.Ready);
-            Position = new GeoPosition<GeoCoordinate>(DateTimeOffset.Now, fix);
             if (reported != null && reported.GetDistanceTo(fix) < MovementThreshold) return;
             reported = fix;
-            PositionChanged?.Invoke(this, new GeoPositionChangedEventArgs<GeoCoordinate>(Position));
+            PositionChanged?.Invoke(this, new GeoPositionChangedEventArgs<GeoCoordinate>(new GeoPosition<GeoCoordinate>(fix)));
         }
 
-        private void SetStatus(GeoPositionStatus status)
+        private void SetStatus(GeoPositionStatus value)
         {
-            if (Status == status) return;
-            Status = status;
-            StatusChanged?.Invoke(this, new GeoPositionStatusChangedEventArgs(status));
+            if (status == value) return;
+            status = value;
+            StatusChanged?.Invoke(this, new GeoPositionStatusChangedEventArgs(value));
         }
     }
 }

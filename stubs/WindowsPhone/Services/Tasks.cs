@@ -1,14 +1,9 @@
 // Stand-in for the phone's launchers (Microsoft.Phone.Tasks): Show() prints what the phone would open.
 using System;
+using WindowsPhone.Host;
 
 namespace Microsoft.Phone.Tasks
 {
-    internal static class TaskOutput
-    {
-        /// <summary>One line each: line breaks in the text are written as \n.</summary>
-        public static string OneLine(string s) => (s ?? "").Replace("\r\n", "\\n").Replace("\n", "\\n").Replace("\r", "\\n");
-    }
-
     /// <summary>Prints `[WebBrowserTask] URI`.</summary>
     public sealed class WebBrowserTask
     {
@@ -27,19 +22,18 @@ namespace Microsoft.Phone.Tasks
         public string To { get; set; }
         public string Body { get; set; }
 
-        public void Show() => Console.Out.WriteLine("[SmsComposeTask] to=" + TaskOutput.OneLine(To) + " body=" + TaskOutput.OneLine(Body));
+        public void Show() => Console.Out.WriteLine("[SmsComposeTask] to=" + PhoneHost.OneLine(To) + " body=" + PhoneHost.OneLine(Body));
     }
 
-    /// <summary>Prints `[PhoneCallTask] NUMBER` (and ` DISPLAYNAME` when set).</summary>
+    /// <summary>Prints `[PhoneCallTask] NUMBER`.</summary>
     public sealed class PhoneCallTask
     {
         public string PhoneNumber { get; set; }
-        public string DisplayName { get; set; }
 
         public void Show()
         {
             if (string.IsNullOrEmpty(PhoneNumber)) throw new InvalidOperationException("PhoneCallTask.PhoneNumber is not set.");
-            Console.Out.WriteLine(("[PhoneCallTask] " + PhoneNumber + " " + TaskOutput.OneLine(DisplayName)).TrimEnd());
+            Console.Out.WriteLine(("[PhoneCallTask] " + PhoneNumber).TrimEnd());
         }
     }
 }

@@ -32,11 +32,11 @@ namespace Microsoft.Xna.Framework
 
 namespace Microsoft.Xna.Framework.Audio
 {
-    public sealed class SoundEffect : IDisposable
+    public sealed class SoundEffect
     {
-        private SoundEffect(string name) { Name = name; }
+        private readonly string name;
 
-        public string Name { get; set; }
+        private SoundEffect(string name) { this.name = name; }
 
         /// <summary>Reads the whole wave stream (it must be readable), as the phone does.</summary>
         public static SoundEffect FromStream(Stream stream)
@@ -47,12 +47,6 @@ namespace Microsoft.Xna.Framework.Audio
         }
 
         /// <summary>Prints `[Sound] played NAME`.</summary>
-        public bool Play()
-        {
-            Console.Out.WriteLine(("[Sound] played " + Name).TrimEnd());
-            return true;
-        }
-
-        public void Dispose() { }
+        public void Play() => Console.Out.WriteLine(("[Sound] played " + name).TrimEnd());
     }
 }
