@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MyBus.Tests
@@ -5,13 +6,14 @@ namespace MyBus.Tests
     public class CityJobTests
     {
         // J1: a fresh store opens the city list; a prefix filters it; 厦门市 syncs the stations
-        // and opens the main page; another city is not open yet.
+        // and opens the main page; another city is not open yet; Back and 首页 wait for a city.
         [Fact]
         public void FirstStartChoosesTheCity()
         {
             string screen = Phone.Run(Phone.NewStore(),
-                "pick lbCityList 福州市", "type txbCity 厦", "pick lbCityList 厦门市");
+                "back", "bar 首页", "pick lbCityList 福州市", "type txbCity 厦", "pick lbCityList 厦门市");
             Assert.Contains("[Screen] MyBus.Views.PanoramaItem3.CityListPage", screen);
+            Assert.Equal(2, Regex.Matches(screen, @"\[MessageBox\] 提示: 请输入或选择一个城市。\n\[Screen\] MyBus.Views.PanoramaItem3.CityListPage").Count);
             foreach (string city in new[] { "福州市", "厦门市", "龙岩市", "南昌市", "九江市", "赣州市", "南宁市", "柳州市", "桂林市", "潮州市" })
                 Assert.Contains("] " + city, screen);
             int typed = screen.IndexOf("> type txbCity 厦");

@@ -65,7 +65,8 @@ namespace MyBus.Tests
             Assert.Contains("AutoCompleteBox txbEndStation: 江头", back);
         }
 
-        // J14: each search kind keeps its own history; a row re-runs the search (站站, 站点),
+        // J14: each search kind keeps its own history; a row re-runs the search (站站, 站点, whose
+        // line then opens the live page on that station),
         // 以此为参考查询 refills the search page (线路, 车牌), delete one and delete all (confirmed).
         [Fact]
         public void HistoryKeepsEachSearchKind()
@@ -74,7 +75,8 @@ namespace MyBus.Tests
                 "tap 站站搜索", "type txbStartStation 莲坂", "type txbEndStation 江头", "tap 查询", "back",
                 "tap 历史查询", "pick lbHistory 0", "back", "tap 删除 0", "bar 首页",
                 "tap 线路搜索", "type txbBusLine 22", "tap 搜索", "back", "tap 历史查询", "tap 以此为参考查询 0", "bar 主页",
-                "tap 站点搜索", "type txbBusStation 莲坂", "tap 搜索", "back", "tap 历史查询", "pick lbHistory 0", "bar 首页",
+                "tap 站点搜索", "type txbBusStation 莲坂", "tap 搜索", "back", "type txbBusStation 江头", "tap 搜索", "back",
+                "tap 历史查询", "pick lbHistory 0", "pick lbBusLineList 0", "bar 首页",
                 "tap 车牌搜索", "type TxbBusNumber 闽DY2201", "tap 搜索", "back", "tap 历史查询", "tap 以此为参考查询 0",
                 "tap 历史查询", "answer ok", "tap ImgDelete");
             Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 莲坂->江头 \| ", Phone.After(screen, "tap 历史查询", 0));
@@ -82,8 +84,9 @@ namespace MyBus.Tests
             Assert.Contains("ListBox lbHistory: 0 items", Phone.After(screen, "tap 删除 0"));
             Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 线路 ：22 \| ", Phone.After(screen, "tap 历史查询", 1));
             Assert.Contains("TextBox txbBusLine: 22", Phone.After(screen, "tap 以此为参考查询 0", 0));
-            Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 站点 ：莲坂 \| ", Phone.After(screen, "tap 历史查询", 2));
+            Assert.Matches(@"ListBox lbHistory: 2 items\nListBox lbHistory \[0\] 1 \| 站点 ：莲坂 \| ", Phone.After(screen, "tap 历史查询", 2));
             Assert.Contains("TextBlock tbkBusLineTitle: 经过莲坂的线路", Phone.After(screen, "pick lbHistory 0", 1));
+            Assert.Contains("ListPicker StationlistPicker: [1] 2 : 莲坂\n", Phone.After(screen, "pick lbBusLineList 0"));
             Assert.Matches(@"ListBox lbHistory: 1 items\nListBox lbHistory \[0\] 1 \| 车牌 : 闽DY2201 \| ", Phone.After(screen, "tap 历史查询", 3));
             Assert.Contains("TextBox TxbBusNumber: 闽DY2201", Phone.After(screen, "tap 以此为参考查询 0", 1));
             string cleared = Phone.After(screen, "tap ImgDelete");

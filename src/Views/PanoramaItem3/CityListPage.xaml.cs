@@ -170,7 +170,7 @@
         private void ApplicationBarIconButton_Click_Home(object sender, EventArgs e)
         {
             //回到主页
-            if (CommonParameter.GetInstance().SingleCityName == "")
+            if (CommonParameter.GetInstance().SingleCityName == null)
             {
                 MessageBox.Show("请输入或选择一个城市。", "提示", MessageBoxButton.OK);
             }
@@ -189,7 +189,7 @@
         private void PhoneApplicationPage_BackKeyPress(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Back is blocked until a city is chosen, and also while a station sync is running.
-            if (CommonParameter.GetInstance().SingleCityName == "")
+            if (CommonParameter.GetInstance().SingleCityName == null)
             {
                 MessageBox.Show("请输入或选择一个城市。", "提示", MessageBoxButton.OK);
                 e.Cancel = true;
