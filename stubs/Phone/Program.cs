@@ -144,9 +144,8 @@ namespace WindowsPhone.Phone
         /// <summary>Does one action; false when it was not understood (no screen follows then).</summary>
         private static bool Do(string line)
         {
-            int sp = line.IndexOf(' ');
-            string cmd = sp < 0 ? line : line.Substring(0, sp);
-            string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            var (cmd, rest) = NameAndRest(line);
+            rest = rest.Trim();
             switch (cmd)
             {
                 case "tap":
@@ -251,7 +250,7 @@ namespace WindowsPhone.Phone
             foreach (var node in Nodes(true))
                 if (node.Line != null) sb.Append(node.Line).Append('\n');
             foreach (var (label, item) in BarItems(page))
-                sb.Append(label).Append(": ").Append(One(item.Text)).Append(item.IsEnabled ? "" : " (disabled)").Append('\n');
+                sb.Append(label).Append(": ").Append(PhoneHost.OneLine(item.Text)).Append(item.IsEnabled ? "" : " (disabled)").Append('\n');
             sb.Append("[Screen end]\n");
             Console.Out.Write(sb.ToString());
             Console.Out.Flush();
@@ -287,7 +286,7 @@ namespace WindowsPhone.Phone
                     {
                         string linkText = InlineText(link.Inlines);
                         nodes.Add(new Node { Target = link, Container = rtb, Text = linkText,
-                            Line = lines ? $"Hyperlink: {One(linkText)} -> {link.NavigateUri?.OriginalString}" : null });
+                            Line = lines ? $"Hyperlink: {PhoneHost.OneLine(linkText)} -> {link.NavigateUri?.OriginalString}" : null });
                     }
                     return;
                 case ItemsControl list when !(e is ContextMenu):
@@ -305,7 +304,7 @@ namespace WindowsPhone.Phone
                             nodes.Add(node);
                             var itemMenus = Descendants(ie).Select(ContextMenuService.GetContextMenu).Where(m => m != null).ToList();
                             if (lines && itemMenus.Count > 0)
-                                nodes.Add(new Node { Line = $"{label} [{i}] menu: " + string.Join(" | ", itemMenus.SelectMany(m => m.Items.OfType<MenuItem>()).Select(m => One(m.Header?.ToString()))) });
+                                nodes.Add(new Node { Line = $"{label} [{i}] menu: " + string.Join(" | ", itemMenus.SelectMany(m => m.Items.OfType<MenuItem>()).Select(m => PhoneHost.OneLine(m.Header?.ToString()))) });
                             int at = nodes.Count;
                             Walk(ie, nodes, false);
                             nodes.RemoveAt(at); // the item itself is already there
@@ -325,7 +324,7 @@ namespace WindowsPhone.Phone
         private static Node ItemNode(object item, object container, string label, int i, bool lines)
         {
             string text = ItemText(item);
-            return new Node { Target = item, Container = container, Text = text, Line = lines ? $"{label} [{i}] {One(text)}" : null };
+            return new Node { Target = item, Container = container, Text = text, Line = lines ? $"{label} [{i}] {PhoneHost.OneLine(text)}" : null };
         }
 
         private static IEnumerable<UIElement> Descendants(UIElement e)
@@ -378,14 +377,14 @@ namespace WindowsPhone.Phone
             if (name == null && string.IsNullOrEmpty(text) && tag == null && geo == null) return null;
             var sb = new StringBuilder(e.GetType().Name);
             if (name != null) sb.Append(' ').Append(name);
-            if (text != null && (text.Length > 0 || name != null)) sb.Append(':').Append(text.Length > 0 ? " " + One(text) : "");
+            if (text != null && (text.Length > 0 || name != null)) sb.Append(':').Append(text.Length > 0 ? " " + PhoneHost.OneLine(text) : "");
             if (e is ToggleButton tb) sb.Append(tb.IsChecked == true ? " [x]" : " [ ]");
             if (e is Control c && !c.IsEnabled) sb.Append(" (disabled)");
             Brush fg = (e as TextBlock)?.Foreground ?? (e as Control)?.Foreground;
             Brush bg = (e as Panel)?.Background ?? (e as Control)?.Background;
             if (fg is SolidColorBrush f) sb.Append(" {fg=").Append(ColorName(f.Color)).Append('}');
             if (bg is SolidColorBrush b) sb.Append(" {bg=").Append(ColorName(b.Color)).Append('}');
-            if (tag != null && name == null && string.IsNullOrEmpty(text)) sb.Append(" tag=").Append(One(tag));
+            if (tag != null && name == null && string.IsNullOrEmpty(text)) sb.Append(" tag=").Append(PhoneHost.OneLine(tag));
             if (geo != null) sb.Append(geo);
             return sb.ToString();
         }
@@ -419,7 +418,5 @@ namespace WindowsPhone.Phone
         /// <summary>The colour's name in Colors when it has one, else #AARRGGBB.</summary>
         private static string ColorName(Color c) =>
             typeof(Colors).GetProperties(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(p => p.GetValue(null) is Color k && k.Equals(c))?.Name ?? c.ToString();
-
-        private static string One(string s) => (s ?? "").Replace("\r\n", "\\n").Replace("\n", "\\n").Replace("\r", "\\n");
     }
 }

@@ -210,6 +210,7 @@ namespace WindowsPhone.Host
             Console.Error.WriteLine("[Unhandled] " + ex);
         }
 
-        internal static string OneLine(string s) => (s ?? "").Replace("\r\n", "\\n").Replace("\n", "\\n").Replace("\r", "\\n");
+        /// <summary>The text on one line: each line break written as \n.</summary>
+        public static string OneLine(string s) => (s ?? "").Replace("\r\n", "\\n").Replace("\n", "\\n").Replace("\r", "\\n");
     }
 }

@@ -135,12 +135,7 @@ namespace System.Windows.Controls
             Show(page);
         }
 
-        private void DoGoBack()
-        {
-            var entry = backStack[backStack.Count - 1];
-            backStack.RemoveAt(backStack.Count - 1);
-            Show(entry.Page);
-        }
+        private void DoGoBack() => Show(RemoveBackEntry().Page);
 
         /// <summary>Shows page (Loaded follows when the frame is shown), then raises Navigated.</summary>
         private void Show(Page page)
