@@ -16,8 +16,7 @@ namespace MyBus.Tests
             Assert.Equal(2, Regex.Matches(screen, @"\[MessageBox\] 提示: 请输入或选择一个城市。\n\[Screen\] MyBus.Views.PanoramaItem3.CityListPage").Count);
             foreach (string city in new[] { "福州市", "厦门市", "龙岩市", "南昌市", "九江市", "赣州市", "南宁市", "柳州市", "桂林市", "潮州市" })
                 Assert.Contains("] " + city, screen);
-            int typed = screen.IndexOf("> type txbCity 厦");
-            string filtered = screen.Substring(typed, screen.IndexOf("[Screen end]", typed) - typed);
+            string filtered = Phone.After(screen, "type txbCity 厦");
             Assert.Contains("ListBox lbCityList [0] 厦门市", filtered);
             Assert.DoesNotContain("[1]", filtered);
             Assert.Contains("[MessageBox] 该城市暂时还未开通。", screen);

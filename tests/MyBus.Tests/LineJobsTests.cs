@@ -12,7 +12,7 @@ namespace MyBus.Tests
         // Line 22 towards 高崎机场 (data.json).
         private static readonly string[] Line22 = { "厦门火车站", "莲坂", "莲花路口", "江头", "殿前", "高崎机场" };
 
-        // The output from the n-th (0-based) echo of an action to the end of the screen it printed.
+        // What the named TextBlock shows on the screen.
         private static string Text(string screen, string name)
         {
             return Regex.Match(screen, "TextBlock " + name + ": (.*)").Groups[1].Value;

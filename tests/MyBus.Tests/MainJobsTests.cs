@@ -9,7 +9,6 @@ namespace MyBus.Tests
         private const string Help = "站站搜索：输入起点站和终点站，可查询直达线路，没有直达时给出一次换乘方案。线路搜索：输入线路号，查看首末班时间和途经站点。" +
             "站点搜索：输入站名，查看经过该站的线路。车牌搜索：输入车牌号，锁定车辆并实时查看其位置。实时公交页面每5秒刷新一次，可设置到站提醒。";
 
-        // What the phone printed from the given action on.
         // J2: a later start opens the main page at once with the city and login status; the news
         // fetched on this start (1010) fills the banner, the stored news the ticker; the banner
         // opens the browser; a closed button says so; Back asks, and Cancel stays.

@@ -14,7 +14,7 @@ namespace MyBus.Tests
         private const string Hotapps = "http://bus.citybus-two.example/out/hotapps.jsp";
         private const string Weibo = "http://m.weibo.com/dpool/ttt/home.php?uid=YOUR_WEIBO_UID";
 
-        // The output from the n-th (0-based) echo of an action to the end of the screen it printed.
+        // The way to the live page, then the given actions.
         private static string[] Lines(params string[] more)
         {
             return ToLivePage.Concat(more).ToArray();

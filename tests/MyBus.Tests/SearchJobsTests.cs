@@ -5,7 +5,6 @@ namespace MyBus.Tests
 {
     public class SearchJobsTests
     {
-        // The screen printed after the n-th (0-based) echo of an action.
         // J3: suggestions from the local stations; the direct lines (18) with their distance;
         // 收藏 saves the pair; picking a line opens the live page on that line and station.
         [Fact]
