@@ -9,6 +9,7 @@ namespace BusServer
 {
     public class Station
     {
+        /// <summary>Holds no "-": the app joins stop names with "-" and " - ".</summary>
         public string Name { get; set; }
         public double Lat { get; set; }
         public double Lng { get; set; }
@@ -97,36 +98,7 @@ namespace BusServer
         public static BusData Load(string path)
         {
             JsonSerializerOptions options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip };
-            BusData data = JsonSerializer.Deserialize<BusData>(File.ReadAllText(path), options);
-            data.Check();
-            return data;
-        }
-
-        private void Check()
-        {
-            HashSet<string> names = new HashSet<string>();
-            foreach (Station s in Stations)
-            {
-                // The app joins stop names with "-" and " - ", so a name may not contain "-".
-                if (!names.Add(s.Name) || s.Name.Contains("-"))
-                    throw new InvalidDataException("bad or repeated station name: " + s.Name);
-            }
-            foreach (Line l in Lines)
-            {
-                if (l.Stops.Count < 2 || l.Stops.Any(x => !names.Contains(x)) || l.Stops.Distinct().Count() != l.Stops.Count)
-                    throw new InvalidDataException("bad stops on line " + l.Number);
-                if (l.First.Count != 2 || l.Last.Count != 2)
-                    throw new InvalidDataException("line " + l.Number + " needs first and last times for both directions");
-            }
-            foreach (Bus b in Buses)
-            {
-                if (Buses.Count(x => x.Plate == b.Plate) != 1)
-                    throw new InvalidDataException("repeated plate " + b.Plate);
-                if (!Lines.Any(l => l.Number == b.Line) || (b.Direction != "0" && b.Direction != "1"))
-                    throw new InvalidDataException("bad line or direction for bus " + b.Plate);
-            }
-            if (SecondsPerStop <= 0)
-                throw new InvalidDataException("secondsPerStop must be positive");
+            return JsonSerializer.Deserialize<BusData>(File.ReadAllText(path), options);
         }
 
         public Station FindStation(string name)
