@@ -47,12 +47,13 @@ namespace MyBus.Tests
         }
 
         // J19: the news list, refreshed (1010); an item with its title, text with links, banner and
-        // share text; the ticker opens the headline it shows.
+        // share text, another with braces in its text; the ticker opens the headline it shows.
         [Fact]
         public void ShowsTheNews()
         {
             string screen = Phone.Run(Phone.XiamenStore(),
-                "tap BtnEvents", "bar 刷新", "pick lbNewsList 0", "bar 短信分享", "back", "back", "wait 6", "tap tbkMessage");
+                "tap BtnEvents", "bar 刷新", "pick lbNewsList 0", "bar 短信分享", "back", "pick lbNewsList 1", "back", "back",
+                "wait 6", "tap tbkMessage");
             string list = Phone.After(screen, "bar 刷新");
             Assert.Contains("ListBox lbNewsList: 3 items", list);
             Assert.Contains("ListBox lbNewsList [2] 掌上公交新增车牌搜索 | 1", list);
@@ -62,6 +63,7 @@ namespace MyBus.Tests
             Assert.Contains("Hyperlink: " + News101 + " -> " + News101, item);
             Assert.Contains("Button tag=" + News101, item);
             Assert.Contains("[SmsComposeTask] to= body=自本月起，快速公交夜间末班车延长至23:00，详情见 " + News101 + " ，欢迎市民搭乘。\n", Phone.After(screen, "bar 短信分享"));
+            Assert.Contains("RichTextBox richTextBox: 因道路施工，22路在莲坂至江头路段临时绕行，站点不变{详见站牌公告}。\n", Phone.After(screen, "pick lbNewsList 1"));
             string shown = Regex.Match(Phone.After(screen, "wait 6"), "TextBlock tbkMessage: (.+)").Groups[1].Value;
             string ticker = Phone.After(screen, "tap tbkMessage");
             Assert.Contains("[Screen] MyBus.Views.PanoramaItem3.NewsDetailPage", ticker);

@@ -63,7 +63,7 @@ namespace MyBus.Views.PanoramaItem1
                         {
                             this.progressBar.Visibility = Visibility.Collapsed;
                             // The plate is kept in history only after a successful search.
-                            CommonFunctions.AddCPHistory(this.TxbBusNumber.Text);
+                            CommonFunctions.AddCPHistory(busSearchParam.BusNumber);
                             NavigationService.Navigate(new Uri("/MyBus;component/Views/CommonView/BusLockPage.xaml", UriKind.Relative));
                         });
                     }

@@ -41,8 +41,9 @@ namespace MyBus.Views.PanoramaItem1
         {
             if (this.txbBusLine.Text.Trim() != "")
             {
+                string busLine = txbBusLine.Text.Trim();
                 BusLineQueryParam busLineQueryParam = new BusLineQueryParam();
-                busLineQueryParam.setRouteNumber(txbBusLine.Text.Trim());
+                busLineQueryParam.setRouteNumber(busLine);
                 busLineQueryParam.setCityName(CommonParameter.GetInstance().SingleCityName);
                 progressBar.Visibility = Visibility.Visible;
                 BusSearchClass busSearchClass = new BusSearchClass();
@@ -55,10 +56,10 @@ namespace MyBus.Views.PanoramaItem1
                         this.Dispatcher.BeginInvoke(() =>
                         {
                             progressBar.Visibility = Visibility.Collapsed;
-                            // The box is read again when the callback runs, so history and title
-                            // use its text at that moment, not at request time.
-                            CommonFunctions.AddXLHistory(this.txbBusLine.Text.Trim());
-                            CommonParameter.GetInstance().SingleBusLinePageTitle = string.Format("{0}的相关线路", txbBusLine.Text.Trim());
+                            // History and title use the line that was searched, even if the box
+                            // was edited meanwhile.
+                            CommonFunctions.AddXLHistory(busLine);
+                            CommonParameter.GetInstance().SingleBusLinePageTitle = string.Format("{0}的相关线路", busLine);
                             NavigationService.Navigate(new Uri("/MyBus;component/Views/PanoramaItem1/XLSearchBusLineListPage.xaml", UriKind.Relative));
                         });
                     }

@@ -77,8 +77,7 @@ namespace MyBus.Views.PanoramaItem1
                 }
                 else
                 {
-                    // A null response stops live refresh for good; nothing restarts the timer on
-                    // this page.
+                    // A null response stops live refresh until the page is shown again.
                     timer.Stop();
                 }
             };
@@ -87,9 +86,15 @@ namespace MyBus.Views.PanoramaItem1
 
         private void PhoneApplicationPage_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Stopping here keeps ticks from sending requests after the page leaves the screen.
+            // Stopping here keeps ticks from sending requests after the page leaves the screen;
+            // Loaded starts them again when the user comes back.
             timer.Stop();
             lbDirectBus.SelectedIndex = -1;
+        }
+
+        private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
+        {
+            timer.Start();
         }
         //列表选择事件
         private void lbDirectBus_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -129,7 +129,7 @@ namespace MyBus.Views.PanoramaItem1
                         {
                             progressBar.Visibility = Visibility.Collapsed;
                             //添加到历史查询列表
-                            CommonFunctions.AddZZHistory(txbStartStation.Text, txbEndStation.Text);
+                            CommonFunctions.AddZZHistory(busSearchParam.BeginStation, busSearchParam.EndStation);
                             NavigationService.Navigate(new Uri("/MyBus;component/Views/PanoramaItem1/ZZSearchDirectBusListPage.xaml", UriKind.RelativeOrAbsolute));
                         }
                     );
@@ -160,14 +160,14 @@ namespace MyBus.Views.PanoramaItem1
                                 if ((bool)isResult)
                                 {
                                     //添加到历史查询列表
-                                    CommonFunctions.AddZZHistory(txbStartStation.Text, txbEndStation.Text);
+                                    CommonFunctions.AddZZHistory(busSearchParam.BeginStation, busSearchParam.EndStation);
                                     progressBar.Visibility = Visibility.Collapsed;
                                     NavigationService.Navigate(new Uri("/MyBus;component/Views/PanoramaItem1/ZZSearchTransferBusListPage.xaml", UriKind.RelativeOrAbsolute));
                                 }
                                 else
                                 {
                                     progressBar.Visibility = Visibility.Collapsed;
-                                    MessageBox.Show(string.Format("没有从{0}到{1}的换乘方案", txbStartStation.Text, txbEndStation.Text));
+                                    MessageBox.Show(string.Format("没有从{0}到{1}的换乘方案", busSearchParam.BeginStation, busSearchParam.EndStation));
                                 }
                             }
                         );

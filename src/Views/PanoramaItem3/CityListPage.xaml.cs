@@ -43,6 +43,8 @@
                     cityList.Add(reader.Value);
                 }
             }
+            reader.Close();
+            sri.Stream.Close();
             lbCityList.DataContext = cityList;
          }
 
@@ -118,6 +120,7 @@
                        stationDB.SubmitChanges();
                        IsolatedStorageSettings.ApplicationSettings["StationVersion"] = versionInfo.getStationVersion();
                        IsolatedStorageSettings.ApplicationSettings.Save();
+                       stationDB.Dispose();
 
                        this.Dispatcher.BeginInvoke(delegate()
                        {
@@ -131,6 +134,7 @@
                            {
                                CommonParameter.GetInstance().DbStations.Add(oneStation.StationName);
                            }
+                           stationDB.Dispose();
                            MessageBox.Show("站点数据同步成功。");
                            //回退到主页
                            if (NavigationService.BackStack.Count() >= 1)

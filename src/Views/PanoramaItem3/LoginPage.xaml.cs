@@ -76,6 +76,13 @@ namespace MyBus.Views.PanoramaItem3
                 }
                 catch
                 {
+                    // A failed request (not one cancelled on leaving the page) is told to the user.
+                    Dispatcher.BeginInvoke(delegate()
+                    {
+                        progressBar.Visibility = Visibility.Collapsed;
+                        if (!we.Cancelled)
+                            MessageBox.Show("检查您的网络连接。");
+                    });
                 }
             };
         }

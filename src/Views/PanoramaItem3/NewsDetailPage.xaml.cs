@@ -23,7 +23,7 @@ namespace MyBus.Views.PanoramaItem3
             // be set before navigating here.
             news = CommonParameter.GetInstance().SingleNews;
             tbkTitle.Text = news.title;
-            newsContentstr = string.Format(news.content);
+            newsContentstr = news.content;
             List<string> URLList = CommonFunctions.GetURLFromContent(news.content);
          
             foreach (string item in URLList)

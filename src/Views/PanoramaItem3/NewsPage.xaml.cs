@@ -38,6 +38,7 @@ namespace MyBus.Views.PanoramaItem3
                 newsItemControl.AddContent(nextNews);
                 lbNewsList.Items.Add(newsItemControl);
             }
+            db.Dispose();
         }
 
         /// <summary>
@@ -96,6 +97,7 @@ namespace MyBus.Views.PanoramaItem3
                             });
                         }
                         db.SubmitChanges();
+                        db.Dispose();
                     }
                     // The callback can come off the UI thread, so the list and progress bar are
                     // only touched through the Dispatcher.
