@@ -41,6 +41,7 @@ namespace MyBus.Common
 
                 stationDB.SubmitChanges();
             }
+            stationDB.Dispose();
         }
 
 
@@ -57,6 +58,7 @@ namespace MyBus.Common
 
                 stationDB.SubmitChanges();
             }
+            stationDB.Dispose();
         }
 
 
@@ -75,6 +77,7 @@ namespace MyBus.Common
 
                 stationDB.SubmitChanges();
             }
+            stationDB.Dispose();
         }
         
 
@@ -91,6 +94,7 @@ namespace MyBus.Common
 
                 stationDB.SubmitChanges();
             }
+            stationDB.Dispose();
         }
 
         public static void AddZZCollection(string beginStation, string endStation)
@@ -112,6 +116,7 @@ namespace MyBus.Common
                 string s_succ = string.Format("{0}->{1} 已在收藏目录。", beginStation, endStation);
                 System.Windows.MessageBox.Show(s_succ);
             }
+            stationDB.Dispose();
         }
 
         public static void AddXLCollection(string beginStation, string endStation, string busLine, string waitStation, string upperOrDown)
@@ -135,6 +140,7 @@ namespace MyBus.Common
                 string s_succ = string.Format("已在收藏目录。");
                 System.Windows.MessageBox.Show(s_succ);
             }
+            stationDB.Dispose();
         }
 
         public static void addWebAddressCollection(string urlAddress)
@@ -156,6 +162,7 @@ namespace MyBus.Common
                 string s_succ = string.Format("已在收藏目录。");
                 System.Windows.MessageBox.Show(s_succ);
             }
+            stationDB.Dispose();
         }
 
         //更新站点信息
@@ -208,6 +215,7 @@ namespace MyBus.Common
                             IsolatedStorageSettings.ApplicationSettings.Save();
                         }
                     }
+                    stationDB.Dispose();
                 };
         }
 
@@ -249,6 +257,7 @@ namespace MyBus.Common
                             });
                         }
                         stationDB.SubmitChanges();
+                        stationDB.Dispose();
 
                         //刷新图片
                         if (mainPage != null)
@@ -309,9 +318,9 @@ namespace MyBus.Common
                 }
                 if (_b)
                 {
-                    // Replaces every occurrence of this URL in the text, not only the matched
-                    // position.
-                    text = text.Replace(m.ToString(), rp);
+                    // Replaces every bare occurrence of this URL: one already inside an anchor
+                    // (after '"' or '>'), or part of a longer URL, is left alone.
+                    text = Regex.Replace(text, "(?<![\">])" + Regex.Escape(m.ToString()) + "(?![\\w\\-\\.,@?^=%&;:/~\\+#]*[\\w\\-\\@?^=%&;/~\\+#])", rp);
                 }
             }
             return text;
