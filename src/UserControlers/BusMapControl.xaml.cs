@@ -379,8 +379,8 @@ namespace MyBus.UserControlers
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // Loaded starts polling even when the first request found no bus. A tick would then
-            // use a null mapPolyline.
+            // Loaded starts polling even when the first request found no bus; the first tick
+            // with a bus then draws the line.
             timer.Start();
         }
 
@@ -430,7 +430,14 @@ namespace MyBus.UserControlers
 
                             map.Children.Add(busimageLayer);
                             //画线
-                            
+                            // The first reply may have had no bus, so the line is made here then.
+                            if (mapPolyline == null)
+                            {
+                                mapPolyline = new MapPolyline();
+                                mapPolyline.Stroke = new SolidColorBrush(Colors.Red);
+                                CommonParameter.GetInstance().SingleMapPolyline = mapPolyline;
+                                map.Children.Add(mapPolyline);
+                            }
                             mapPolyline.Locations = new LocationCollection()
                             {
                                 new GeoCoordinate(busLineStationsVer2.getStations()[this.stationIndex].getY(), busLineStationsVer2.getStations()[this.stationIndex].getX()),

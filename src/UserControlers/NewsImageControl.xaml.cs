@@ -98,20 +98,20 @@ namespace MyBus.UserControlers
                     hOffset = hOffset + this.imageScrollViewer.ScrollableWidth / (this.imageStackPanel.Children.Count-1);
 
 
-                    // A fast secondary timer animates the scroll in 10-pixel steps until it passes
-                    // the target offset.
+                    // A fast secondary timer animates the scroll in 10-pixel steps until it reaches
+                    // the target offset, where it stops.
                     DispatcherTimer timer1 = new DispatcherTimer();
                     timer1.Interval = TimeSpan.FromSeconds(0.0001);
                     int counter = (int)this.imageScrollViewer.HorizontalOffset;
                     timer1.Tick += (s, ee) =>
                     {
-                        if (counter > hOffset)
+                        if (counter >= hOffset)
                         {
                             timer1.Stop();
-
+                            return;
                         }
                         counter += 10;
-                        this.imageScrollViewer.ScrollToHorizontalOffset(counter);
+                        this.imageScrollViewer.ScrollToHorizontalOffset(Math.Min(counter, hOffset));
                     };
                     timer1.Start();
                 }

@@ -52,6 +52,7 @@ namespace MyBus.UserControlers
                     this.newslist.Add(item);
                 }
             }
+            MyBusDB.Dispose();
 
             //启动计时器
             timer = new DispatcherTimer();
