@@ -101,26 +101,24 @@ namespace MyBus.Tests
         }
 
         // J9: the live page of line 22 at 莲花路口: stops, first/last times (25), the chosen stop in
-        // red, the nearest and next bus (133) polled every 5 s; with 只震动 and 距离1站提醒 it vibrates
-        // once the front bus gets there (at stop 3 that happens within 20 s); the menu shares,
-        // prefills feedback, offers the two buses to lock, shows tips and adds a favourite; the
-        // pickers are kept (the distance clamped to its last real entry) for the next start.
+        // red, the nearest and next bus (133) polled every 5 s; the menu shares, prefills
+        // feedback, offers the two buses to lock, shows tips and adds a favourite; the pickers
+        // are kept (the distance clamped to its last real entry) for the next start. There, on
+        // line 27 at 湖滨东路, 只震动 and 距离1站提醒 vibrate once, when the front bus stands one stop
+        // before (within 45 s: its three buses run 3 half-stops apart).
         [Fact]
         public void LivePageShowsBusesRemindsAndKeepsThePickers()
         {
             string store = Phone.XiamenStore();
             string[] toLive = { "tap 线路搜索", "type txbBusLine 22", "tap btnSearch", "pick lbBusLineList 0", "pick lbBusStationList 2" };
             string screen = Phone.Run(store, toLive.Concat(new[] {
-                "pick RemindWayListPicker 2", "wait 22", "bar 添加收藏", "bar 好友分享", "bar 有话要说", "back",
+                "pick RemindWayListPicker 2", "wait 6", "bar 添加收藏", "bar 好友分享", "bar 有话要说", "back",
                 "bar 锁定车辆", "back", "bar 小贴士", "back", "pick RemindDistancePicker 7" }).ToArray());
             string live = Phone.After(screen, "pick lbBusStationList 2");
             Assert.Contains("TextBlock TbkLineDirection: 高崎机场", live);
             Assert.Contains("TextBlock TbkBeginAndEnd: 06:10--21:30", live);
             Assert.Equal("厦门火车站 莲坂 莲花路口 {fg=Red} 江头 殿前 高崎机场", Stops(live));
-            string reminded = screen.Substring(screen.IndexOf("> pick RemindWayListPicker 2"), screen.IndexOf("> bar 添加收藏") - screen.IndexOf("> pick RemindWayListPicker 2"));
-            Assert.Contains("[Vibrate] 1000 ms", reminded);
-            Assert.DoesNotContain("[Sound]", reminded);
-            string polled = Phone.After(screen, "wait 22");
+            string polled = Phone.After(screen, "wait 6");
             AssertBusText(Text(polled, "TbkNearBus"), 3);
             if (Text(polled, "TbkNextBus") != "暂无信息")
                 AssertBusText(Text(polled, "TbkNextBus"), 3);
@@ -132,9 +130,15 @@ namespace MyBus.Tests
             Assert.Contains("ListPicker StationlistPicker: [2] 3 : 莲花路口", lockCar);
             Assert.Matches("TextBlock tbkBusNumber1: 闽DY220[1-4]\n", lockCar);
             Assert.Contains("[Screen] MyBus.Views.CommonView.BusLiveTipsPage", Phone.After(screen, "bar 小贴士"));
-            string again = Phone.After(Phone.Run(store, toLive), "pick lbBusStationList 2");
+            string[] toLine27 = { "tap 线路搜索", "type txbBusLine 27", "tap btnSearch", "pick lbBusLineList 0", "pick lbBusStationList 2" };
+            string later = Phone.Run(store, toLine27.Concat(new[] { "pick RemindDistancePicker 0" }).Concat(Enumerable.Repeat("wait 3", 16)).ToArray());
+            string again = Phone.After(later, "pick lbBusStationList 2");
             Assert.Contains("ListPicker RemindWayListPicker: [2] 只震动", again);
             Assert.Contains("ListPicker RemindDistancePicker: [4] 距离5站提醒", again);
+            Assert.Single(Regex.Matches(later, @"\[Vibrate\] 1000 ms"));
+            int vibrated = later.IndexOf("[Vibrate]");
+            Assert.Equal("1站[到达 嘉禾路]", Text(later.Substring(vibrated, later.IndexOf("[Screen end]", vibrated) - vibrated), "TbkNearBus"));
+            Assert.DoesNotContain("[Sound]", later);
         }
 
         // J10: 锁定车辆 → the second bus: the lock page follows that bus (19) for the chosen stop,

@@ -56,8 +56,8 @@ namespace MyBus.Tests
         }
 
         // J12: 实时属性 shows the line, direction and stops of the bus the map follows (28), its
-        // plate and crowding, its distance to the stop, the nearest-bus text (19) and, with a fix,
-        // my distance to the stop.
+        // plate and crowding, its distance to the stop, the nearest-bus text (19; 暂无信息 once that
+        // bus has passed the stop) and, with a fix, my distance to the stop.
         [Fact]
         public void LiveDetailShowsTheBusAndDistances()
         {
@@ -72,39 +72,44 @@ namespace MyBus.Tests
             Assert.Contains("TextBlock tbkCrowdStatus: " + new[] { "", "空闲", "一般", "拥挤", "暂无" }[int.Parse(plate)] + "\n", screen);
             Assert.Matches(@"TextBlock tbkBusDistance: \d\.\d\d公里\n", screen);
             Assert.Contains("TextBlock tbkSelfDistance: 3.05公里\n", screen);
-            Assert.Matches(@"TextBlock tbkNearBus: (-?\d站\[(开往|到达) \S+\]|已到乘车站\[江头\])\n", screen);
+            Assert.Matches(@"TextBlock tbkNearBus: (\d站\[(开往|到达) \S+\]|已到乘车站\[江头\]|暂无信息)\n", screen);
         }
 
         // J13: 距离提醒 shows the stored distance (0.9 by default); a blank way snaps to 静音; 保存
-        // stores way and distance: on a later start the live page and the reminder page show them.
+        // refuses a distance that is no number, and stores way and distance: on a later start the
+        // live page and the reminder page show them.
         [Fact]
         public void ReminderSettingsAreSaved()
         {
             string store = Phone.XiamenStore();
             string screen = Phone.Run(store, Lines("tap 地图", "bar 距离提醒", "pick RemindWayListPicker 6",
-                "pick RemindWayListPicker 只响铃", "type txbRemindersDistance 3", "tap 保存"));
+                "pick RemindWayListPicker 只响铃", "type txbRemindersDistance abc", "tap 保存", "type txbRemindersDistance 3", "tap 保存"));
             Assert.Contains("TextBox txbRemindersDistance: 0.9\n", Phone.After(screen, "bar 距离提醒"));
             Assert.Contains("ListPicker RemindWayListPicker: [3] 静音\n", Phone.After(screen, "pick RemindWayListPicker 6"));
-            Assert.Contains("[MessageBox] 保存成功。", Phone.After(screen, "tap 保存"));
+            Assert.Contains("[MessageBox] 请输入正确的提醒距离。", Phone.After(screen, "tap 保存"));
+            Assert.Contains("[MessageBox] 保存成功。", Phone.After(screen, "tap 保存", 1));
+            Assert.DoesNotContain("[Unhandled]", screen);
             string later = Phone.Run(store, Lines("tap 地图", "bar 距离提醒"));
             Assert.Contains("ListPicker RemindWayListPicker: [1] 只响铃\n", Phone.After(later, "pick lbBusStationList 3"));
             Assert.Contains("TextBox txbRemindersDistance: 3.0\n", Phone.After(later, "bar 距离提醒"));
         }
 
-        // J16: each of the four buttons opens its address; 前往 a typed address, 后退, 主页; 收藏
-        // saves the page once; 分享 sends the shown address by SMS; 刷新 and 退出 work.
+        // J16: each of the four buttons opens its address; 前往 a typed address (http when it has
+        // no scheme), 后退, 主页; 收藏 saves the page once; 分享 sends the shown address by SMS; 刷新
+        // and 退出 work.
         [Fact]
         public void WebPagesBrowseSaveAndShare()
         {
             string screen = Phone.Run(Phone.XiamenStore(),
                 "tap 热门应用", "type TxbUrl http://www.example.com/a", "tap 前往", "tap 分享", "tap 后退", "tap 收藏", "tap 收藏",
-                "tap 前往", "tap 主页", "tap 刷新", "tap 退出", "tap 无线城市", "back", "tap 网址大全", "back", "tap 官方微博");
+                "type TxbUrl www.example.com/b", "tap 前往", "tap 主页", "tap 刷新", "tap 退出", "tap 无线城市", "back", "tap 网址大全", "back", "tap 官方微博");
             Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", Phone.After(screen, "tap 热门应用"));
             Assert.Contains("WebBrowser webBrowser: http://www.example.com/a\n", Phone.After(screen, "tap 前往"));
             Assert.Contains("[SmsComposeTask] to= body=http://www.example.com/a(掌上公交http://wap.busportal.example)\n", screen);
             Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", Phone.After(screen, "tap 后退"));
             Assert.Contains("[MessageBox] 成功增加一条收藏。", Phone.After(screen, "tap 收藏"));
             Assert.Contains("[MessageBox] 已在收藏目录。", Phone.After(screen, "tap 收藏", 1));
+            Assert.Contains("WebBrowser webBrowser: http://www.example.com/b\n", Phone.After(screen, "tap 前往", 1));
             Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", Phone.After(screen, "tap 主页"));
             Assert.Contains("WebBrowser webBrowser: " + Hotapps + "\n", Phone.After(screen, "tap 刷新"));
             Assert.Contains("[Screen] MyBus.MainPage", Phone.After(screen, "tap 退出"));

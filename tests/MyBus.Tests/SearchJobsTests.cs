@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MyBus.Tests
@@ -6,13 +8,15 @@ namespace MyBus.Tests
     public class SearchJobsTests
     {
         // J3: suggestions from the local stations; the direct lines (18) with their distance;
-        // 收藏 saves the pair; picking a line opens the live page on that line and station.
+        // 收藏 saves the pair; picking a line opens the live page on that line and station; back
+        // on the list it refreshes again (the distances change within 40 s).
         [Fact]
         public void DirectSearchListsLinesAndOpensTheLivePage()
         {
-            string screen = Phone.Run(Phone.XiamenStore(),
+            string[] waits = Enumerable.Repeat("wait 5", 8).ToArray();
+            string screen = Phone.Run(Phone.XiamenStore(), new[] {
                 "tap 站站搜索", "type txbStartStation 莲", "type txbStartStation 莲坂", "type txbEndStation 江头",
-                "tap 查询", "bar 收藏", "pick lbDirectBus 0");
+                "tap 查询", "bar 收藏", "pick lbDirectBus 0", "back" }.Concat(waits).ToArray());
             string typed = Phone.After(screen, "type txbStartStation 莲");
             Assert.Contains("AutoCompleteBox txbStartStation [0] 莲坂", typed);
             Assert.Contains("AutoCompleteBox txbStartStation [1] 莲花路口", typed);
@@ -27,6 +31,9 @@ namespace MyBus.Tests
             Assert.Contains("[Screen] MyBus.Views.CommonView.BusLivePage", live);
             Assert.Contains("TextBlock TbkLineName: 22", live);
             Assert.Contains("ListPicker StationlistPicker: [1] 2 : 莲坂", live);
+            int states = Enumerable.Range(0, 8).Select(i => string.Concat(Regex.Matches(Phone.After(screen, "wait 5", i),
+                @"lbDirectBus \[\d\] .*\n").Select(m => m.Value))).Distinct().Count();
+            Assert.True(states > 1, "the direct list did not refresh after coming back");
         }
 
         // J4: no direct line gives the one-change plans (40) and a plan's two legs; a leg opens
@@ -48,15 +55,18 @@ namespace MyBus.Tests
             Assert.Contains("[MessageBox] 没有从轮渡到何厝的换乘方案", screen);
         }
 
-        // J5: a location fix brings the nearby stations (13) as pins; a pin tapped twice fills the
-        // start box, 列表 → pick fills the end box.
+        // J5: a location fix brings the nearby stations (13) as pins, each once however often 定位
+        // asks; a pin tapped twice fills the start box (the first tap leaves 您的位置 as it is),
+        // 列表 → pick fills the end box.
         [Fact]
         public void MapPicksStartAndEndStations()
         {
             string screen = Phone.Run(Phone.XiamenStore(),
-                "tap 站站搜索", "tap btnMapSelectStart", "gps 24.4795 118.1290", "tap 莲坂", "tap 莲坂",
+                "tap 站站搜索", "tap btnMapSelectStart", "gps 24.4795 118.1290", "tap btnLocation", "tap 莲坂", "tap 莲坂",
                 "tap btnMapSelectEnd", "gps 24.5005 118.1400", "tap 列表", "pick lbBusStationList 江头");
             Assert.Contains("Pushpin {bg=Orange} tag=莲坂 @ 24.479500,118.129000", Phone.After(screen, "gps 24.4795 118.1290"));
+            Assert.Single(Regex.Matches(Phone.After(screen, "tap btnLocation"), "tag=莲坂"));
+            Assert.Contains("Pushpin: 您的位置 {bg=Red} @ ", Phone.After(screen, "tap 莲坂"));
             Assert.Contains("ListBox lbBusStationList [0] 江头", Phone.After(screen, "tap 列表"));
             string back = Phone.After(screen, "pick lbBusStationList 江头");
             Assert.Contains("[Screen] MyBus.Views.PanoramaItem1.ZZSearchSubmitPage", back);

@@ -293,7 +293,9 @@ namespace MyBus.Views.CommonView
                                 TbkNextBusTime.Text = frontInfo.getParam1();
 
                                 //根据设置 进行数值判断
-                                if (int.Parse(stationNu) - frontInfo.getIndex() == RemindDistancePicker.SelectedIndex)
+                                // Picker index 0 is "距离1站提醒", so the stop count is compared with the
+                                // index plus one, as on the lock page.
+                                if (int.Parse(stationNu) - frontInfo.getIndex() == RemindDistancePicker.SelectedIndex + 1)
                                 {
                                     // isRemind latches after the first alert, so the alert fires
                                     // once and not on every five-second poll. Changing any picker
@@ -354,8 +356,12 @@ namespace MyBus.Views.CommonView
                                         TbkNearBus.Text = "暂无信息";
                                         break;
                                 }
-                                // The front bus text is stored for use outside this page. It is
-                                // written only when at least one bus came back.
+                                // The front bus text is stored for use outside this page.
+                                CommonParameter.GetInstance().SingleNearBus = TbkNearBus.Text;
+                            }
+                            else
+                            {
+                                TbkNearBus.Text = "暂无信息";
                                 CommonParameter.GetInstance().SingleNearBus = TbkNearBus.Text;
                             }
                             // The second entry in the vector is the following bus. It is handled

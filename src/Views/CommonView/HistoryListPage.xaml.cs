@@ -170,19 +170,16 @@ namespace MyBus.Views.CommonView
             // the table, so the screen always reflects what was stored.
             switch (pageType)
             { 
-                // Route-planning rows are matched by begin and end station, not by ID, so the
-                // first row with the same station pair is the one removed.
+                // Every type is matched by the ID the item control was built with.
                 case PageType.ZZSerachView:
                     //从数据库中删除
-                    MyBusDB.ZZHistory.DeleteOnSubmit(MyBusDB.ZZHistory.Where(x => x.BeginStation == startStation 
-                                                                    && x.EndStation == EndStation).FirstOrDefault());
+                    MyBusDB.ZZHistory.DeleteOnSubmit(MyBusDB.ZZHistory.Where(x => x.ID == id).FirstOrDefault());
                     //写回命令
                     MyBusDB.SubmitChanges();
                     //重刷历史记录总界面
                     this.loadHistoryList(PageType.ZZSerachView);
                     break;
                 case PageType.XLSerachView:
-                    // The other three types are matched by the ID the item control was built with.
                     MyBusDB.XLHistory.DeleteOnSubmit(MyBusDB.XLHistory.Where(x=> x.ID == id).FirstOrDefault());
                     MyBusDB.SubmitChanges();
                     this.loadHistoryList(PageType.XLSerachView);

@@ -104,18 +104,24 @@ namespace MyBus.Views.CommonView
                             timer.Start();
                             watcher.Start();
                         }
+                        else
+                        {
+                            MessageBox.Show("没有相关数据。");
+                        }
                     });
                 }
                 else if (isfailed)
                 {
                     Dispatcher.BeginInvoke(() =>
                     {
+                        MessageBox.Show("检查您的网络连接。");
                     });
                 }
                 else
                 {
                     Dispatcher.BeginInvoke(() =>
                     {
+                        MessageBox.Show("没有相关数据。");
                     });
                 }
             };
@@ -190,7 +196,9 @@ namespace MyBus.Views.CommonView
                         }
                         // The server index is one-based like the station order.
                         int stationIndex = busInfoAndPosVector.getIndex() - 1;
-                        if (stations == null || stationIndex < 0 || stationIndex >= stations.Length)
+                        // A bus already past the rider's stop is no longer coming to it.
+                        if (stations == null || stationIndex < 0 || stationIndex >= stations.Length
+                            || busInfoAndPosVector.getIndex() > int.Parse(busLineQueryParam.getStationOrder()))
                         {
                             tbkNearBus.Text = "暂无信息";
                             return;
@@ -274,7 +282,8 @@ namespace MyBus.Views.CommonView
         }
 
         /// <summary>
-        /// Both are stopped on unload so the timer does not keep polling after the page is left.
+        /// Both are stopped on unload so the timer does not keep polling after the page is left,
+        /// and Loaded starts them again once the first response has filled the page.
         /// The empty catch means a failure while stopping is ignored.
         /// </summary>
         private void PhoneApplicationPage_Unloaded(object sender, RoutedEventArgs e)
@@ -285,6 +294,15 @@ namespace MyBus.Views.CommonView
                 watcher.Stop();
             }
             catch { }
+        }
+
+        private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (stations != null)
+            {
+                timer.Start();
+                watcher.Start();
+            }
         }
     }
 }

@@ -28,8 +28,8 @@ namespace MyBus.Views.CommonView
             mySelfPushpin.Background = new SolidColorBrush(Colors.Red);
             mySelfPushpin.FontSize = 15;
             mySelfPushpin.Content = "您的位置";
-            // The own-position pin is added before any station pins so later loops can tell it
-            // apart only by its non-empty content.
+            // The own-position pin is added before any station pins; the loops over the pins
+            // leave it out.
             map.Children.Add(mySelfPushpin);
 
             map.Center = new GeoCoordinate(CommonSettings.Lat.Value, CommonSettings.Lng.Value);
@@ -53,6 +53,8 @@ namespace MyBus.Views.CommonView
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
             stationType = CommonParameter.GetInstance().SingleStationType;
+            // Unloaded stopped the watcher when another page was opened over this one.
+            watcher.Start();
         }
 
 
@@ -87,6 +89,9 @@ namespace MyBus.Views.CommonView
                     // on a worker thread.
                     this.Dispatcher.BeginInvoke(() =>
                     {
+                        // The pins of the last reply give way to this one's.
+                        foreach (UIElement old in map.Children.Where(x => x is Pushpin && x != mySelfPushpin).ToList())
+                            map.Children.Remove(old);
                         foreach (BusStationInfo busStationInfo in busStationsVector.getBusStationsInfoVector())
                         {
 
@@ -125,7 +130,7 @@ namespace MyBus.Views.CommonView
                                     // one station is shown as selected.
                                     foreach (UIElement s in map.Children.Where(x => x.GetType() == new Pushpin().GetType()))
                                     {
-                                        if ((((Pushpin)s).Content).ToString() != "")
+                                        if (s != mySelfPushpin && (((Pushpin)s).Content).ToString() != "")
                                         {
                                             ((Pushpin)s).Content = "";
                                             ((Pushpin)s).Opacity = 0.5;
@@ -174,7 +179,7 @@ namespace MyBus.Views.CommonView
 
                 case GeoPositionStatus.NoData:
 
-                    // NoData shows the "no location" panel; every other status hides it.
+                    // NoData and Disabled show the "no location" panel; every other status hides it.
                     islocationGrid.Visibility = System.Windows.Visibility.Visible;
                     break;
 
@@ -185,7 +190,7 @@ namespace MyBus.Views.CommonView
 
                 case GeoPositionStatus.Disabled:
 
-                    islocationGrid.Visibility = System.Windows.Visibility.Collapsed;
+                    islocationGrid.Visibility = System.Windows.Visibility.Visible;
                     break;
 
                 case GeoPositionStatus.Ready:

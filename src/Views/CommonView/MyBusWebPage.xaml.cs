@@ -61,11 +61,14 @@ namespace MyBus.Views.CommonView
 
 
         /// <summary>
-        /// new Uri throws on text that isn't an absolute address.
+        /// An address typed without a scheme is taken as http; text that is no address even so
+        /// leaves the page where it is.
         /// </summary>
         private void BtnGo_Click(object sender, RoutedEventArgs e)
         {
-            webBrowser.Source = new Uri(TxbUrl.Text);
+            Uri address;
+            if (Uri.TryCreate(TxbUrl.Text, UriKind.Absolute, out address) || Uri.TryCreate("http://" + TxbUrl.Text, UriKind.Absolute, out address))
+                webBrowser.Source = address;
         }
 
         private void BtnExit_Click(object sender, RoutedEventArgs e)

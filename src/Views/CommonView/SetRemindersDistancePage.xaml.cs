@@ -51,8 +51,14 @@
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            // Throws on text that is not a number, and that case is not caught.
-            IsolatedStorageSettings.ApplicationSettings["RemindersDistance"] = float.Parse(txbRemindersDistance.Text);
+            // Text that is not a number is refused and nothing is saved.
+            float distance;
+            if (!float.TryParse(txbRemindersDistance.Text, out distance))
+            {
+                MessageBox.Show("请输入正确的提醒距离。");
+                return;
+            }
+            IsolatedStorageSettings.ApplicationSettings["RemindersDistance"] = distance;
             IsolatedStorageSettings.ApplicationSettings.Save();
             MessageBox.Show("保存成功。");
         }
