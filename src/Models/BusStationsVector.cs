@@ -70,6 +70,8 @@ namespace MyBus.Models
             }
             catch (Exception e)
             {
+                // A read that fails part-way also keeps the stations read so far.
+                busStationsInfoVector.setBusStationsInfoVector(BusStationInfoVector);
             }
             return busStationsInfoVector;
         }
