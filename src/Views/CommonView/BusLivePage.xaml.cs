@@ -356,14 +356,13 @@ namespace MyBus.Views.CommonView
                                         TbkNearBus.Text = "暂无信息";
                                         break;
                                 }
-                                // The front bus text is stored for use outside this page.
-                                CommonParameter.GetInstance().SingleNearBus = TbkNearBus.Text;
                             }
                             else
                             {
                                 TbkNearBus.Text = "暂无信息";
-                                CommonParameter.GetInstance().SingleNearBus = TbkNearBus.Text;
                             }
+                            // The front bus text is stored for use outside this page.
+                            CommonParameter.GetInstance().SingleNearBus = TbkNearBus.Text;
                             // The second entry in the vector is the following bus. It is handled
                             // with the same rules as the front bus.
                             if (rTimeVector.getRTimeVectorVector().Count >= 2)
