@@ -181,7 +181,7 @@ namespace MyBus.Common
                 // new.
                 System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings["StationVersion"] = "";
             }
-            HttpProcessor processor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 88,verParam);
+            HttpProcessor processor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, HttpRequestType.RequestTypeSyncStation,verParam);
             processor.run();
             processor.RequestCompleted += delegate(byte[] bytes, bool isfailed)
                 {
@@ -223,7 +223,7 @@ namespace MyBus.Common
         public static void updataNews(Object mainPage)
         {
             NewsParam newParam = new NewsParam();
-            HttpProcessor processor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 1010, newParam);
+            HttpProcessor processor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_New_Get_All, newParam);
             processor.run();
             processor.RequestCompleted += delegate(byte[] bytes, bool isfailed)
             {
@@ -276,7 +276,7 @@ namespace MyBus.Common
         public static void RegUserVisit()
         {
             CounterParam counterParam = new CounterParam();
-            HttpProcessor processor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 32, counterParam);
+            HttpProcessor processor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_Visit_Count, counterParam);
             processor.run();
             // The response is ignored. Only sending the request matters here.
             processor.RequestCompleted += delegate(byte[] bytes, bool isfailed)

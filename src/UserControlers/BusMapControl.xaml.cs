@@ -290,7 +290,7 @@ namespace MyBus.UserControlers
             // IsFirst is true only on this initial request; every tick sends false.
             busLineQueryParam.setIsFirst(true);
             CommonParameter.GetInstance().SingleBusLineQueryParam = busLineQueryParam;
-            HttpProcessor httpProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 28, busLineQueryParam);
+            HttpProcessor httpProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_BusRouteQuery_Map, busLineQueryParam);
             httpProcessor.run();
             // The handler is attached after run(). A reply that completes synchronously before
             // this line would be missed.
@@ -398,7 +398,7 @@ namespace MyBus.UserControlers
             busLineQueryParam.setUpperOrDown(this.upperOrDown);
             busLineQueryParam.setStationOrder(stationOrder);
             busLineQueryParam.setIsFirst(false);
-            HttpProcessor httpProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 28, busLineQueryParam);
+            HttpProcessor httpProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_BusRouteQuery_Map, busLineQueryParam);
             httpProcessor.run();
             httpProcessor.RequestCompleted += new GetRequestCompletedEvent((bytes,isfailed) =>{
                 if (bytes != null)

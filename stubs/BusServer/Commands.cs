@@ -28,20 +28,20 @@ namespace BusServer
         {
             switch (cmd)
             {
-                case 88: return SyncStations(VersionParam.deserialize(payload));
-                case 1010: return AllNews();
-                case 1020: return Help(CommonParam.deserialize(payload));
-                case 77: return Feedback(Advice.deserialize(payload));
-                case 32: return null; // a visit counted: nothing to say back
-                case 18: return DirectLines(BusSearchParam.deserialize(payload));
-                case 40: return Transfers(BusSearchParam.deserialize(payload));
-                case 25: return LinesByNumber(BusLineQueryParam.deserialize(payload));
-                case 30: return LinesAtStation(BusLineQueryParam.deserialize(payload));
-                case 26: return LineStops(BusLineQueryParam.deserialize(payload));
-                case 133: return ComingBuses(BusLineQueryParam.deserialize(payload));
-                case 19: return BusByPlate(BusSearchParam.deserialize(payload));
-                case 28: return BusesWithGps(BusLineQueryParam.deserialize(payload));
-                case 13: return StationsInside(BusStationParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_CheckVersion: return SyncStations(VersionParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_New_Get_All: return AllNews();
+                case CommonDefs.HttpCmdType_Help_Content: return Help(CommonParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_Advice_POST: return Feedback(Advice.deserialize(payload));
+                case CommonDefs.HttpCmdType_Visit_Count: return null; // a visit counted: nothing to say back
+                case CommonDefs.HttpCmdType_BusElecPlateSearch: return DirectLines(BusSearchParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_BusTransferWebService: return Transfers(BusSearchParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_BusRouteQuery_Route: return LinesByNumber(BusLineQueryParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_BusRouteQuery_BlurRoute: return LinesAtStation(BusLineQueryParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_BusRouteQuery_Station: return LineStops(BusLineQueryParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_BusRouteQuery_Panel: return ComingBuses(BusLineQueryParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_BusRTimePlateSearch: return BusByPlate(BusSearchParam.deserialize(payload));
+                case CommonDefs.HttpCmdType_BusRouteQuery_Map: return BusesWithGps(BusLineQueryParam.deserialize(payload));
+                case CommonDefs.HTTPCMDTYPE_BUS_STATION_SEARCH: return StationsInside(BusStationParam.deserialize(payload));
                 default: return null;
             }
         }

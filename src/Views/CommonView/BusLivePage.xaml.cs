@@ -111,7 +111,7 @@ namespace MyBus.Views.CommonView
             busLineQueryParam.setUpperOrDown(upperOrDown);
             // The number passed here selects the request type for HttpProcessor. The live query in
             // timer_Tick uses a different one.
-            HttpProcessor myProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 25, busLineQueryParam);
+            HttpProcessor myProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_BusRouteQuery_Route, busLineQueryParam);
 
             myProcessor.run();
             myProcessor.RequestCompleted += (bytes, isfailed) =>
@@ -256,7 +256,7 @@ namespace MyBus.Views.CommonView
             // The order is sent as SelectedIndex + 1, which matches stationNu as long as orders
             // are 1-based and in sequence.
             myBusLineQueryParam.setStationOrder((StationlistPicker.SelectedIndex+1).ToString());
-            HttpProcessor myProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 133, myBusLineQueryParam);
+            HttpProcessor myProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_BusRouteQuery_Panel, myBusLineQueryParam);
 
             myProcessor.run();
             myProcessor.RequestCompleted += (bytes, isfailed) =>

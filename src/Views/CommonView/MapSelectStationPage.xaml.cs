@@ -74,8 +74,8 @@ namespace MyBus.Views.CommonView
             busStationParam.maxY = map.BoundingRectangle.Southeast.Latitude;
 
 
-            // Request type 13 asks the service for stations inside the given bounding box.
-            HttpProcessor httpProcess = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 13, busStationParam);
+            // The station search asks the service for stations inside the given bounding box.
+            HttpProcessor httpProcess = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HTTPCMDTYPE_BUS_STATION_SEARCH, busStationParam);
             httpProcess.run();
             // The handler is attached after run is called, so it relies on the request completing
             // asynchronously.

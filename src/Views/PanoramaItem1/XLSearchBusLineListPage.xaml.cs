@@ -43,7 +43,7 @@ namespace MyBus.Views.PanoramaItem1
                 busLineQueryParam.setUpperOrDown(busLineVer2.getUpperOrDown());
                 //显示进度条
                 progressBar.Visibility = Visibility.Visible;
-                HttpProcessor requestHttp = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 26, busLineQueryParam);
+                HttpProcessor requestHttp = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_BusRouteQuery_Station, busLineQueryParam);
                 requestHttp.run();
                 requestHttp.RequestCompleted += delegate(byte[] bytes, bool isfailed)
                 {

@@ -51,8 +51,8 @@ namespace MyBus.Views.PanoramaItem1
         private void timer_Tick(object sender, EventArgs e)
         {
            
-            // 0x12 is the request code sent with the search parameters on every refresh.
-            HttpProcessor httpProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 0x12, busSearchParam);
+            // The direct-line search is sent again with the same parameters on every refresh.
+            HttpProcessor httpProcessor = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_BusElecPlateSearch, busSearchParam);
             httpProcessor.run();
             // The handler is attached after run(), so a response arriving first would go
             // unhandled.

@@ -47,7 +47,7 @@ namespace MyBus.Views.PanoramaItem3
             advice.setAdvice_type(lpFeedbackType.SelectedItem.ToString());
             advice.setContent(txbFeedback.Text);
 
-            HttpProcessor requestHttp = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 77, advice);
+            HttpProcessor requestHttp = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_Advice_POST, advice);
             requestHttp.run();
             requestHttp.RequestCompleted += delegate(byte[] bytes, bool isfailed)
             {

@@ -65,7 +65,7 @@ namespace MyBus.Views.PanoramaItem3
 
             NewsParam newsParam = new NewsParam();
             HttpProcessor processor = new HttpProcessor(
-                    CommonParameter.GetInstance().SingleServiceUrl, 1010, newsParam);
+                    CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_New_Get_All, newsParam);
             processor.run();
             // The handler is attached after run() is called, so the code relies on the request not
             // finishing before this line.

@@ -19,10 +19,10 @@ namespace MyBus.Views.PanoramaItem3
         {
             InitializeComponent();
             newsTitle.AddContent("在线帮助", this);
-            // Id 1 is sent with request type 1020 to fetch the help text.
+            // Id 1 is sent with the help content request to fetch the help text.
             CommonParam mycommonParam = new CommonParam();
             mycommonParam.setId(1);
-            MyBus.Common.HttpProcessor httpProcessor = new MyBus.Common.HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, 1020, mycommonParam);
+            MyBus.Common.HttpProcessor httpProcessor = new MyBus.Common.HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, CommonDefs.HttpCmdType_Help_Content, mycommonParam);
             // The handler is attached after run(); a reply that completes before this point would
             // not reach it.
             httpProcessor.run();
