@@ -132,13 +132,11 @@ namespace MyBus.Common
                        WaitStation = waitStation, UpperOrDown = upperOrDown });
 
                 stationDB.SubmitChanges();
-                string s_succ = string.Format("成功增加一条收藏。");
-                System.Windows.MessageBox.Show(s_succ);
+                System.Windows.MessageBox.Show("成功增加一条收藏。");
             }
             else
             {
-                string s_succ = string.Format("已在收藏目录。");
-                System.Windows.MessageBox.Show(s_succ);
+                System.Windows.MessageBox.Show("已在收藏目录。");
             }
             stationDB.Dispose();
         }
@@ -154,13 +152,11 @@ namespace MyBus.Common
                    new UrlCollection { UrlAddress = urlAddress, Date = DateTime.Now.ToString() });
 
                 stationDB.SubmitChanges();
-                string s_succ = string.Format("成功增加一条收藏。");
-                System.Windows.MessageBox.Show(s_succ);
+                System.Windows.MessageBox.Show("成功增加一条收藏。");
             }
             else
             {
-                string s_succ = string.Format("已在收藏目录。");
-                System.Windows.MessageBox.Show(s_succ);
+                System.Windows.MessageBox.Show("已在收藏目录。");
             }
             stationDB.Dispose();
         }
@@ -242,18 +238,15 @@ namespace MyBus.Common
                         //更新新的新闻信息
                         foreach (NewsItem ni in newVector.getNewsVector())
                         {
-                            // Copies the loop variable into a local before it is used in the
-                            // object initializer.
-                            NewsItem temp = ni;
                             stationDB.NewsList.InsertOnSubmit(new News()
                             {
-                                id_ = temp.getId(),
-                                title = temp.getTitle(),
-                                type = temp.getType(),
-                                content = temp.getContent(),
-                                imgdata = temp.getImgdata(),
-                                clickurl = temp.getClickurl(),
-                                imgtype = temp.getImgtype()
+                                id_ = ni.getId(),
+                                title = ni.getTitle(),
+                                type = ni.getType(),
+                                content = ni.getContent(),
+                                imgdata = ni.getImgdata(),
+                                clickurl = ni.getClickurl(),
+                                imgtype = ni.getImgtype()
                             });
                         }
                         stationDB.SubmitChanges();

@@ -13,16 +13,10 @@ namespace MyBus.Common
 
         public override Uri GetUri(int x, int y, int zoomLevel)
         {
-            Uri source;
-
-            int _x = x;
-            int _y = y;
-            
             // Low bits of x and y pick one of four servers: x=3, y=2 gives (1<<1)|0 = 2.
-            int serverNumber = ( _x & 1) << 1 | _y & 1;
+            int serverNumber = (x & 1) << 1 | y & 1;
 
-            source = new Uri(string.Format(base.UriFormat, serverNumber, x, y, zoomLevel));
-            return source;
+            return new Uri(string.Format(base.UriFormat, serverNumber, x, y, zoomLevel));
         }
     }
 }

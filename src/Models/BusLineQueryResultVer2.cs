@@ -32,7 +32,7 @@ namespace MyBus.Models
                 bs.writeInt(lines.Count);
                 for (int i = 0; i < lines.Count; i++)
                 {
-                    BusLineVer2 item = (BusLineVer2)lines[i];
+                    BusLineVer2 item = lines[i];
                     bs.writeInt(item.serialize().Length);
                     bs.writeBytes(item.serialize());
                 }

@@ -60,7 +60,7 @@ namespace MyBus.Models
                 ei.setBusNumber(mReadMsg.readUTF());
                 ei.setFrom(mReadMsg.readUTF());
                 ei.setTo(mReadMsg.readUTF());
-                ei.setCount((int)mReadMsg.readInt());
+                ei.setCount(mReadMsg.readInt());
                 ei.setUpperOrDown(mReadMsg.readUTF());
                 mReadMsg.close();
             }

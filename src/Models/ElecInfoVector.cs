@@ -53,7 +53,7 @@ namespace MyBus.Models
                 for (int i = 0; i < size; i++)
                 {
                     int length;
-                    length = (int)mReadMsg.readInt();
+                    length = mReadMsg.readInt();
                     // A record length is capped at the size of the whole message.
                     if (length < 0 || length > data.Length)
                     {

@@ -54,7 +54,7 @@ namespace MyBus.Models
                 for (int i = 0; i < size; i++)
                 {
                     int length;
-                    length = (int)mReadMsg.readInt();
+                    length = mReadMsg.readInt();
                     // No item can be longer than the whole message.
                     if (length < 0 || length > data.Length)
                     {

@@ -31,7 +31,7 @@ namespace MyBus.Models
                 bs.writeInt(transfers.Count);
                 for(int i=0;i<transfers.Count;i++)
                 {
-				   Transfer item=(Transfer)transfers[i];
+				   Transfer item=transfers[i];
 				   bs.writeInt(item.serialize().Length);
 				   bs.writeBytes(item.serialize());
                 }

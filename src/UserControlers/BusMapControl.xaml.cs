@@ -267,11 +267,10 @@ namespace MyBus.UserControlers
                 stationimage.Source = new BitmapImage(new Uri("/Resources/Images/busstation.png", UriKind.RelativeOrAbsolute));
                 stationimage.Stretch = System.Windows.Media.Stretch.None;
                 //站点图标的地理坐标经纬度
-                var mapLayerGeoCoordinate = busLineStationVer2;
                 var stationLocation = new Location()
                 {
-                    Latitude = mapLayerGeoCoordinate.getY(),
-                    Longitude = mapLayerGeoCoordinate.getX()
+                    Latitude = busLineStationVer2.getY(),
+                    Longitude = busLineStationVer2.getX()
                 };
                 MapLayer stationmapLayer = new MapLayer();
                 PositionOrigin stationmapLayerpositionOrigin = PositionOrigin.Center;
@@ -299,7 +298,7 @@ namespace MyBus.UserControlers
                 {
                     // Parsing happens on the callback thread, and only the UI work is sent through
                     // the dispatcher.
-                    BusInfoAndPosVector busInfoAndPosVector = (BusInfoAndPosVector)BusInfoAndPosVector.deserialize(bytes);
+                    BusInfoAndPosVector busInfoAndPosVector = BusInfoAndPosVector.deserialize(bytes);
               
                          Dispatcher.BeginInvoke(()=>{
                               // An empty result leaves busimageLayer and mapPolyline null and does
@@ -312,11 +311,10 @@ namespace MyBus.UserControlers
                                     Image image = new Image();
                                     image.Source = new BitmapImage(new Uri("/Resources/Images/busImg.png", UriKind.RelativeOrAbsolute));
                                     image.Stretch = System.Windows.Media.Stretch.None;
-                                    var mapLayerGeoCoordinate = busInfoAndPos;
                                     var location = new Location()
                                     {
-                                        Latitude = mapLayerGeoCoordinate._GPSY,
-                                        Longitude = mapLayerGeoCoordinate._GPSX
+                                        Latitude = busInfoAndPos._GPSY,
+                                        Longitude = busInfoAndPos._GPSX
                                     };
                                     busimageLayer = new MapLayer();
                                     busimageLayer.MouseLeave += busimageLayer_MouseLeave;
@@ -403,7 +401,7 @@ namespace MyBus.UserControlers
             httpProcessor.RequestCompleted += new GetRequestCompletedEvent((bytes,isfailed) =>{
                 if (bytes != null)
                 {
-                    BusInfoAndPosVector busInfoAndPosVector = (BusInfoAndPosVector)BusInfoAndPosVector.deserialize(bytes);
+                    BusInfoAndPosVector busInfoAndPosVector = BusInfoAndPosVector.deserialize(bytes);
                     Dispatcher.BeginInvoke(()=> {
                         // Zoom is reset to 14 on every reply, even when no bus is returned, which
                         // overrides any zoom the user chose.
@@ -417,11 +415,10 @@ namespace MyBus.UserControlers
                             Image image = new Image();
                             image.Source = new BitmapImage(new Uri("/Resources/Images/busImg.png", UriKind.RelativeOrAbsolute));
                             image.Stretch = System.Windows.Media.Stretch.None;
-                            var mapLayerGeoCoordinate = busInfoAndPos;
                             buslocation = new Location()
                             {
-                                Latitude = mapLayerGeoCoordinate._GPSY,
-                                Longitude = mapLayerGeoCoordinate._GPSX
+                                Latitude = busInfoAndPos._GPSY,
+                                Longitude = busInfoAndPos._GPSX
                             };
                             busimageLayer = new MapLayer();
                             busimageLayer.MouseLeave += busimageLayer_MouseLeave;

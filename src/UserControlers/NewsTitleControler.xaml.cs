@@ -48,8 +48,7 @@ namespace MyBus.UserControlers
             {
                 foreach (var news in MyBusDB.NewsList)
                 {
-                    var item = news;
-                    this.newslist.Add(item);
+                    this.newslist.Add(news);
                 }
             }
             MyBusDB.Dispose();

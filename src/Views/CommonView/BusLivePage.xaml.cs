@@ -64,8 +64,7 @@ namespace MyBus.Views.CommonView
                 case 0:
                     VibrateController controller = VibrateController.Default;
                     controller.Start(TimeSpan.FromMilliseconds(1000));
-                    Stream sri1 = TitleContainer.OpenStream("Resources/Raw/gps.wav");
-                    Stream soundStream = sri1;
+                    Stream soundStream = TitleContainer.OpenStream("Resources/Raw/gps.wav");
                     SoundEffect soundEffect = SoundEffect.FromStream(soundStream);
                     // XNA audio needs FrameworkDispatcher.Update before SoundEffect.Play when it
                     // is used from a Silverlight app.
@@ -80,8 +79,7 @@ namespace MyBus.Views.CommonView
                     soundStream.Close();
                     break;
                 case 1:
-                    Stream sri2 = TitleContainer.OpenStream("Resources/Raw/gps.wav");
-                    Stream soundStream2 = sri2;
+                    Stream soundStream2 = TitleContainer.OpenStream("Resources/Raw/gps.wav");
                     SoundEffect soundEffect2 = SoundEffect.FromStream(soundStream2);
                     FrameworkDispatcher.Update();
                     soundEffect2.Play();
@@ -338,15 +336,13 @@ namespace MyBus.Views.CommonView
                                         // 1 because the bus is still heading toward the next stop:
                                         // 7 - 5 + 1 gives "3站[开往 …]". getIndex() - 1 names stop
                                         // getIndex() as the one just left.
-                                        string str1 = String.Format("{0}站[开往 {1}]", int.Parse(stationNu) - frontInfo.getIndex() + 1, busLineStationsVer2.getStations()[frontInfo.getIndex() - 1].getStationName());
-                                        TbkNearBus.Text = str1;
+                                        TbkNearBus.Text = String.Format("{0}站[开往 {1}]", int.Parse(stationNu) - frontInfo.getIndex() + 1, busLineStationsVer2.getStations()[frontInfo.getIndex() - 1].getStationName());
                                         StationItemControl myStationItemControl1 = spStationsList.Children[frontInfo.getIndex()-1] as StationItemControl;
                                         myStationItemControl1.SetGridColor(Colors.Blue);
 
                                         break;
                                     case 2:
-                                        string str2 = String.Format("{0}站[开往 {1}]", int.Parse(stationNu) - frontInfo.getIndex() + 1, busLineStationsVer2.getStations()[frontInfo.getIndex() - 1].getStationName());
-                                        TbkNearBus.Text = str2;
+                                        TbkNearBus.Text = String.Format("{0}站[开往 {1}]", int.Parse(stationNu) - frontInfo.getIndex() + 1, busLineStationsVer2.getStations()[frontInfo.getIndex() - 1].getStationName());
                                         StationItemControl myStationItemControl2 = spStationsList.Children[frontInfo.getIndex()-1] as StationItemControl;
                                         myStationItemControl2.SetGridColor(Colors.Blue);
 
@@ -385,14 +381,12 @@ namespace MyBus.Views.CommonView
                                         myStationItemControl.SetGridColor(Colors.Red);
                                         break;
                                     case 1:
-                                        string str1 = String.Format("{0}站[开往 {1}]", int.Parse(stationNu) - behindInfo.getIndex() + 1, busLineStationsVer2.getStations()[behindInfo.getIndex() - 1].getStationName());
-                                        TbkNextBus.Text = str1;
+                                        TbkNextBus.Text = String.Format("{0}站[开往 {1}]", int.Parse(stationNu) - behindInfo.getIndex() + 1, busLineStationsVer2.getStations()[behindInfo.getIndex() - 1].getStationName());
                                         StationItemControl myStationItemControl1 = spStationsList.Children[behindInfo.getIndex()-1] as StationItemControl;
                                         myStationItemControl1.SetGridColor(Colors.Blue);
                                         break;
                                     case 2:
-                                        string str2 = String.Format("{0}站[开往 {1}]", int.Parse(stationNu) - behindInfo.getIndex() + 1, busLineStationsVer2.getStations()[behindInfo.getIndex() - 1].getStationName());
-                                        TbkNextBus.Text = str2;
+                                        TbkNextBus.Text = String.Format("{0}站[开往 {1}]", int.Parse(stationNu) - behindInfo.getIndex() + 1, busLineStationsVer2.getStations()[behindInfo.getIndex() - 1].getStationName());
                                         StationItemControl myStationItemControl2 = spStationsList.Children[behindInfo.getIndex()-1] as StationItemControl;
                                         myStationItemControl2.SetGridColor(Colors.Blue);
                                         break;

@@ -290,7 +290,6 @@ namespace MyBus.Views.CommonView
                         // This is the zero-based position of the rider's stop.
                         // rTimeInfo.getIndex() is one-based.
                         int index = StationlistPicker.SelectedIndex;
-                        string str = ((StationlistPicker.SelectedItem.ToString()).Substring(((StationlistPicker.SelectedItem.ToString()).IndexOf((": "))) + 2));
                         // All rows are reset first, so the bus mark from the previous poll does
                         // not stay behind.
                         foreach (UIElement o in spStationsList.Children)
@@ -497,7 +496,7 @@ namespace MyBus.Views.CommonView
                     string StartStationName = StationlistPicker.Items.First().ToString().Substring(StationlistPicker.Items.First().ToString().IndexOf(": ") + 2);
                     string EndStationName = StationlistPicker.Items.Last().ToString().Substring(StationlistPicker.Items.Last().ToString().IndexOf(": ") + 2);
                     string LineNumber = routeNumber;
-                    string SmsName = StationlistPicker.SelectedItem.ToString().Substring(((StationlistPicker.SelectedItem.ToString()).IndexOf((": "))) + 2);
+                    string SmsName = StationlistPicker.SelectedItem.ToString().Substring(StationlistPicker.SelectedItem.ToString().IndexOf(": ") + 2);
                     string UpperOrDown=upperOrDown;
                     CommonFunctions.AddXLCollection(StartStationName, EndStationName, LineNumber,SmsName,UpperOrDown);
                 }

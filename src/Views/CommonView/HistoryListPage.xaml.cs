@@ -57,7 +57,6 @@ namespace MyBus.Views.CommonView
                     int i1 = 1;
                     foreach (var item in MyBusDB.ZZHistory)
                     {
-                        var oneitem = item;
                         HistoryListItemControl historyListItemControl = new HistoryListItemControl();
                         // Each rebuild creates new controls with fresh subscriptions; the old
                         // controls are dropped with the cleared items.
@@ -65,7 +64,7 @@ namespace MyBus.Views.CommonView
                         historyListItemControl.MenuForParam_MouseLeave += historyListItemControl_MenuForParam_MouseLeave;//菜单选中项
                         // The argument order is fixed: type, ID, display number, date, begin, end,
                         // line, stop, plate. Unused fields are passed as empty strings.
-                        historyListItemControl.AddContent(PageType.ZZSerachView, oneitem.ID, i1, oneitem.Date, oneitem.BeginStation, oneitem.EndStation,
+                        historyListItemControl.AddContent(PageType.ZZSerachView, item.ID, i1, item.Date, item.BeginStation, item.EndStation,
                                                             "", "", "");                        
                         this.lbHistory.Items.Add(historyListItemControl);
                         i1++;
@@ -77,11 +76,10 @@ namespace MyBus.Views.CommonView
                     int i2 = 1;
                     foreach (var item in MyBusDB.XLHistory)
                     {
-                        var oneitem1 = item;
                         HistoryListItemControl historyListItemControl = new HistoryListItemControl();
                         historyListItemControl.MenuDelete_MouseLeave += historyListItemControl_MenuDelete_MouseLeave;//菜单删除响应事件
                         historyListItemControl.MenuForParam_MouseLeave += historyListItemControl_MenuForParam_MouseLeave;//菜单选中项
-                        historyListItemControl.AddContent(PageType.XLSerachView, oneitem1.ID, i2, oneitem1.Date, "", "", oneitem1.BusLine,
+                        historyListItemControl.AddContent(PageType.XLSerachView, item.ID, i2, item.Date, "", "", item.BusLine,
                                                             "", "");
                         this.lbHistory.Items.Add(historyListItemControl);                    
                         i2++;
@@ -93,12 +91,11 @@ namespace MyBus.Views.CommonView
                     int i3 = 1;
                     foreach (var item in MyBusDB.ZDHistory)
                     {
-                        var oneitem1 = item;
                         HistoryListItemControl historyListItemControl = new HistoryListItemControl();
                         historyListItemControl.MenuDelete_MouseLeave += historyListItemControl_MenuDelete_MouseLeave;//菜单删除响应事件
                         historyListItemControl.MenuForParam_MouseLeave += historyListItemControl_MenuForParam_MouseLeave;//菜单选中项
-                        historyListItemControl.AddContent(PageType.ZDSerachView, oneitem1.ID, i3, oneitem1.Date, "", "", "",
-                                                            oneitem1.BusStation, "");
+                        historyListItemControl.AddContent(PageType.ZDSerachView, item.ID, i3, item.Date, "", "", "",
+                                                            item.BusStation, "");
                         this.lbHistory.Items.Add(historyListItemControl);
                         i3++;
                     }
@@ -109,12 +106,11 @@ namespace MyBus.Views.CommonView
                     int i4 = 1;
                     foreach (var item in MyBusDB.CPHistory)
                     {
-                        var oneitem1 = item;
                         HistoryListItemControl historyListItemControl = new HistoryListItemControl();
                         historyListItemControl.MenuDelete_MouseLeave += historyListItemControl_MenuDelete_MouseLeave;//菜单删除响应事件
                         historyListItemControl.MenuForParam_MouseLeave += historyListItemControl_MenuForParam_MouseLeave;//菜单选中项
-                        historyListItemControl.AddContent(PageType.CPSerachView, oneitem1.ID, i4, oneitem1.Date, "", "", "",
-                                                            "", oneitem1.BusNumber);
+                        historyListItemControl.AddContent(PageType.CPSerachView, item.ID, i4, item.Date, "", "", "",
+                                                            "", item.BusNumber);
                         this.lbHistory.Items.Add(historyListItemControl);
                         i4++;
                     }

@@ -138,11 +138,10 @@ namespace MyBus.Views.CommonView
         /// </summary>
         private void timer_Tick(object sender, EventArgs e)
         {
-            // This is the same object as the field, not a copy, so the first-query flag stays
-            // false for the life of the page.
-            BusLineQueryParam param = busLineQueryParam;
-            param.setIsFirst(false);
-            HttpProcessor proc = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, QueryParamType.LiveDetail, param);
+            // The field itself is changed, so the first-query flag stays false for the life of
+            // the page.
+            busLineQueryParam.setIsFirst(false);
+            HttpProcessor proc = new HttpProcessor(CommonParameter.GetInstance().SingleServiceUrl, QueryParamType.LiveDetail, busLineQueryParam);
             proc.run();
             // Overlapping ticks can leave several requests in flight, and whichever finishes last
             // sets the text.

@@ -108,16 +108,16 @@ namespace MyBus.Views.CommonView
                             mybusStationPushpin.MouseLeave += new MouseEventHandler((object Leaves, MouseEventArgs Leavee) =>
                             {
 
-                                if (((((Pushpin)Leaves)).Content).ToString() != "")
+                                if (((Pushpin)Leaves).Content.ToString() != "")
                                 {
                                    
                                     if(stationType=="Start")
                                     {
-                                        CommonParameter.GetInstance().SingleStartStation = (((Pushpin)Leaves)).Content.ToString();
+                                        CommonParameter.GetInstance().SingleStartStation = ((Pushpin)Leaves).Content.ToString();
                                     }
                                     if (stationType == "End")
                                     {
-                                        CommonParameter.GetInstance().SingleEndStation = (((Pushpin)Leaves)).Content.ToString();
+                                        CommonParameter.GetInstance().SingleEndStation = ((Pushpin)Leaves).Content.ToString();
                                     }
 
                                     NavigationService.GoBack();
@@ -128,9 +128,9 @@ namespace MyBus.Views.CommonView
                                 {
                                     // Clears the name and highlight from every other pin so only
                                     // one station is shown as selected.
-                                    foreach (UIElement s in map.Children.Where(x => x.GetType() == new Pushpin().GetType()))
+                                    foreach (UIElement s in map.Children.Where(x => x.GetType() == typeof(Pushpin)))
                                     {
-                                        if (s != mySelfPushpin && (((Pushpin)s).Content).ToString() != "")
+                                        if (s != mySelfPushpin && ((Pushpin)s).Content.ToString() != "")
                                         {
                                             ((Pushpin)s).Content = "";
                                             ((Pushpin)s).Opacity = 0.5;

@@ -42,9 +42,8 @@ namespace MyBus.Views.PanoramaItem1
             lbZZCollection.Items.Clear();
             foreach(ZZSearchCollection item in MyBusDB.ZZCollection)
             {
-                ZZSearchCollection model = item;
                 ZZCollectionListItemControl listControl = new ZZCollectionListItemControl();
-                listControl.AddContent(model.BeginStation, model.EndStation);
+                listControl.AddContent(item.BeginStation, item.EndStation);
                 // A delete is signalled through this event. Its handler reloads the list, which
                 // builds new controls.
                 listControl.MenuDelete_MouseLeave += zZCollectionListItemControl_MenuDelete_MouseLeave;
@@ -60,9 +59,8 @@ namespace MyBus.Views.PanoramaItem1
             lbXLCollection.Items.Clear();
             foreach (XLSearchCollection item in MyBusDB.XLCollection)
             {
-                XLSearchCollection model = item;
                 XLCollectionListItemControl listControl = new XLCollectionListItemControl();
-                listControl.AddContent(model.ID, model.WaitStation, model.BusLine, model.BeginStation, model.EndStation, model.UpperOrDown);
+                listControl.AddContent(item.ID, item.WaitStation, item.BusLine, item.BeginStation, item.EndStation, item.UpperOrDown);
                 listControl.MenuDelete_MouseLeave += new XLCollectionMouseLeaveDelegate(xLCollectionListItemControl_MenuDelete_MouseLeave);
                 lbXLCollection.Items.Add(listControl);
             }

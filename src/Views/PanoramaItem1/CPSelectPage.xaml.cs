@@ -59,7 +59,7 @@ namespace MyBus.Views.PanoramaItem1
                     tbkBusRouteNumber1.Text = CommonParameter.GetInstance().RouteNumber;
                     // The last list entry is the line's final stop in "order : name" form, e.g.
                     // "18 : name".
-                    tbkBusLaseStation1.Text = busLineStationList.Last().ToString();
+                    tbkBusLaseStation1.Text = busLineStationList.Last();
                     tbkBusNow1.Text = CommonParameter.GetInstance().SingleNearBus;
                 }
                 if (rTimeVector.getRTimeVectorVector().Count >= 2)
@@ -67,7 +67,7 @@ namespace MyBus.Views.PanoramaItem1
                     RTimeInfo rTimeInfo = rTimeVector.getRTimeVectorVector()[1];
                     tbkBusNumber2.Text = rTimeInfo.getBusNumber();
                     tbkBusRouteNumber2.Text = CommonParameter.GetInstance().RouteNumber;
-                    tbkBusLaseStation2.Text = busLineStationList.Last().ToString();
+                    tbkBusLaseStation2.Text = busLineStationList.Last();
                     tbkBusNow2.Text = CommonParameter.GetInstance().SingleNextBus;
                 }
                 // Buttons are hidden only for counts 0 and 1; with two or more both stay visible.

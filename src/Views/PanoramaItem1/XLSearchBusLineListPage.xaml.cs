@@ -21,9 +21,8 @@ namespace MyBus.Views.PanoramaItem1
             progressBar.Visibility = Visibility.Collapsed;
             foreach (BusLineVer2 busLineVer2 in busLineQueryResultVer2.getLines())
             {
-                BusLineVer2 newBusLineVer2 = busLineVer2;
                 BusLineListItemControl busLineListItemControl = new BusLineListItemControl();
-                busLineListItemControl.AddContent(newBusLineVer2);
+                busLineListItemControl.AddContent(busLineVer2);
                 lbBusLineList.Items.Add(busLineListItemControl);
             }
         }

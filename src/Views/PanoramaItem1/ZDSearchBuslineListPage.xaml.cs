@@ -30,9 +30,8 @@ namespace MyBus.Views.PanoramaItem1
             busLineQueryResultVer2 = CommonParameter.GetInstance().SingleBusLineQueryResultVer2;
             foreach (BusLineVer2 busLine in busLineQueryResultVer2.getLines())
             {
-                BusLineVer2 nextBusLine = busLine;
                 BusLineListItemControl busLineListItemControl = new BusLineListItemControl();
-                busLineListItemControl.AddContent(nextBusLine);
+                busLineListItemControl.AddContent(busLine);
                 lbBusLineList.Items.Add(busLineListItemControl);
             }
         }

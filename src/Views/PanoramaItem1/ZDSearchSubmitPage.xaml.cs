@@ -64,7 +64,6 @@ namespace MyBus.Views.PanoramaItem1
             {
                 try
                 {
-                    SearchRequestCompletedDelegate operationCompleted = null;
                     // Deferred query: each Count() and First() below runs it again against the
                     // database, including those inside the callback.
                     var stations = stationDB.Stations.Where(x => x.StationName.Substring(0, this.txbBusStation.Text.Trim().Length) == this.txbBusStation.Text.Trim());
@@ -84,7 +83,7 @@ namespace MyBus.Views.PanoramaItem1
                             BusSearchClass busSearchClass = new BusSearchClass();
                             busSearchClass.ZDSearchRequest(busLineQueryParam);
 
-                            operationCompleted += obj =>
+                            busSearchClass.ZDSearchRequestCompleted += obj =>
                             {
                                 // The completion argument is a bool success flag.
                                 if ((bool)obj)
@@ -110,7 +109,6 @@ namespace MyBus.Views.PanoramaItem1
                                     });
                                 }
                             };
-                            busSearchClass.ZDSearchRequestCompleted += operationCompleted;
                             busSearchClass.ZDSearchFailed += () => {
                                 this.Dispatcher.BeginInvoke(() =>
                                 {

@@ -32,10 +32,8 @@ namespace MyBus.Views.PanoramaItem2
             // contiguous.
             lbUrlCollection.Items.Clear();
             int index = 1;
-            foreach (UrlCollection array in MyBusDB.UrlAddress)
+            foreach (UrlCollection urlCollection in MyBusDB.UrlAddress)
             {
-                UrlCollection urlCollection = array;
-
                 UrlCollectionListItemControl uUrlCollectionListItemControl = new UrlCollectionListItemControl();
                 uUrlCollectionListItemControl.AddContent(index, urlCollection.ID, urlCollection.UrlAddress, urlCollection.Date);
                 // Each rebuild creates new rows and subscribes them, so old rows drop out with
@@ -90,10 +88,9 @@ namespace MyBus.Views.PanoramaItem2
             if (lbUrlCollection.SelectedIndex != -1)
             {
                 UrlCollectionListItemControl ucc = lbUrlCollection.SelectedItem as UrlCollectionListItemControl;
-                String busNo = string.Format("{0}", ucc.UrlAddress);
                 // The chosen address is handed over through the shared parameter singleton before
                 // the browser page opens.
-                CommonParameter.GetInstance().SingleWebUir = busNo;
+                CommonParameter.GetInstance().SingleWebUir = ucc.UrlAddress;
                 NavigationService.Navigate(new Uri("/MyBus;component/Views/CommonView/MyBusWebPage.xaml", UriKind.Relative));
             }
         }

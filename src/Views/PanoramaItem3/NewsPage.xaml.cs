@@ -33,9 +33,8 @@ namespace MyBus.Views.PanoramaItem3
             StationDataContext db = new StationDataContext(StationDataContext.DBConnectionString);
             foreach (News singleNews in db.NewsList)
             {
-                News nextNews = singleNews;
                 NewsListItemControl newsItemControl = new NewsListItemControl();
-                newsItemControl.AddContent(nextNews);
+                newsItemControl.AddContent(singleNews);
                 lbNewsList.Items.Add(newsItemControl);
             }
             db.Dispose();
@@ -84,16 +83,15 @@ namespace MyBus.Views.PanoramaItem3
                         db.NewsList.DeleteAllOnSubmit(db.NewsList);
                         foreach (NewsItem news in mNewsVector.getNewsVector())
                         {
-                            NewsItem nextNewsItem = news;
                             db.NewsList.InsertOnSubmit(new News()
                             {
-                                id_ = nextNewsItem.getId(),
-                                title = nextNewsItem.getTitle(),
-                                type = nextNewsItem.getType(),
-                                content = nextNewsItem.getContent(),
-                                imgdata = nextNewsItem.getImgdata(),
-                                clickurl = nextNewsItem.getClickurl(),
-                                imgtype = nextNewsItem.getImgtype()
+                                id_ = news.getId(),
+                                title = news.getTitle(),
+                                type = news.getType(),
+                                content = news.getContent(),
+                                imgdata = news.getImgdata(),
+                                clickurl = news.getClickurl(),
+                                imgtype = news.getImgtype()
                             });
                         }
                         db.SubmitChanges();
