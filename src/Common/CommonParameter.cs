@@ -188,12 +188,12 @@ namespace MyBus.Common
             set { singleSelectionStations = value; }
         }
 
-        private string singleRouteNumber;
+        private string singleSearchedStation;
 
-        public string SingleRouteNumber
+        public string SingleSearchedStation
         {
-            get { return singleRouteNumber; }
-            set { singleRouteNumber = value; }
+            get { return singleSearchedStation; }
+            set { singleSearchedStation = value; }
         }
 
         /// <summary>

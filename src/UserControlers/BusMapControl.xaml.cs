@@ -448,11 +448,11 @@ namespace MyBus.UserControlers
                             float remindDistanceValue = float.Parse(IsolatedStorageSettings.ApplicationSettings["RemindersDistance"].ToString());
                             // The result is compared with the setting in the same unit, whatever
                             // GetDistance returns.
-                            float maxDistance = (float)CommonFunctions.GetDistance(mapPolyline.Locations[0], mapPolyline.Locations[1]);
+                            float busDistance = (float)CommonFunctions.GetDistance(mapPolyline.Locations[0], mapPolyline.Locations[1]);
                             // Alerts once when the bus comes within range. isRemind resets only
                             // after the distance is at least the setting again, so a bus staying
                             // close does not alert on every tick.
-                            if (remindDistanceValue > maxDistance)
+                            if (remindDistanceValue > busDistance)
                             {
                                 if (!isRemind)
                                 {

@@ -477,17 +477,17 @@ namespace MyBus.Views.CommonView
         {
             // Clearing first lets this run on every tab switch without duplicating items.
             this.ApplicationBar.MenuItems.Clear();
-            ApplicationBarMenuItem aboutMenuItem = new ApplicationBarMenuItem("吃喝玩乐");
-            ApplicationBarMenuItem feedbackMenuItem = new ApplicationBarMenuItem("添加收藏");
+            ApplicationBarMenuItem eatDrinkPlayMenuItem = new ApplicationBarMenuItem("吃喝玩乐");
+            ApplicationBarMenuItem collectMenuItem = new ApplicationBarMenuItem("添加收藏");
             ApplicationBarMenuItem sendSMSMenuItem = new ApplicationBarMenuItem("好友分享");
             ApplicationBarMenuItem ideaMenuItem = new ApplicationBarMenuItem("有话要说");
             ApplicationBarMenuItem xlQueryMenuItem = new ApplicationBarMenuItem("常规查询");
             ApplicationBarMenuItem legendMenuItem = new ApplicationBarMenuItem("小贴士");
-            aboutMenuItem.Click += new EventHandler(delegate(object s, EventArgs e)
+            eatDrinkPlayMenuItem.Click += new EventHandler(delegate(object s, EventArgs e)
             {
                 MessageBox.Show("暂未开放");
             });
-            feedbackMenuItem.Click += new EventHandler(delegate(object s, EventArgs e)
+            collectMenuItem.Click += new EventHandler(delegate(object s, EventArgs e)
             {
                 // The favourite stores the first and last stops, the selected stop, the line and
                 // the direction. It needs at least one stop.
@@ -496,9 +496,9 @@ namespace MyBus.Views.CommonView
                     string StartStationName = StationlistPicker.Items.First().ToString().Substring(StationlistPicker.Items.First().ToString().IndexOf(": ") + 2);
                     string EndStationName = StationlistPicker.Items.Last().ToString().Substring(StationlistPicker.Items.Last().ToString().IndexOf(": ") + 2);
                     string LineNumber = routeNumber;
-                    string SmsName = StationlistPicker.SelectedItem.ToString().Substring(StationlistPicker.SelectedItem.ToString().IndexOf(": ") + 2);
+                    string WaitStationName = StationlistPicker.SelectedItem.ToString().Substring(StationlistPicker.SelectedItem.ToString().IndexOf(": ") + 2);
                     string UpperOrDown=upperOrDown;
-                    CommonFunctions.AddXLCollection(StartStationName, EndStationName, LineNumber,SmsName,UpperOrDown);
+                    CommonFunctions.AddXLCollection(StartStationName, EndStationName, LineNumber,WaitStationName,UpperOrDown);
                 }
             });
             sendSMSMenuItem.Click += new EventHandler(delegate(object s, EventArgs e)
@@ -579,8 +579,8 @@ namespace MyBus.Views.CommonView
             {
                 this.NavigationService.Navigate(new Uri("/MyBus;component/Views/CommonView/BusLiveTipsPage.xaml", UriKind.Relative));
             });
-                this.ApplicationBar.MenuItems.Add(aboutMenuItem);
-                this.ApplicationBar.MenuItems.Add(feedbackMenuItem);
+                this.ApplicationBar.MenuItems.Add(eatDrinkPlayMenuItem);
+                this.ApplicationBar.MenuItems.Add(collectMenuItem);
                 this.ApplicationBar.MenuItems.Add(sendSMSMenuItem);
                 this.ApplicationBar.MenuItems.Add(ideaMenuItem);
                 this.ApplicationBar.MenuItems.Add(xlQueryMenuItem);

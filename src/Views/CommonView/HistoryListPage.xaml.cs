@@ -393,7 +393,7 @@ namespace MyBus.Views.CommonView
                                     // Set before navigating for the same reason as the line title:
                                     // the result page reads it on arrival.
                                     CommonParameter.GetInstance().SingleBusLinePageTitle = string.Format("经过{0}的线路", historyListItemControl.BusStation);
-                                    CommonParameter.GetInstance().SingleRouteNumber = historyListItemControl.BusStation;
+                                    CommonParameter.GetInstance().SingleSearchedStation = historyListItemControl.BusStation;
                                     this.NavigationService.Navigate(new Uri("/MyBus;component/Views/PanoramaItem1/ZDSearchBuslineListPage.xaml", UriKind.Relative));
                                 });
                             }

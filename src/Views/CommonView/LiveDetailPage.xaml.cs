@@ -179,25 +179,25 @@ namespace MyBus.Views.CommonView
             {
                 if (bytes != null)
                 {
-                    RTimeInfo busInfoAndPosVector = RTimeInfo.deserialize(bytes);
+                    RTimeInfo rTimeInfo = RTimeInfo.deserialize(bytes);
                     Dispatcher.BeginInvoke(() =>
                     {
                         int status;
                         // An empty status maps to -1, which falls to the default case and shows no
                         // information.
-                        if (busInfoAndPosVector.getStatusType() == "")
+                        if (rTimeInfo.getStatusType() == "")
                         {
                             status = -1;
                         }
                         else
                         {
-                            status = int.Parse(busInfoAndPosVector.getStatusType());
+                            status = int.Parse(rTimeInfo.getStatusType());
                         }
                         // The server index is one-based like the station order.
-                        int stationIndex = busInfoAndPosVector.getIndex() - 1;
+                        int stationIndex = rTimeInfo.getIndex() - 1;
                         // A bus already past the rider's stop is no longer coming to it.
                         if (stations == null || stationIndex < 0 || stationIndex >= stations.Length
-                            || busInfoAndPosVector.getIndex() > int.Parse(busLineQueryParam.getStationOrder()))
+                            || rTimeInfo.getIndex() > int.Parse(busLineQueryParam.getStationOrder()))
                         {
                             tbkNearBus.Text = "暂无信息";
                             return;
@@ -205,13 +205,13 @@ namespace MyBus.Views.CommonView
                         string stationName = stations[stationIndex];
                         // Stops remaining counts both ends; e.g. waiting at order 5 with the bus
                         // at index 3 gives 5 - 3 + 1 = 3.
-                        int stationCount = (int.Parse(busLineQueryParam.getStationOrder()) - busInfoAndPosVector.getIndex() + 1);
+                        int stationCount = (int.Parse(busLineQueryParam.getStationOrder()) - rTimeInfo.getIndex() + 1);
                         switch (status)
                         {
                             case 0://到达
                                 // When the bus has arrived at the rider's own stop, a distinct
                                 // message replaces the stop count.
-                                if (int.Parse(busLineQueryParam.getStationOrder()) == busInfoAndPosVector.getIndex())
+                                if (int.Parse(busLineQueryParam.getStationOrder()) == rTimeInfo.getIndex())
                                 {
                                     tbkNearBus.Text = string.Format("已到乘车站[{0}]", stationName);
                                 }

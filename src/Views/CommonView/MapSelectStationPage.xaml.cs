@@ -105,19 +105,19 @@ namespace MyBus.Views.CommonView
 
                             // First touch on an unnamed pin reveals its name; a second touch on a
                             // named pin picks it as start or end station and goes back.
-                            mybusStationPushpin.MouseLeave += new MouseEventHandler((object Leaves, MouseEventArgs Leavee) =>
+                            mybusStationPushpin.MouseLeave += new MouseEventHandler((object pin, MouseEventArgs args) =>
                             {
 
-                                if (((Pushpin)Leaves).Content.ToString() != "")
+                                if (((Pushpin)pin).Content.ToString() != "")
                                 {
                                    
                                     if(stationType=="Start")
                                     {
-                                        CommonParameter.GetInstance().SingleStartStation = ((Pushpin)Leaves).Content.ToString();
+                                        CommonParameter.GetInstance().SingleStartStation = ((Pushpin)pin).Content.ToString();
                                     }
                                     if (stationType == "End")
                                     {
-                                        CommonParameter.GetInstance().SingleEndStation = ((Pushpin)Leaves).Content.ToString();
+                                        CommonParameter.GetInstance().SingleEndStation = ((Pushpin)pin).Content.ToString();
                                     }
 
                                     NavigationService.GoBack();
@@ -139,7 +139,7 @@ namespace MyBus.Views.CommonView
 
                                     }
                                     mybusStationPushpin.Opacity = 1.0;
-                                    ((Pushpin)Leaves).Content = ((Pushpin)Leaves).Tag.ToString();
+                                    ((Pushpin)pin).Content = ((Pushpin)pin).Tag.ToString();
                                 }
 
                             });

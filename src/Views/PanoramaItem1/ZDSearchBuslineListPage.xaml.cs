@@ -12,10 +12,7 @@ namespace MyBus.Views.PanoramaItem1
 {
     public partial class ZDSearchBuslineListPage : PhoneApplicationPage
     {
-        /// <summary>
-        /// Despite its name, this holds the station chosen on the previous page, not a line number.
-        /// </summary>
-        private string routeNumber;//所选站点
+        private string stationName;//所选站点
         private BusLineQueryResultVer2 busLineQueryResultVer2;//线路结果
 
         public ZDSearchBuslineListPage()
@@ -23,7 +20,7 @@ namespace MyBus.Views.PanoramaItem1
             InitializeComponent();
             progressBar.Visibility = Visibility.Collapsed;
             newsTitle.AddContent("站点搜索", this);
-            routeNumber = CommonParameter.GetInstance().SingleRouteNumber;
+            stationName = CommonParameter.GetInstance().SingleSearchedStation;
             tbkBusLineTitle.Text = CommonParameter.GetInstance().SingleBusLinePageTitle;
             // Expects the previous page's search to have left a result in CommonParameter; the
             // constructor lists every line in it.
@@ -46,7 +43,7 @@ namespace MyBus.Views.PanoramaItem1
                 CommonParameter.GetInstance().RouteNumber = busLineVer2.getBusName();
                 // Line, station and direction are stored together so the live page can read them
                 // all from CommonParameter.
-                CommonParameter.GetInstance().StationName = routeNumber;
+                CommonParameter.GetInstance().StationName = stationName;
                 CommonParameter.GetInstance().UpperOrDown = busLineVer2.getUpperOrDown();
 
                 //请求数据

@@ -47,7 +47,7 @@ namespace MyBus.Views.PanoramaItem1
             {
                 SelectStationItemControl selectStationItemControl = lbSelectStationList.SelectedItem as SelectStationItemControl;
                 //存储站点
-                CommonParameter.GetInstance().SingleRouteNumber = selectStationItemControl.station;
+                CommonParameter.GetInstance().SingleSearchedStation = selectStationItemControl.station;
                 
                 //请求数据
                 BusLineQueryParam busLineQueryParam = new BusLineQueryParam();

@@ -33,14 +33,14 @@ namespace MyBus.Views.PanoramaItem1
             txbBusStation.ItemsSource = CommonParameter.GetInstance().DbStations;
             // The box uses FilterMode="Custom", so only this filter decides which suggestions
             // show.
-            txbBusStation.ItemFilter += SearchCountry;
+            txbBusStation.ItemFilter += SearchStation;
         }
 
         /// <summary>
         /// Case-sensitive prefix match: "ab" keeps "abc" but not "cab"; a null value or one shorter
         /// than the search is dropped.
         /// </summary>
-        private bool SearchCountry(string search, object value)
+        private bool SearchStation(string search, object value)
         {
             if (value != null && (search.Length <= value.ToString().Length))
             {
@@ -74,7 +74,7 @@ namespace MyBus.Views.PanoramaItem1
                         if (stations.Count() == 1 && stations.First().StationName == txbBusStation.Text.Trim())
                         {
                             //存储站点
-                            CommonParameter.GetInstance().SingleRouteNumber = stations.First().StationName;
+                            CommonParameter.GetInstance().SingleSearchedStation = stations.First().StationName;
                             BusLineQueryParam busLineQueryParam = new BusLineQueryParam();
                             busLineQueryParam.setStationName(stations.First().StationName);
                             busLineQueryParam.setCityName(CommonParameter.GetInstance().SingleCityName);

@@ -18,9 +18,9 @@ namespace MyBus.Views.PanoramaItem1
             newsTitle.AddContent("站站搜索", this);
             //快速隔行匹配
             txbStartStation.ItemsSource = CommonParameter.GetInstance().DbStations;
-            txbStartStation.ItemFilter += SearchCountry;
+            txbStartStation.ItemFilter += SearchStation;
             txbEndStation.ItemsSource = CommonParameter.GetInstance().DbStations;
-            txbEndStation.ItemFilter += SearchCountry;
+            txbEndStation.ItemFilter += SearchStation;
 
         }
         /// <summary>
@@ -29,7 +29,7 @@ namespace MyBus.Views.PanoramaItem1
         /// <param name="search"></param>
         /// <param name="value"></param>
         /// <returns></returns>
-        private bool SearchCountry(string search, object value)
+        private bool SearchStation(string search, object value)
         {
             if (value != null)
             {

@@ -29,7 +29,7 @@ namespace MyBus.Views.PanoramaItem1
 
             tbkFromTo.Text = string.Format("{0}->{1}",busSearchParam.BeginStation,busSearchParam.EndStation);
 
-            String upOrDown = "乘坐";
+            String chengOrHuan = "乘坐";
             // First leg: ride the start route from the start station to the change station.
             String routeNumber = transfer.getStartRouteNumber();
             String stationName = transfer.getStartStationName();
@@ -38,20 +38,20 @@ namespace MyBus.Views.PanoramaItem1
             String stationCount = string.Format("{0}站", Math.Abs(transfer.getChangeStationOrderInStartRouteNumber() - transfer.getStartStationOrder() ));
             String changeStation = transfer.getChangeStatioName();
             TransferDetailItemControl firstItemControl = new TransferDetailItemControl();
-            firstItemControl.AddContent(upOrDown,routeNumber,stationName,stationCount,changeStation,transfer);
+            firstItemControl.AddContent(chengOrHuan,routeNumber,stationName,stationCount,changeStation,transfer);
             // Legs are added in this order because the selection handler treats index 0 as the
             // first leg and index 1 as the second.
             lbTransferDetail.Items.Add(firstItemControl);
 
             // Second leg: transfer to the end route at the change station and ride to the end
             // station.
-            upOrDown = "换乘";
+            chengOrHuan = "换乘";
             routeNumber = transfer.getEndRouteNumber();
             stationName = transfer.getChangeStatioName();
             stationCount = string.Format("{0}站", Math.Abs(transfer.getChangeStationOrderInEndRouteNumber() - transfer.getEndStationOrder() ));
             changeStation = transfer.getEndStationName();
             TransferDetailItemControl secondItemControl = new TransferDetailItemControl();
-            secondItemControl.AddContent(upOrDown, routeNumber, stationName, stationCount, changeStation, transfer);
+            secondItemControl.AddContent(chengOrHuan, routeNumber, stationName, stationCount, changeStation, transfer);
             lbTransferDetail.Items.Add(secondItemControl);
 
         }

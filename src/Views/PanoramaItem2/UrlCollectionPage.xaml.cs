@@ -34,12 +34,12 @@ namespace MyBus.Views.PanoramaItem2
             int index = 1;
             foreach (UrlCollection urlCollection in MyBusDB.UrlAddress)
             {
-                UrlCollectionListItemControl uUrlCollectionListItemControl = new UrlCollectionListItemControl();
-                uUrlCollectionListItemControl.AddContent(index, urlCollection.ID, urlCollection.UrlAddress, urlCollection.Date);
+                UrlCollectionListItemControl urlCollectionListItemControl = new UrlCollectionListItemControl();
+                urlCollectionListItemControl.AddContent(index, urlCollection.ID, urlCollection.UrlAddress, urlCollection.Date);
                 // Each rebuild creates new rows and subscribes them, so old rows drop out with
                 // their handlers.
-                uUrlCollectionListItemControl.MenuDelete_MouseLeave += new UserControlers.UrlCollectioDelegage(urlCollectionListItemControl_MenuDelete_MouseLeave);
-                lbUrlCollection.Items.Add(uUrlCollectionListItemControl);
+                urlCollectionListItemControl.MenuDelete_MouseLeave += new UserControlers.UrlCollectioDelegage(urlCollectionListItemControl_MenuDelete_MouseLeave);
+                lbUrlCollection.Items.Add(urlCollectionListItemControl);
                 index++;
             }
         }
@@ -87,10 +87,10 @@ namespace MyBus.Views.PanoramaItem2
             // Clearing the selection also raises this event with index -1, which is ignored here.
             if (lbUrlCollection.SelectedIndex != -1)
             {
-                UrlCollectionListItemControl ucc = lbUrlCollection.SelectedItem as UrlCollectionListItemControl;
+                UrlCollectionListItemControl item = lbUrlCollection.SelectedItem as UrlCollectionListItemControl;
                 // The chosen address is handed over through the shared parameter singleton before
                 // the browser page opens.
-                CommonParameter.GetInstance().SingleWebUir = ucc.UrlAddress;
+                CommonParameter.GetInstance().SingleWebUir = item.UrlAddress;
                 NavigationService.Navigate(new Uri("/MyBus;component/Views/CommonView/MyBusWebPage.xaml", UriKind.Relative));
             }
         }
