@@ -5,7 +5,7 @@ namespace MyBus.Tests
 {
     public class CityJobTests
     {
-        // J1: a fresh store opens the city list; a prefix filters it; 厦门市 syncs the stations
+        // A fresh store opens the city list; a prefix filters it; 厦门市 syncs the stations
         // and opens the main page; another city is not open yet; Back and 首页 wait for a city.
         [Fact]
         public void FirstStartChoosesTheCity()

@@ -37,7 +37,7 @@ namespace MyBus.Tests
             Assert.Equal(chosen - at + (m.Groups[2].Value == "开往" ? 1 : 0), int.Parse(m.Groups[1].Value));
         }
 
-        // J6: empty input and an unknown line are refused; line 22 lists both directions with their
+        // Empty input and an unknown line are refused; line 22 lists both directions with their
         // first/last times (25); a direction lists its stops (26); a stop opens the live page on it.
         [Fact]
         public void LineSearchListsDirectionsStopsAndOpensTheLivePage()
@@ -59,7 +59,7 @@ namespace MyBus.Tests
             Assert.Contains("ListPicker StationlistPicker: [3] 4 : 莲花路口", live);
         }
 
-        // J7: a prefix with several stations asks which one; a name matching nothing is refused; an
+        // A prefix with several stations asks which one; a name matching nothing is refused; an
         // exact name lists the lines through it (30) and a line opens the live page on that station.
         [Fact]
         public void StationSearchChoosesTheStationAndOpensTheLivePage()
@@ -82,7 +82,7 @@ namespace MyBus.Tests
             Assert.Contains("ListPicker StationlistPicker: [2] 3 : 莲花路口", live);
         }
 
-        // J8: an unknown plate is refused; a known one opens the lock page on its bus (19): line,
+        // An unknown plate is refused; a known one opens the lock page on its bus (19): line,
         // direction, first/last times and stops of its direction, the last stop chosen.
         [Fact]
         public void PlateSearchOpensTheLockPage()
@@ -100,7 +100,7 @@ namespace MyBus.Tests
             Assert.Equal("轮渡 思明南路 中山公园 湖滨南路 金榜公园 厦门火车站 {fg=Red}", Stops(page));
         }
 
-        // J9: the live page of line 22 at 莲花路口: stops, first/last times (25), the chosen stop in
+        // The live page of line 22 at 莲花路口: stops, first/last times (25), the chosen stop in
         // red, the nearest and next bus (133) polled every 5 s; the menu shares, prefills
         // feedback, offers the two buses to lock, shows tips and adds a favourite; the pickers
         // are kept (the distance clamped to its last real entry) for the next start. There, on
@@ -141,7 +141,7 @@ namespace MyBus.Tests
             Assert.DoesNotContain("[Sound]", later);
         }
 
-        // J10: 锁定车辆 → the second bus: the lock page follows that bus (19) for the chosen stop,
+        // 锁定车辆 → the second bus: the lock page follows that bus (19) for the chosen stop,
         // polled over 20 s (so seen both at a stop and on the way); its map tab shows the line's
         // stops (26) and the bus; 常规查询 goes back to the live page.
         [Fact]

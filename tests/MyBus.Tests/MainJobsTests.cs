@@ -9,7 +9,7 @@ namespace MyBus.Tests
         private const string Help = "站站搜索：输入起点站和终点站，可查询直达线路，没有直达时给出一次换乘方案。线路搜索：输入线路号，查看首末班时间和途经站点。" +
             "站点搜索：输入站名，查看经过该站的线路。车牌搜索：输入车牌号，锁定车辆并实时查看其位置。实时公交页面每5秒刷新一次，可设置到站提醒。";
 
-        // J2: a later start opens the main page at once with the city and login status; the news
+        // A later start opens the main page at once with the city and login status; the news
         // fetched on this start (1010) fills the banner, the stored news the ticker; the banner
         // opens the browser; a closed button says so; Back asks, and Cancel stays.
         [Fact]
@@ -30,7 +30,7 @@ namespace MyBus.Tests
             Assert.Matches("TextBlock tbkMessage: (BRT快速公交夜间延长运营|22路临时绕行通知|掌上公交新增车牌搜索)\n", back);
         }
 
-        // J18: a wrong password is refused, the known user is accepted and shown on the main page,
+        // A wrong password is refused, the known user is accepted and shown on the main page,
         // 立即注册 opens the browser, 注销 logs out.
         [Fact]
         public void LogsInAndOut()
@@ -46,7 +46,7 @@ namespace MyBus.Tests
             Assert.Contains("TextBlock tbkLoginStatus: 您尚未登录", Phone.After(screen, "tap btnCancel"));
         }
 
-        // J19: the news list, refreshed (1010); an item with its title, text with links, banner and
+        // The news list, refreshed (1010); an item with its title, text with links, banner and
         // share text, another with braces in its text; the ticker opens the headline it shows.
         [Fact]
         public void ShowsTheNews()
@@ -70,7 +70,7 @@ namespace MyBus.Tests
             Assert.Contains("TextBlock tbkTitle: " + shown + "\n", ticker);
         }
 
-        // J20: the type picker stops at the last real type; the feedback is sent (77).
+        // The type picker stops at the last real type; the feedback is sent (77).
         [Fact]
         public void SendsFeedback()
         {
@@ -80,7 +80,7 @@ namespace MyBus.Tests
             Assert.Contains("[MessageBox] 提交成功。", Phone.After(screen, "tap btnSubmit"));
         }
 
-        // J21: the help text (1020) split over two blocks; about us opens the site and the call;
+        // The help text (1020) split over two blocks; about us opens the site and the call;
         // the live page's and the map's tips pages show their text.
         [Fact]
         public void ShowsHelpAboutUsAndTips()
@@ -99,7 +99,7 @@ namespace MyBus.Tests
             Assert.Contains("[Screen] MyBus.Views.CommonView.MapTipsPage\nGrid LayoutRoot\nTextBlock: 小贴士\nTextBlock: 地图", screen);
         }
 
-        // J22: 专区分享 opens the SMS task with the recommendation, 数据专区 the browser on the
+        // 专区分享 opens the SMS task with the recommendation, 数据专区 the browser on the
         // city's data zone.
         [Fact]
         public void SharesTheAppAndOpensTheDataZone()

@@ -7,7 +7,7 @@ namespace MyBus.Tests
 {
     public class MapWebJobsTests
     {
-        // Line 22 towards 高崎机场, stop 4 (江头): the live page of J6.
+        // Line 22 towards 高崎机场, stop 4 (江头): the live page the line search opens.
         private static readonly string[] ToLivePage =
             { "tap 线路搜索", "type txbBusLine 22", "tap 搜索", "pick lbBusLineList 0", "pick lbBusStationList 3" };
 
@@ -20,7 +20,7 @@ namespace MyBus.Tests
             return ToLivePage.Concat(more).ToArray();
         }
 
-        // J11: the map shows the line's stops (26) and the bus (28) with a line from the chosen stop
+        // The map shows the line's stops (26) and the bus (28) with a line from the chosen stop
         // to it; 我在哪儿 / 车在哪儿 / 站在哪儿 move the map; the reminder, with the way picked on
         // 距离提醒, stays silent at 0 km and vibrates once (no sound) at 50 km.
         [Fact]
@@ -55,7 +55,7 @@ namespace MyBus.Tests
             Assert.DoesNotContain("[Unhandled]", screen);
         }
 
-        // J12: 实时属性 shows the line, direction and stops of the bus the map follows (28), its
+        // 实时属性 shows the line, direction and stops of the bus the map follows (28), its
         // plate and crowding, its distance to the stop, the nearest-bus text (19; 暂无信息 once that
         // bus has passed the stop) and, with a fix, my distance to the stop.
         [Fact]
@@ -75,7 +75,7 @@ namespace MyBus.Tests
             Assert.Matches(@"TextBlock tbkNearBus: (\d站\[(开往|到达) \S+\]|已到乘车站\[江头\]|暂无信息)\n", screen);
         }
 
-        // J13: 距离提醒 shows the stored distance (0.9 by default); a blank way snaps to 静音; 保存
+        // 距离提醒 shows the stored distance (0.9 by default); a blank way snaps to 静音; 保存
         // refuses a distance that is no number, and stores way and distance: on a later start the
         // live page and the reminder page show them.
         [Fact]
@@ -94,7 +94,7 @@ namespace MyBus.Tests
             Assert.Contains("TextBox txbRemindersDistance: 3.0\n", Phone.After(later, "bar 距离提醒"));
         }
 
-        // J16: each of the four buttons opens its address; 前往 a typed address (http when it has
+        // Each of the four buttons opens its address; 前往 a typed address (http when it has
         // no scheme), 后退, 主页; 收藏 saves the page once; 分享 sends the shown address by SMS; 刷新
         // and 退出 work.
         [Fact]
@@ -119,7 +119,7 @@ namespace MyBus.Tests
             Assert.DoesNotContain("[Unhandled]", screen);
         }
 
-        // J17: the saved URLs in the order saved; a row opens the in-app page, its menu the
+        // The saved URLs in the order saved; a row opens the in-app page, its menu the
         // browser task; 删除 removes one and renumbers; delete all asks, and only OK deletes.
         [Fact]
         public void SavedUrlsOpenAndDelete()

@@ -7,7 +7,7 @@ namespace MyBus.Tests
 {
     public class SearchJobsTests
     {
-        // J3: suggestions from the local stations; the direct lines (18) with their distance;
+        // Suggestions from the local stations; the direct lines (18) with their distance;
         // 收藏 saves the pair; picking a line opens the live page on that line and station; back
         // on the list it refreshes again (the distances change within 40 s).
         [Fact]
@@ -36,7 +36,7 @@ namespace MyBus.Tests
             Assert.True(states > 1, "the direct list did not refresh after coming back");
         }
 
-        // J4: no direct line gives the one-change plans (40) and a plan's two legs; a leg opens
+        // No direct line gives the one-change plans (40) and a plan's two legs; a leg opens
         // the live page where that leg boards; a pair with no plan says so.
         [Fact]
         public void TransferSearchShowsPlansLegsAndNoPlanMessage()
@@ -55,7 +55,7 @@ namespace MyBus.Tests
             Assert.Contains("[MessageBox] 没有从轮渡到何厝的换乘方案", screen);
         }
 
-        // J5: a location fix brings the nearby stations (13) as pins, each once however often 定位
+        // A location fix brings the nearby stations (13) as pins, each once however often 定位
         // asks; a pin tapped twice fills the start box (the first tap leaves 您的位置 as it is),
         // 列表 → pick fills the end box.
         [Fact]
@@ -74,7 +74,7 @@ namespace MyBus.Tests
             Assert.Contains("AutoCompleteBox txbEndStation: 江头", back);
         }
 
-        // J14: each search kind keeps its own history; a row re-runs the search (站站, 站点, whose
+        // Each search kind keeps its own history; a row re-runs the search (站站, 站点, whose
         // line then opens the live page on that station),
         // 以此为参考查询 refills the search page (线路, 车牌), delete one and delete all (confirmed).
         [Fact]
@@ -103,7 +103,7 @@ namespace MyBus.Tests
             Assert.Contains("ListBox lbHistory: 0 items", cleared);
         }
 
-        // J15: the saved station pair and line are listed; tapping them runs the search / opens
+        // The saved station pair and line are listed; tapping them runs the search / opens
         // the live page; delete removes one.
         [Fact]
         public void FavouritesListRunAndDelete()
