@@ -28,7 +28,7 @@ namespace BusServer
         {
             switch (cmd)
             {
-                case CommonDefs.HttpCmdType_CheckVersion: return SyncStations(VersionParam.deserialize(payload));
+                case HttpRequestType.RequestTypeSyncStation: return SyncStations(VersionParam.deserialize(payload));
                 case CommonDefs.HttpCmdType_New_Get_All: return AllNews();
                 case CommonDefs.HttpCmdType_Help_Content: return Help(CommonParam.deserialize(payload));
                 case CommonDefs.HttpCmdType_Advice_POST: return Feedback(Advice.deserialize(payload));
